@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CameraShakeTest : MonoBehaviour
+{
+	void Start ()
+    {
+	
+	}
+	
+	void Update () 
+    {
+	
+	}
+}

@@ -1,0 +1,102 @@
+using UnityEngine;
+using System.Collections;
+using Boomlagoon.JSON;
+
+public class TutorialMissionManager : MissionManager
+{
+	public TutorialDialogHelper dialogHelper;
+
+	TutorialMainController tmc;
+	bool hasClaimedReward;
+
+	[SerializeField]
+	UIButton claimButton;
+
+	protected override void Start()
+	{
+		tmc = (TutorialMainController)MainController.Instance;
+		base.Start();
+	}
+
+	/// <summary>
+	/// Builds a single completed-mission button instead of the real list.
+	/// </summary>
+	protected override void SetupList()
+	{
+		JSONObject playerMissions = DBManager.Instance.GetPlayerMissionData();
+		
+		buttonInstances.Add(Instantiate(buttonCompletedMission) as MissionButton);
+		AddToGrid(buttonInstances[buttonInstances.Count-1]);
+
+		// Mission 0 is added as completed before its id is read back as the first completed entry.
+		DBManager.Instance.AddCompletedMission(0);
+
+		buttonInstances[buttonInstances.Count - 1].SetupMissionCompleted((int)DBManager.Instance.GetPlayerMissionData()["completed"].Array[0].Number, false);
+
+		buttonInstances[buttonInstances.Count-1].gameObject.SetActive(true);
+
+		if (!hasClaimedReward)
+		{
+			QueuePreClaimDialog();
+		}
+	}
+
+	public void ActivatedButtonPressed()
+	{
+		tmc.DisableArrow();
+	}
+
+	public override void ShowMissionInfo(int missionId){
+		base.ShowMissionInfo(missionId);
+		QueueArrowAtClaimButton();
+	}
+
+	void QueueArrowAtClaimButton()
+	{
+		StartCoroutine(DelayedShowArrowAtClaimButton());
+	}
+
+	IEnumerator DelayedShowArrowAtClaimButton()
+	{
+		ActivatedButtonPressed();
+		yield return new WaitForSeconds(.5f);
+		// Arrow 400 to the side of the claim button, rotated 90 degrees.
+		tmc.SetArrow(claimButton.transform.position, new Vector3(400f, 0), 90f);
+		tmc.EnableArrow();
+	}
+
+	void QueuePreClaimDialog()
+	{
+		dialogHelper.gameObject.SetActive(true);
+		dialogHelper.ShowTutorialDialog(ShowArrowAtFirstMissionButton);
+	}
+
+	void ShowArrowAtFirstMissionButton()
+	{
+		dialogHelper.gameObject.SetActive(false);
+		tmc.SetArrow(buttonInstances[buttonInstances.Count - 1].transform.position, new Vector3(0f, -230f), 0f);
+		tmc.EnableArrow();
+	}
+
+	public void OnRewardClaimed()
+	{
+		hasClaimedReward = true;
+		// Step 7 is saved before the dialog, so a restart goes on to summon.
+		LocalSaveManager.Instance.UpdateTutorialCompletion(7);
+		StartCoroutine(DelayedRewardClaimDialog());
+	}
+
+	IEnumerator DelayedRewardClaimDialog()
+	{
+		ActivatedButtonPressed();
+		SceneManager.Instance.EnableAllInput();
+		dialogHelper.gameObject.SetActive(true);
+		dialogHelper.ShowTutorialDialog(3, HideRewardClaimDialog);
+		yield return null;
+	}
+	void HideRewardClaimDialog()
+	{
+		dialogHelper.gameObject.SetActive(false);
+		tmc.ShowSummonTutorial();
+	}
+}
