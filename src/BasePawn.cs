@@ -48,6 +48,8 @@ public class BasePawn : MonoBehaviour, IDamageable<int, Elements, Races> {
 		ApplyDamage((int)(damage * elementAttackMultiplier));
 	}
 
+	public void ApplyDamage(int damage, Elements attackElement) { ApplyDamage(damage, attackElement, 1.0); }
+
 	public virtual void ApplyDamage(int damage, Elements attackElement, double elementMultiplier, List<DmgMultiplier.RaceClass> raceSkillList, List<DmgMultiplier.ElementClass> elemSkillList) {
 		PlayHitAnimation();
 		//race skill

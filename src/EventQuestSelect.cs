@@ -25,7 +25,7 @@ public class EventQuestSelect : MonoBehaviour
 		StartCoroutine(Reposition());
 		isGoToHelper = false;
 		
-		JSONObject eventData = DBManager.Instance.GetEventData();
+		JSONArray eventData = DBManager.Instance.GetEventData();
 		// Titles are read from the key for the current language, so each event needs a name for
 		// every supported language.
 		string title = eventData[MapManager.Instance.eventId].Obj["name_" + Constants.Language].Str;

@@ -29,7 +29,7 @@ public class MissionButton : MonoBehaviour {
 	/// <summary>
 	/// When isClaimed is false the redeemed and clear objects are left as the prefab sets them.
 	/// </summary>
-	public void SetupMissionCompleted(int missionId, bool isClaimed)
+	public void SetupMissionCompleted(int missionId, bool isClaimed = false)
 	{
 		SetMissionId(missionId);
 		missionNameLabel.text = DBManager.Instance.GetMissionName(missionId);

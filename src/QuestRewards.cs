@@ -5,7 +5,9 @@ public enum RewardType
     None,
     Monster,
     Evolution,
-    Gold
+    Gold,
+    MagicStone,
+    FriendPoint
 }
 
 [System.Serializable]

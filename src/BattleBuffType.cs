@@ -1,0 +1,6 @@
+public enum BattleBuffType
+{
+	AttackUp,
+	DefenseUp,
+	SpeedUp
+}

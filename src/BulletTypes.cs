@@ -1,0 +1,8 @@
+public enum BulletTypes
+{
+	Projectile,
+	Laser,
+	Explosive,
+	LockOn,
+	Strike
+}

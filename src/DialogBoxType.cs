@@ -1,0 +1,5 @@
+public enum DialogBoxType
+{
+	Normal,
+	Exclamation
+}

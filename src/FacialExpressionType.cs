@@ -1,0 +1,9 @@
+public enum FacialExpressionType
+{
+	Idle,
+	Smile,
+	Laugh,
+	Relief,
+	Serious,
+	Stunned
+}

@@ -1,0 +1,8 @@
+public enum FeatureUsageType
+{
+	Fusion,
+	Evolution,
+	Sell,
+	RestoreStamina,
+	ExpandCapacity
+}

@@ -1,0 +1,7 @@
+public enum FriendConfirmationStatus
+{
+	Accept,
+	AcceptAll,
+	Reject,
+	RejectAll
+}

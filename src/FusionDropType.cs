@@ -1,0 +1,5 @@
+public enum FusionDropType
+{
+	Base,
+	Material
+}

@@ -1,0 +1,6 @@
+public enum FusionSuccessType
+{
+	Normal,
+	Big,
+	Super
+}

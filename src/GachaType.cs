@@ -1,0 +1,5 @@
+public enum GachaType
+{
+	FriendPoint,
+	MagicStone
+}

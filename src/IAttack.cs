@@ -1,0 +1,4 @@
+public interface IAttack
+{
+	void Attack();
+}

@@ -1,0 +1,4 @@
+public interface ITriggerAnimation
+{
+	void TriggerAnimation(string triggerName);
+}

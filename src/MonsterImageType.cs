@@ -1,0 +1,7 @@
+public enum MonsterImageType
+{
+	Icon,
+	Ball,
+	Gameplay,
+	Dictionary
+}

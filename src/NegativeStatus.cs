@@ -1,0 +1,4 @@
+// Set on each bullet in the Inspector.
+public enum NegativeStatus
+{
+}

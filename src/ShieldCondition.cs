@@ -1,0 +1,6 @@
+public enum ShieldCondition
+{
+	Perfect,
+	Damaged,
+	Broken
+}

@@ -1,0 +1,5 @@
+public enum ShotPattern
+{
+	Straight,
+	Rotating
+}

@@ -1,0 +1,5 @@
+public enum SummonPaymentType
+{
+	FriendPoint,
+	MagicStone
+}

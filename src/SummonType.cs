@@ -1,0 +1,6 @@
+public enum SummonType
+{
+	Normal,
+	Rare,
+	Special
+}

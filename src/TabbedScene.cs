@@ -1,0 +1,9 @@
+public enum TabbedScene
+{
+	Map,
+	Party,
+	Mission,
+	Summon,
+	Shop,
+	Friend
+}

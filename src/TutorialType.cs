@@ -1,0 +1,5 @@
+public enum TutorialType
+{
+	// Stored as its number in LocalSaveManager.tutorialCompleted; MapManager checks the same step as 1.
+	CoreTutorial = 1
+}

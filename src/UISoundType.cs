@@ -1,0 +1,5 @@
+public enum UISoundType
+{
+	Positive,
+	Negative
+}

@@ -1,0 +1,4 @@
+// Set on each wall in the Inspector.
+public enum WallOrientation
+{
+}

@@ -1,0 +1,91 @@
+// Stand-in for Unity's immediate-mode GUI and GUILayout: nothing is drawn; a button returns true when the host
+// has queued a click on its label (GUI.QueueClick), once per queued click.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class GUI
+	{
+		static readonly List<string> queuedClicks = new List<string>();
+
+		public static bool enabled = true;
+
+		// The next button drawn with this label (by GUI or GUILayout) reports a click.
+		internal static void QueueClick(string label)
+		{
+			queuedClicks.Add(label);
+		}
+
+		internal static void ClearClicks()
+		{
+			queuedClicks.Clear();
+		}
+
+		internal static bool TakeClick(string label)
+		{
+			return enabled && queuedClicks.Remove(label);
+		}
+
+		public static bool Button(Rect position, string text)
+		{
+			return TakeClick(text);
+		}
+
+		public static bool RepeatButton(Rect position, string text)
+		{
+			return TakeClick(text);
+		}
+
+		public static void Label(Rect position, string text)
+		{
+		}
+	}
+
+	public sealed class GUILayoutOption
+	{
+		internal GUILayoutOption()
+		{
+		}
+	}
+
+	public static class GUILayout
+	{
+		public static bool Button(string text, params GUILayoutOption[] options)
+		{
+			return GUI.TakeClick(text);
+		}
+
+		public static GUILayoutOption Width(float width)
+		{
+			return new GUILayoutOption();
+		}
+
+		public static void Space(float pixels)
+		{
+		}
+
+		public static void BeginArea(Rect screenRect)
+		{
+		}
+
+		public static void EndArea()
+		{
+		}
+
+		public static void BeginHorizontal(params GUILayoutOption[] options)
+		{
+		}
+
+		public static void EndHorizontal()
+		{
+		}
+
+		public static void BeginVertical(params GUILayoutOption[] options)
+		{
+		}
+
+		public static void EndVertical()
+		{
+		}
+	}
+}
