@@ -25,7 +25,7 @@ public class NotificationCounterManager : MonoBehaviour {
 
 	public void UpdateNow() {
 		// Nothing to count before the player data has arrived.
-		if (DBManager.Instance.GetPlayerData() == null) {
+		if (!DBManager.Instance.GetPlayerData().ContainsKey("ally_boxes")) {
 			return;
 		}
 

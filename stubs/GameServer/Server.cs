@@ -286,7 +286,7 @@ namespace GameServer
 				["gold"] = 0, ["magic_stones"] = 0, ["friend_points"] = 0, ["max_friend_points"] = 0,
 				["device_token"] = "", ["device_type"] = 0, ["time_zone"] = 500, ["ally_box_capacity"] = 50,
 				["ally_boxes"] = new JsonArray(), ["parties"] = new JsonArray(), ["owned_evolution_items"] = owned,
-				["mission"] = new JsonObject { ["id"] = id, ["activated"] = new JsonArray(), ["completed"] = new JsonArray(), ["claimed"] = new JsonArray() },
+				["mission"] = new JsonObject { ["id"] = id, ["activated"] = new JsonArray(Arr(statics["missions"]).Select(m => (JsonNode)Int(m["id"])).ToArray()), ["completed"] = new JsonArray(), ["claimed"] = new JsonArray() },
 				["stages_completed"] = new JsonArray(),
 				["messages"] = new JsonArray(new JsonObject
 				{
@@ -469,8 +469,9 @@ namespace GameServer
 			int gained = (int)((now - since).TotalSeconds / StaminaCooldownSeconds);
 			int current = Math.Max(stored, Math.Min(max, stored + gained));
 			since = current >= max ? now : since.AddSeconds(gained * StaminaCooldownSeconds);
+			// The client reads a body status other than 200 as "not enough stamina" (MapManager.PlayerDataUpdateSuccess).
 			if (cost > current)
-				throw Fail(403, "Not enough stamina");
+				return new JsonObject { ["status"] = 403, ["message"] = "Not enough stamina" }.ToJsonString();
 			p["stamina_points"] = current - cost;
 			p["stamina_time_stamp"] = Stamp(since);
 			return new JsonObject { ["status"] = 200, ["stamina_points"] = current - cost, ["stamina_time_stamp"] = Stamp(since) }.ToJsonString();
