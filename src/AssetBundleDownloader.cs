@@ -254,11 +254,12 @@ public class AssetBundleDownloader : MonoBehaviour
 				{
 					eventData.error = timedOut ? "Connection timed out" : www.error;
 				
-					InvokeEvent(AssetBundleDownloaderEvent.STATE_PROCESS_FAILURE, eventData);
-				
 					// StopAllCoroutines also ends ExecuteProcess. The step is left unchanged, so
-					// calling Progress() again retries from the same stage.
+					// calling Progress() again retries from the same stage. It comes before the
+					// event, so a retry that a listener starts is not stopped with it.
 					StopAllCoroutines();
+				
+					InvokeEvent(AssetBundleDownloaderEvent.STATE_PROCESS_FAILURE, eventData);
 				
 					yield break;
 				}
@@ -284,9 +285,9 @@ public class AssetBundleDownloader : MonoBehaviour
 				{
 					eventData.error = "Corrupted file";
 					
-					InvokeEvent(AssetBundleDownloaderEvent.STATE_PROCESS_FAILURE, eventData);
-				
 					StopAllCoroutines();
+				
+					InvokeEvent(AssetBundleDownloaderEvent.STATE_PROCESS_FAILURE, eventData);
 				
 					yield break;
 				}
@@ -343,11 +344,11 @@ public class AssetBundleDownloader : MonoBehaviour
 		
 			if (timedOut || !string.IsNullOrEmpty(www.error))
 			{
+				StopAllCoroutines();
+				
 				InvokeEvent(AssetBundleDownloaderEvent.STATE_PROCESS_FAILURE,
 								new AssetBundleDownloaderEvent() { error = timedOut ? "Connection timed out" : www.error }
 							);
-				
-				StopAllCoroutines();
 				
 				yield break;
 			}

@@ -1,0 +1,137 @@
+// Test helper for the jobs' tests: one stand-in server per run (restarted only with other static tables), and per
+// test a torn-down engine, a fresh local-save folder and the start's scene table. Debug lines are kept to check.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using UnityEngine;
+
+public static class TestHost
+{
+	public static readonly string StaticsPath = Path.Combine(AppContext.BaseDirectory, "Data", "statics.json");
+
+	static string serverUrl;
+	static string serverStatics;
+
+	public static readonly List<string> Log = new List<string>();
+
+	public static string ServerUrl { get { return serverUrl; } }
+
+	public static string DataPath { get; private set; }
+
+	// A fresh start: new save folder, normal server mode, the first scene loaded.
+	public static void Begin(string staticsPath = null)
+	{
+		staticsPath = staticsPath ?? StaticsPath;
+		EngineHost.Reset();
+		if (serverUrl == null || serverStatics != staticsPath) {
+			serverUrl = GameServer.Server.Start(FreePort(), staticsPath);
+			serverStatics = staticsPath;
+		}
+		GameServer.Server.Mode = null;
+		if (DataPath != null && Directory.Exists(DataPath))
+			Directory.Delete(DataPath, true);
+		DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Launch();
+	}
+
+	// The game quit and launched again: same save folder, same server.
+	public static void Relaunch()
+	{
+		EngineHost.Reset();
+		Launch();
+	}
+
+	static void Launch()
+	{
+		EngineHost.ServerUrl = serverUrl;
+		EngineHost.PersistentDataPath = DataPath;
+		Log.Clear();
+		EngineHost.Log = line => Log.Add(line);
+		Scenes.PlayerName = "Player";
+		Scenes.Register();
+		EngineHost.LoadScene(Scenes.First);
+	}
+
+	public static bool RunUntilScene(string sceneName, float maxSeconds = 60f)
+	{
+		return EngineHost.RunUntil(() => EngineHost.LoadedLevelName == sceneName, maxSeconds);
+	}
+
+	public static void RunFor(float seconds)
+	{
+		EngineHost.RunFor(seconds);
+	}
+
+	public static bool RunUntil(Func<bool> condition, float maxSeconds = 60f)
+	{
+		return EngineHost.RunUntil(condition, maxSeconds);
+	}
+
+	// An NGUI click, as the start gives it (dropped while the game has input disabled).
+	public static void Click(string gameObjectName)
+	{
+		if (Program.InputEnabled())
+			EngineHost.Click(gameObjectName);
+		EngineHost.Step();
+	}
+
+	public static void Tap()
+	{
+		EngineHost.Tap(new Vector2(Screen.width / 2f, Screen.height / 2f));
+		EngineHost.Step();
+	}
+
+	// On the title: waits for "tap to start", then taps.
+	public static void TapToStart()
+	{
+		if (!RunUntilScene("Title") || !RunUntil(() => IsActive("tapToStartLabel"), 10f))
+			throw new InvalidOperationException("The title never showed \"tap to start\".");
+		Tap();
+	}
+
+	public static bool IsActive(string gameObjectName)
+	{
+		return GameObject.Find(gameObjectName) != null;
+	}
+
+	public static bool Logged(string text)
+	{
+		return Log.Exists(line => line.Contains(text));
+	}
+
+	// A URL where nothing answers (the failures that are neither 401 nor 503).
+	public static string DeadUrl()
+	{
+		return "http://127.0.0.1:" + FreePort() + "/";
+	}
+
+	// A request straight to the stand-in server (not through the game).
+	public static string ServerGet(string path)
+	{
+		using (var client = new HttpClient())
+			return client.GetStringAsync(serverUrl + path).Result;
+	}
+
+	public static string ServerPost(string path, string json)
+	{
+		using (var client = new HttpClient())
+		{
+			HttpResponseMessage response = client.PostAsync(serverUrl + path, new StringContent(json, Encoding.UTF8, "application/json")).Result;
+			response.EnsureSuccessStatusCode();
+			return response.Content.ReadAsStringAsync().Result;
+		}
+	}
+
+	static int FreePort()
+	{
+		var listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return port;
+	}
+}
