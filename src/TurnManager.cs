@@ -25,6 +25,10 @@ public class TurnManager : MonoBehaviour {
 	public List<EnemyPawn> enemyPawns = new List<EnemyPawn>();
 	public List<WallDamageShieldPawn> wallDamageShieldPawns = new List<WallDamageShieldPawn>();
 
+	/// <summary>
+	/// Set by InputEvents when it wakes.
+	/// </summary>
+	[NonSerialized]
 	public InputEvents inputEvents;
 
 	/// <summary>

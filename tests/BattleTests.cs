@@ -1,0 +1,191 @@
+// The battle (JOBS.md J11, J12): a quest entered from BattlePersistentData as the map leaves it, played through the
+// game's own turn, damage and reward code, against the stand-in server. Shots are what InputEvents sends on release;
+// hits are the contacts the physics would deliver (OnCollisionEnter / OnTriggerEnter on the attack colliders).
+using System;
+using System.Collections.Generic;
+using Boomlagoon.JSON;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class BattleTests
+{
+	// Area 0, quest 0 of the shipped tables: round 1 has two enemies, round 2 a boss.
+	[Fact]
+	public void WinningAQuestSavesRewardsAndPostsThePlayer()
+	{
+		int id = EnterBattle();
+
+		PlayerPawn first = Shoot();
+		foreach (EnemyPawn enemy in new List<EnemyPawn>(TurnManager.Instance.enemyPawns))
+			HitUntilDead(first, enemy);
+		Stop(first);
+
+		// Round 2 opens with the next ally.
+		PlayerPawn second = Shoot();
+		Assert.NotEqual(first, second);
+		Assert.True(TurnManager.Instance.enemyPawns[0].isBoss);
+		HitUntilDead(second, TurnManager.Instance.enemyPawns[0]);
+		Stop(second);
+
+		// The coins drop at the field's centre; one touch there picks them up.
+		Assert.True(TestHost.RunUntil(() => BattleManager.Instance.hasWin, 30f));
+		TestHost.RunFor(1.5f);
+		TestHost.Tap();
+		Assert.True(TestHost.RunUntilScene(BattleManager.rewardSceneName, 30f));
+
+		BattlePersistentData data = BattlePersistentData.Instance;
+		Assert.Equal(5, data.questRewards.rewardTypes.Count);
+		Assert.True(data.totalGold >= 100 * BattleScenes.CoinValue + 10 * BattleScenes.RedCoinValue);
+		Assert.Equal(2000, (int)data.stalePlayerData["gold"].Number);
+		Assert.True(data.comboCount > 0);
+
+		JSONObject player = JSONObject.Parse(TestHost.ServerGet("v1/players/" + id));
+		Assert.Equal(2000 + data.totalGold, (int)player["gold"].Number);
+		Assert.Equal(150 + 50, (int)player["experience"].Number);
+		Assert.Equal(10, (int)player["friend_points"].Number);
+		Assert.Equal(3 + data.eggDroppedIds.Count, player["ally_boxes"].Array.Length);
+		Assert.Equal(0, (int)player["stages_completed"].Array[0].Obj["quest_completed"].Array[0].Number);
+		Assert.Equal(player["gold"].Number, DBManager.Instance.GetPlayerData()["gold"].Number);
+	}
+
+	// Allies shoot in party order, one turn each, and the enemy turn comes between; a turn lasts until the shot
+	// ally has stopped.
+	[Fact]
+	public void AlliesTakeTurnsInPartyOrderWithEnemyTurnsBetween()
+	{
+		EnterBattle();
+		List<PlayerPawn> party = TurnManager.Instance.GetAllPlayerPawns();
+
+		for (int turn = 0; turn < 5; turn++) {
+			PlayerPawn pawn = Shoot();
+			// The enemies' attacks (countdown 2) tick once per enemy turn and fire at 0, which restarts them.
+			foreach (EnemyPawn enemy in TurnManager.Instance.enemyPawns)
+				Assert.Equal(turn % 2 == 0 ? 2 : 1, enemy.attackHandler.attacks[0].attackInfo.countdownToActive);
+			Assert.Same(party[turn % party.Count], pawn);
+			Assert.Equal(turn, TurnManager.Instance.GetCurrentTurnCount());
+			Assert.True(TurnManager.Instance.IsPlayerPawnTurn(pawn));
+
+			// Still moving: no enemy turn yet.
+			TestHost.RunFor(3f);
+			Assert.Equal(turn, TurnManager.Instance.GetCurrentTurnCount());
+			Assert.False(InputEvents.Instance.canMove);
+			Stop(pawn);
+		}
+
+		Assert.True(TestHost.Logged("Enemy turn 3"));
+		Assert.Equal(2, TurnManager.Instance.enemyPawns.Count);
+	}
+
+	// At 0 HP the revive window opens; a revive costs a magic stone (also on the server) and restores the HP.
+	// Without stones the player is sent to the stone shop's prompt, and giving up loses the battle.
+	[Fact]
+	public void ReviveNeedsAMagicStoneAndGivingUpLoses()
+	{
+		int id = EnterBattle();
+
+		PlayerPawn pawn = Shoot();
+		HitByEnemyBullet(pawn, 100000);
+		Assert.Equal(0, PlayerHealth.Instance.playerHealth);
+		Stop(pawn);
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("revivePlayerPanel"), 10f));
+
+		TestHost.Click("reviveYesButton");
+		Assert.Equal(9, DBManager.Instance.GetMagicStoneAmount());
+		Assert.Equal(PlayerHealth.Instance.maxPlayerHealth, PlayerHealth.Instance.playerHealth);
+		Assert.True(TestHost.RunUntil(() => (int)JSONObject.Parse(TestHost.ServerGet("v1/players/" + id))["magic_stones"].Number == 9, 10f));
+
+		// The battle goes on with the next ally.
+		pawn = Shoot();
+		Assert.Equal(1, TurnManager.Instance.GetCurrentTurnCount());
+
+		DBManager.Instance.AddMagicStone(-DBManager.Instance.GetMagicStoneAmount());
+		HitByEnemyBullet(pawn, 100000);
+		Stop(pawn);
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("revivePlayerPanel"), 10f));
+		TestHost.Click("reviveYesButton");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("insufficientStonePanel"), 5f));
+		Assert.Equal(0, PlayerHealth.Instance.playerHealth);
+
+		TestHost.Click("insufficientStoneNoButton");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("revivePlayerPanel"), 5f));
+		TestHost.Click("reviveNoButton");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("confirmGiveUpYesButton"), 5f));
+		TestHost.Click("confirmGiveUpYesButton");
+		Assert.True(BattleManager.Instance.IsBattleLost());
+		Assert.True(TestHost.RunUntilScene("Main"));
+	}
+
+	// ---- Helpers ----
+
+	// A player whose party 0 is monsters 1, 6 and 11 (bounce, penetrate, bounce), loaded as the start does, then the
+	// quest picked as the map leaves it: area 0, quest 0, party 0, the stand-in helper (monster 1).
+	static int EnterBattle()
+	{
+		TestHost.Begin();
+		int id = CreatePlayerOnServer();
+		Assert.True(TestHost.RunUntilScene("Title"));
+		LocalSaveManager.Instance.SavePlayerId(id);
+		LocalSaveManager.Instance.UpdateTutorialCompletion(0);
+		LocalSaveManager.Instance.UpdateTutorialCompletion(1);
+		TestHost.Relaunch();
+		TestHost.TapToStart();
+		Assert.True(TestHost.RunUntilScene(Scenes.TabScenes[0]));
+
+		BattlePersistentData.Instance.SetBattleId(0, 0);
+		BattlePersistentData.Instance.partyId = 0;
+		BattlePersistentData.Instance.isEvent = false;
+		FriendHelperData.Instance.SetData(0, "Helper", 1, false, 1, 1, 0, 0, 0, 0);
+		SceneManager.Instance.LoadScene("Battle");
+		Assert.True(TestHost.RunUntilScene("Battle"));
+		return id;
+	}
+
+	static int CreatePlayerOnServer()
+	{
+		string box = "{\"id\":-1,\"monster_id\":M,\"current_level\":1,\"current_exp\":0,\"extra_hp\":0,\"extra_attack\":0,\"extra_speed\":0,\"extra_luck\":0,\"is_lock\":false}";
+		string body = "{\"nickname\":\"Rin\",\"level\":2,\"experience\":150,\"gold\":2000,\"magic_stones\":10,\"max_friend_points\":1000,"
+			+ "\"stamina_points\":25,\"max_stamina_points\":31,\"stamina_time_stamp\":\"" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + "\","
+			+ "\"ally_boxes\":[" + box.Replace("M", "1") + "," + box.Replace("M", "6") + "," + box.Replace("M", "11") + "]}";
+		return (int)JSONObject.Parse(TestHost.ServerPost("v1/players", body))["id"].Number;
+	}
+
+	// What InputEvents does when the drag is released: the current ally gets Shoot with the arrow's direction.
+	static PlayerPawn Shoot()
+	{
+		Assert.True(TestHost.RunUntil(() => InputEvents.Instance != null && InputEvents.Instance.canMove, 60f));
+		GameObject monster = InputEvents.Instance.currentPlayerMonster;
+		InputEvents.Instance.canMove = false;
+		monster.SendMessage("Shoot", Vector3.up);
+		EngineHost.Step();
+		return monster.GetComponent<PlayerPawn>();
+	}
+
+	// The shot ally touching the enemy: a bouncing ally's collider or a penetrating ally's trigger.
+	static void HitUntilDead(PlayerPawn pawn, EnemyPawn enemy)
+	{
+		for (int i = 0; i < 100 && enemy.health > 0; i++) {
+			if (pawn.IsPenetrate)
+				pawn.attackTrigger.SendMessage("OnTriggerEnter", enemy.collider);
+			else
+				pawn.attackCollider.SendMessage("OnCollisionEnter", new Collision(enemy.gameObject, enemy.transform.position));
+		}
+		Assert.Equal(0, enemy.health);
+	}
+
+	// The drag slows the ally below the dead zone and PlayerPawn stops it.
+	static void Stop(PlayerPawn pawn)
+	{
+		pawn.rigidbody.velocity = new Vector3(0.5f, 0f, 0f);
+		EngineHost.Step();
+		Assert.Equal(Vector3.zero, pawn.rigidbody.velocity);
+	}
+
+	// An enemy projectile reaching the ally.
+	static void HitByEnemyBullet(PlayerPawn pawn, int damage)
+	{
+		ProjectileBullet bullet = ItemPoolManager.Instance.gameObjectPool["ProjectileBullet"][0].GetComponent<ProjectileBullet>();
+		bullet.SetProperties(global::Elements.Normal, 1f, damage, 0f);
+		bullet.OnTriggerEnter(pawn.collider);
+	}
+}
