@@ -116,6 +116,13 @@ public static class BattleScenes
 	// The party: three monsters of the chosen party and the helper, each with its skill button.
 	static void Party()
 	{
+		// The skill-activated effects ActiveSkillHandler instantiates, one per element.
+		GameObject prefabs = Root("SkillEffectPrefabs");
+		prefabs.SetActive(false);
+		var skillEffects = new List<GameObject>();
+		foreach (string element in new[] { "Fire", "Water", "Plant", "Light", "Darkness" })
+			skillEffects.Add(Child(prefabs, "SkillActivate(" + element + ")"));
+
 		GameObject root = Root("PlayerManager");
 		PlayerManager manager = root.AddComponent<PlayerManager>();
 		manager.playerHealth = Child(root, "playerHealth").AddComponent<PlayerHealth>();
@@ -124,6 +131,7 @@ public static class BattleScenes
 
 		for (int i = 0; i < PawnPositions.Length; i++) {
 			PlayerPawn pawn = Pawn("PlayerPawn" + (i + 1), PawnPositions[i]);
+			pawn.activeSkill.activePE = skillEffects;
 			UIActiveSkillHelper button = SkillButton(root, "skillButton" + (i + 1), pawn);
 			pawn.activeSkillUi = button;
 			manager.playerPawns.Add(pawn);

@@ -14,5 +14,7 @@ public class CrossLaserActiveSkill : LaserShotActiveSkill
 		{
 			FireLaser (angle + i * 90f);
 		}
+
+		LaserFired ();
 	}
 }

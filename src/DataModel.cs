@@ -91,13 +91,11 @@ public class MissionData {
 		} else if (rewardType == "magicstone") {
 			this.rewardType = RewardType.MagicStone;
 		} else if (rewardType == "gold") {
-			// Gold, friendpoint, monster and unknown types all end up as MagicStone; only
-			// "evolutionitem" gives Evolution.
-			this.rewardType = RewardType.MagicStone;
+			this.rewardType = RewardType.Gold;
 		} else if (rewardType == "friendpoint") {
-			this.rewardType = RewardType.MagicStone;
+			this.rewardType = RewardType.FriendPoint;
 		} else if (rewardType == "monster") {
-			this.rewardType = RewardType.MagicStone;
+			this.rewardType = RewardType.Monster;
 		} else {
 			this.rewardType = RewardType.MagicStone;
 			// Unknown types are logged, not thrown, so the mission is still built.

@@ -109,20 +109,17 @@ public class EventSelect : MonoBehaviour
                 continue;
             }
 
-            // The bonus is applied to buttons[eventId], a position among the shown buttons, while
-            // button names hold the full-array index; these match only while no earlier event is
-            // skipped.
+            // area_id is the event's index in the full array, which the button names hold; a bonus
+            // whose event is not shown is skipped.
             int eventId = (int)jsonArrayDescriptionBonus[i].Obj["area_id"].Number;
+            EventSelectButton button = buttons.Find(b => b.name == eventId.ToString("D2"));
 
-            if (eventId > -1)
+            if (button == null)
             {
-                if (eventId >= buttons.Count)
-                {
-                    continue;
-                }
+                continue;
             }
 
-            buttons[eventId].SetDescriptionBonus(jsonArrayDescriptionBonus[i].Obj["description"].Str);
+            button.SetDescriptionBonus(jsonArrayDescriptionBonus[i].Obj["description"].Str);
         }
 
         StartCoroutine(Reposition());

@@ -138,7 +138,7 @@ public class EvolutionStatsViewHandler : MonoBehaviour
 		if (boxMonsterData.current_level == monsterData.maxLevel) {
 			baseBarEXP.fillAmount = 1;
 		} else {
-			int totalEXPToPreviousLevel = MonsterGrowthCalculator.getTotalEXPToNextLevel (Mathf.Max (1, boxMonsterData.current_level - 1), monsterData.rarity);
+			int totalEXPToPreviousLevel = MonsterGrowthCalculator.getTotalEXPToNextLevel (boxMonsterData.current_level - 1, monsterData.rarity);
 			int totalEXPToNextLevel = MonsterGrowthCalculator.getTotalEXPToNextLevel (boxMonsterData.current_level == monsterData.maxLevel ? monsterData.maxLevel - 1 : boxMonsterData.current_level, monsterData.rarity);
 			baseBarEXP.fillAmount = boxMonsterData.current_level == monsterData.maxLevel ? 1 : ((float)boxMonsterData.current_exp - (float)totalEXPToPreviousLevel ) / ((float)totalEXPToNextLevel - (float)totalEXPToPreviousLevel);
 		}

@@ -78,8 +78,8 @@ public class FusionBaseStatsViewHandler : MonoBehaviour {
 		    barEXP.fillAmount = 1f;
 	    } else {
             // Progress is measured from the total EXP for the previous level to the total for the
-            // current one, clamped so level 1 uses level 1 as its start.
-            int prevTotal = MonsterGrowthCalculator.getTotalEXPToNextLevel(Mathf.Max(1,allyBoxData.current_level - 1), generalMonsterData.rarity);
+            // current one; level 1 starts at 0.
+            int prevTotal = MonsterGrowthCalculator.getTotalEXPToNextLevel(allyBoxData.current_level - 1, generalMonsterData.rarity);
 		    int currTotal = MonsterGrowthCalculator.getTotalEXPToNextLevel((allyBoxData.current_level == generalMonsterData.maxLevel) ? generalMonsterData.maxLevel - 1 : allyBoxData.current_level, generalMonsterData.rarity);
 		    // For example with prevTotal 100, currTotal 300 and current_exp 200, the bar fills to
 		    // 0.5.

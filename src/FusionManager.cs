@@ -427,10 +427,9 @@ public class FusionManager : MonoBehaviour {
         data.currentEXP = monsterVariableData.current_exp;
         var successType = DBManager.Instance.getFusionSuccessType();
         data.successType = successType;
-        // The multiplier is floored before use, so a 1.5x bonus counts as 1x; with 300 exp and a
-        // 2.0 multiplier, experienceToAdd becomes 600. This changes the running total itself, and
-        // the total is reset only after the animation.
-        experienceToAdd *= Mathf.FloorToInt(MonsterGrowthCalculator.getEXPMultiplerForFusionSuccess(successType));
+        // The gain is floored after the multiplier: with 300 exp and a 1.5 multiplier it is 450.
+        // The running total itself stays as it is.
+        int gainedEXP = Mathf.FloorToInt(experienceToAdd * MonsterGrowthCalculator.getEXPMultiplerForFusionSuccess(successType));
 
         // Caps the gain at the exp still missing to the max level. With 5000 total needed, 4200
         // current and 1500 to add, the gain is 800. Abs keeps the result positive even for a
@@ -439,7 +438,7 @@ public class FusionManager : MonoBehaviour {
             Mathf.Abs(MonsterGrowthCalculator.getTotalEXPToNextLevel(baseDictionaryData.maxLevel - 1, 
                                                                      baseDictionaryData.rarity) - 
                       monsterVariableData.current_exp),
-            experienceToAdd);
+            gainedEXP);
         data.currentLevel = monsterVariableData.current_level;
         data.maxLevel = baseDictionaryData.maxLevel;
         data.rarity = baseDictionaryData.rarity;

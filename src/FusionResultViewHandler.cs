@@ -81,7 +81,7 @@ public class FusionResultViewHandler : MonoBehaviour {
         }
         else {
             var previousEXP = MonsterGrowthCalculator
-                .getTotalEXPToNextLevel(Mathf.Max(1, data.currentLevel - 1), data.rarity);
+                .getTotalEXPToNextLevel(data.currentLevel - 1, data.rarity);
             // Progress inside the current level. Starting at 150 exp with levels spanning 100 to
             // 300 gives 0.25.
             _oVal = ((float)data.currentEXP - previousEXP)/

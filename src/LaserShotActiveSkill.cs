@@ -33,12 +33,12 @@ public class LaserShotActiveSkill : BaseActiveSkill
 	public virtual void CreateLaser (Vector3 dir)
 	{
 		FireLaser (Mathf.Atan2 (dir.y, dir.x) * Mathf.Rad2Deg);
+		LaserFired ();
 	}
 
 	/// <summary>
 	/// The laser takes the pool named by the attack's bullet_name; at angle 0 it points along +X.
-	/// Damage is the owner's attack times the skill multiplier, and the turn waits for the laser's
-	/// lifetime.
+	/// Damage is the owner's attack times the skill multiplier.
 	/// </summary>
 	protected void FireLaser (float angle)
 	{
@@ -52,8 +52,14 @@ public class LaserShotActiveSkill : BaseActiveSkill
 
 		laser.GetComponent<LaserBullet> ().SetProperties (owner.pawnElement, lifetime, Mathf.RoundToInt (owner.GetAttackDamage () * damageMultiplier));
 		laser.SetActive (true);
+	}
 
+	/// <summary>
+	/// The turn waits for the lasers' lifetime.
+	/// </summary>
+	protected void LaserFired ()
+	{
 		SoundManager.Instance.Play (SFX.ReactiveSkillLaser);
-		TurnManager.Instance.AddToAdditonalTimer (lifetime);
+		TurnManager.Instance.AddToAdditonalTimer ((float)DBManager.Instance.GetAttackData (attackId) ["bullet_lifetime"].Number);
 	}
 }

@@ -449,8 +449,8 @@ public class MapManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// __hasBattleStarted blocks a second tap from sending a second battle request. Only the
-	/// failure callback resets it, because success leaves the scene.
+	/// __hasBattleStarted blocks a second tap from sending a second battle request. The failure
+	/// callback and a refused reply reset it; success leaves the scene.
 	/// </summary>
 	public void GoToBattle(){
 		if(__hasBattleStarted){
@@ -469,11 +469,12 @@ public class MapManager : MonoBehaviour {
 
 	/// <summary>
 	/// A reply whose status is not 200 is treated as not enough stamina. Input comes back on and
-	/// the battle flag stays set, so GoToBattle ignores later taps on this map.
+	/// the battle flag is cleared, so a later tap on this map can start the battle.
 	/// </summary>
 	protected virtual void PlayerDataUpdateSuccess(string data){
 		JSONObject jsonResponse = JSONObject.Parse(data);
 		if((int)jsonResponse["status"].Number != 200){
+			__hasBattleStarted = false;
 			SceneManager.Instance.EnableAllInput();
 			ShowInsufficientSPWindow ();
 			return;

@@ -37,8 +37,8 @@ public class MessageInfo : MonoBehaviour {
 		}
 		else
 		{
-			// Reward type is matched by exact string; any unmatched type falls through to
-			// diamonds.
+			// Reward type is matched by exact string, as the claim matches it; any unmatched type
+			// falls through to diamonds.
 			if(messageData.reward_type == "EvolutionItem")
 			{
 				itemImage.enabled = true;
@@ -61,7 +61,7 @@ public class MessageInfo : MonoBehaviour {
 				itemImage.spriteName = "texture_icon_friend_point";
 				return Localization.Get("GENERIC_PAL_POINTS") + " x "+ messageData.reward_amount.ToString();
 			}
-			else if(messageData.reward_type == "Monsters")
+			else if(messageData.reward_type == "Monster")
 			{
 				monsterIconHelper.gameObject.SetActive(true);
 				itemImage.enabled = false;

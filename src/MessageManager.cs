@@ -236,9 +236,8 @@ public class MessageManager : MonoBehaviour {
 	{
 		Debug.Log("Evil MESSAGE");
 		HideMessage(false);
-		// After a delete-all, currentMessageId can still be -1 from an earlier open, which would
-		// make the messages[-1] lookup throw.
-		ShowMessageInfo(currentMessageId);
+		// Reopens the message pressed last, as CancelDelete does.
+		ShowMessageInfo(currMsgID);
 		currentMessageId = -1;
 		LoadingTransitionHandler.Instance.ShowOkErrorWindow();
 	}

@@ -120,13 +120,14 @@ public class MissionInfoScreen : MonoBehaviour
 
     private void MissionUpdateFailed(string error){
         __isCollectingReward = false;
+        SceneManager.Instance.EnableAllInput();
         
         LoadingTransitionHandler.Instance.ShowOkErrorWindow();
     }
     
     /// <summary>
-    /// Input stays disabled until HideMissionInfo re-enables it on success; the failure path does
-    /// not re-enable it here.
+    /// Input stays disabled until the claim ends: HideMissionInfo re-enables it on success,
+    /// MissionUpdateFailed on failure.
     /// </summary>
     public virtual void AddReward()
     {

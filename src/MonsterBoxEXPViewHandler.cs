@@ -22,8 +22,8 @@ public class MonsterBoxEXPViewHandler : MonoBehaviour {
     /// level. Example: previous total 100, next 300, current 200 gives 0.5.
     /// </summary>
     public void UpdateFields( int currentEXP, int currentLevel, int maxLevel, int rarity ) {
-        // Clamped to 1 so level 1 does not ask for level 0.
-        int previousLevelTotalExpexp = MonsterGrowthCalculator.getTotalEXPToNextLevel( Mathf.Max( 1, currentLevel - 1 ), rarity );
+        // Level 1 starts at the total for level 0, which is 0.
+        int previousLevelTotalExpexp = MonsterGrowthCalculator.getTotalEXPToNextLevel( currentLevel - 1, rarity );
         // At max level the previous level's total is used so the lookup stays in range.
         int nextLevelTotalExp = MonsterGrowthCalculator.getTotalEXPToNextLevel( currentLevel == maxLevel ? maxLevel - 1 : currentLevel, rarity);
 

@@ -1222,7 +1222,7 @@ public class NetworkManager : MonoBehaviour
 		else if (missionData.rewardType == RewardType.Monster)
 		{
 			dataToUpdate["ally_boxes"] = new List<Hashtable>();
-			(dataToUpdate["ally_boxes"] as List<Hashtable>).Add(GetMonsterHashtable(missionData.rewardAmount));
+			(dataToUpdate["ally_boxes"] as List<Hashtable>).Add(GetMonsterHashtable(missionData.rewardId));
 		}
 		else
 		{

@@ -159,9 +159,9 @@ public class QuestConfirmation : MonoBehaviour {
 		monsterData = DBManager.Instance.GetMonsterData((int)helperData["monster_id"].Number);
 		
 		helperMonsterTexture.mainTexture = AssetBundleManager.Instance.GetMonsterIcon((int)helperData["monster_id"].Number);
-		// The level label comes from FriendHelperData, while the value passed to the info screen
-		// comes from the helper's "monster_level".
-		helperMonsterLevel.text = Localization.Get("LEVEL_ABBREVIATE") + " " + FriendHelperData.Instance.monsterLevel;
+		// The level label and the info screen both use the helper's "monster_level"; FriendHelperData
+		// is filled only when the battle starts.
+		helperMonsterLevel.text = Localization.Get("LEVEL_ABBREVIATE") + " " + (int)helperData["monster_level"].Number;
 		// Shown luck is the base luck plus the helper's extra luck, e.g. 5 + 3 shows "8".
 		helperMonsterLuck.text = ((int)monsterData["luck"].Number + (int)helperData["extra_luck"].Number).ToString();
 		

@@ -72,9 +72,10 @@ public class StaminaRecTimer : MonoBehaviour {
         int hitTime = (int)(__t - Time.time);
         if (hitTime <= 0) {
             hitTime = 0;
-            // Carries over the overshoot; if the deadline passed 2 s ago with a 300 s cycle, the
-            // next point comes in 302 s.
-            __t = Time.time + CYCLE_TIME + Mathf.Abs(__t - Time.time);
+            // The next point is due one cycle after this deadline, whether the frame came before
+            // it (hitTime is truncated) or after it: if the deadline passed 2 s ago with a 300 s
+            // cycle, the next point comes in 298 s.
+            __t += CYCLE_TIME;
             DBManager.Instance.AddStamina(1);
         }
     }

@@ -6,6 +6,7 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -47,6 +48,10 @@ public static class TestHost
 
 	static void Launch()
 	{
+		// A new process: StaminaRecTimer's and IAPHandler's static flags (first commit) outlive EngineHost.Reset.
+		foreach (string flag in new[] { "__init", "__isRunning" })
+			typeof(StaminaRecTimer).GetField(flag, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		typeof(IAPHandler).GetField("__init", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		EngineHost.ServerUrl = serverUrl;
 		EngineHost.PersistentDataPath = DataPath;
 		Log.Clear();

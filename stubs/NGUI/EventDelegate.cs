@@ -1,7 +1,8 @@
 // Stand-in for NGUI's EventDelegate: a callback kept in a list (a button's onClick, a tween's onFinished, ...) and
-// run by the widget, as the inspector wired them.
+// run by the widget, as the inspector wired them. Serializable as NGUI's is, so a cloned button calls its clone.
 using System.Collections.Generic;
 
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();

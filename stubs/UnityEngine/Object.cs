@@ -169,8 +169,8 @@ namespace UnityEngine
 				((Behaviour)target).m_Enabled = ((Behaviour)source).m_Enabled;
 		}
 
-		// Objects inside the clone are remapped; arrays, lists and the game's [Serializable] classes are copied
-		// (as Unity's serialization does); anything else is shared.
+		// Objects inside the clone (and callbacks on them) are remapped; arrays, lists and the game's [Serializable]
+		// classes are copied (as Unity's serialization does); anything else is shared.
 		static object CloneValue(object value, Dictionary<Object, Object> map, int depth)
 		{
 			if (value == null)
@@ -178,6 +178,12 @@ namespace UnityEngine
 			if (value is Object) {
 				Object mapped;
 				return map.TryGetValue((Object)value, out mapped) ? mapped : value;
+			}
+			// A serialized callback (NGUI's EventDelegate) whose target is inside the clone calls the clone's.
+			Delegate callback = value as Delegate;
+			if (callback != null && callback.Target is Object) {
+				Object mapped;
+				return map.TryGetValue((Object)callback.Target, out mapped) ? Delegate.CreateDelegate(callback.GetType(), mapped, callback.Method) : value;
 			}
 			if (depth > 4)
 				return value;
