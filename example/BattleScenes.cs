@@ -372,7 +372,8 @@ public static class BattleScenes
 	}
 
 	// The chests (one per QuestRewards slot: clear, turns, combo, two luck rolls), the result and the helper's card.
-	// A click on the scene's root moves the sequence on, as the screen-wide collider did.
+	// A click on the scene's root moves the sequence on, as the screen-wide collider did; the result view has its own
+	// collider (a click completes its count-up, the next one moves on to the helper's card).
 	static void RewardScene(RewardManager manager, Type resultHelperType)
 	{
 		Scenes.UiCamera(null);
@@ -382,9 +383,33 @@ public static class BattleScenes
 		for (int i = 0; i < 5; i++)
 			manager.chestHelper.Add(Child(manager.rewardUI, "chest" + (i + 1), false).AddComponent<RewardChestHelper>());
 		manager.resultUI = Child(root, "resultUI", false);
+		manager.resultUI.AddComponent<BoxCollider>();
 		manager.resultHelper = (RewardResultHelper)manager.resultUI.AddComponent(resultHelperType);
+		GameObject prefabs = Child(root, "prefabs", false);
+		Component item = Child(prefabs, "rewardItem").AddComponent<RewardItemViewHelper>();
+		Set(manager.resultHelper, "gridItems", ResultGrid(manager.resultUI, "gridItems", item));
+		Component monster = Child(prefabs, "rewardMonster").AddComponent<IconHelper>();
+		Set(manager.resultHelper, "gridMonsters", ResultGrid(manager.resultUI, "gridMonsters", monster));
+
 		manager.helperUI = Child(root, "helperUI", false);
-		manager.friendHelper = manager.helperUI.AddComponent<RewardFriendHelper>();
+		RewardFriendHelper friend = manager.friendHelper = manager.helperUI.AddComponent<RewardFriendHelper>();
+		friend.friendGetPalPoint = Child(manager.helperUI, "friendGetPalPoint", false);
+		Button(friend.friendGetPalPoint, "friendOkButton", friend.OkPressed);
+		friend.makeFriend = Child(manager.helperUI, "makeFriend", false);
+		Button(friend.makeFriend, "yesMakeFriendButton", friend.YesMakeFriendButtonPressed);
+		Button(friend.makeFriend, "noMakeFriendButton", friend.NoMakeFriendButtonPressed);
+		friend.invitationSent = Child(manager.helperUI, "invitationSent", false);
+		Button(friend.invitationSent, "invitationOkButton", friend.OkPressed);
+		friend.limitReach = Child(manager.helperUI, "limitReach", false);
+		Button(friend.limitReach, "limitReachOkButton", friend.OkPressed);
+	}
+
+	// A result grid (hidden until its reveal); its generator clones the item prefab once per drop.
+	static UIGrid ResultGrid(GameObject parent, string name, Component item)
+	{
+		GameObject go = Child(parent, name, false);
+		go.AddComponent<GameObjectGenerator>().objectToGenerate = item.gameObject;
+		return go.AddComponent<UIGrid>();
 	}
 
 	// ---- Helpers (the rest are the table's own, in Scenes) ----

@@ -5,7 +5,12 @@
 //   tap                  a touch for the next frame
 //   click <ObjectName>   an NGUI click on the named active object (dropped while the game has input disabled)
 //   wait <seconds>       let that much game time pass before the next command
+//   shoot <x> <y>        in battle: a drag from the screen's centre to (x, y) in pixels (0 0 is bottom left),
+//                        released there; the ally flies the opposite way, as from a slingshot
+//   hit <n>              in battle: the flying ally touches the n-th enemy still on the field (1 the first): the
+//                        contact the physics engine would give
 //   quit                 stop (the end of the input stops too, once its commands have run)
+// There is no physics engine: allies don't move, they only slow down by their drag until they stop.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -55,6 +60,7 @@ public static class Program
 			if (commands.IsCompleted && Time.time >= waitUntil)
 				return Stop();
 
+			SlowAllies();
 			EngineHost.Step(FrameTime);
 			Thread.Sleep((int)(FrameTime * 1000f));
 		}
@@ -85,11 +91,75 @@ public static class Program
 				return Time.time + seconds;
 			Console.WriteLine("[Start] wait needs a number of seconds");
 			break;
+		case "shoot":
+			string[] point = parts.Length == 2 ? parts[1].Split(' ') : new string[0];
+			float x, y;
+			if (point.Length == 2 && float.TryParse(point[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out x)
+				&& float.TryParse(point[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out y))
+				Shoot(new Vector2(x, y));
+			else
+				Console.WriteLine("[Start] shoot needs a screen point: shoot <x> <y>");
+			break;
+		case "hit":
+			int n;
+			if (parts.Length == 2 && int.TryParse(parts[1], out n))
+				Hit(n);
+			else
+				Console.WriteLine("[Start] hit needs an enemy's number: hit <n>");
+			break;
 		default:
-			Console.WriteLine("[Start] unknown command (tap, click <ObjectName>, wait <seconds>, quit)");
+			Console.WriteLine("[Start] unknown command (tap, click <ObjectName>, wait <seconds>, shoot <x> <y>, hit <n>, quit)");
 			break;
 		}
 		return 0f;
+	}
+
+	// The drag as NGUI and Input give it to InputEvents (NGUI's fall-through object when nothing else is touched):
+	// pressed at the centre, moved to the point for a frame, released.
+	static void Shoot(Vector2 point)
+	{
+		GameObject input = UICamera.fallThrough;
+		if (input == null || !input.GetComponent<InputEvents>().canMove) {
+			Console.WriteLine("[Start] no ally is waiting for a shot");
+			return;
+		}
+		EngineHost.Tap(new Vector2(Screen.width / 2f, Screen.height / 2f));
+		EngineHost.Step(FrameTime);
+		input.SendMessage("OnPress");
+		EngineHost.Tap(point);
+		EngineHost.Step(FrameTime);
+		input.SendMessage("OnPress");
+		// The ally takes off a frame after the release.
+		Rigidbody ally = InputEvents.Instance.currentPlayerMonster.rigidbody;
+		EngineHost.RunUntil(() => ally.velocity != Vector3.zero, 0.5f);
+	}
+
+	// The flying ally touching the n-th enemy still on the field: a bouncing ally's collider, a penetrating one's
+	// trigger.
+	static void Hit(int n)
+	{
+		PlayerPawn ally = InputEvents.Instance == null ? null : InputEvents.Instance.currentPlayerMonster.GetComponent<PlayerPawn>();
+		if (ally == null || ally.rigidbody.velocity == Vector3.zero) {
+			Console.WriteLine("[Start] no ally is flying");
+			return;
+		}
+		if (n < 1 || n > TurnManager.Instance.enemyPawns.Count) {
+			Console.WriteLine("[Start] enemies on the field: " + TurnManager.Instance.enemyPawns.Count);
+			return;
+		}
+		EnemyPawn enemy = TurnManager.Instance.enemyPawns[n - 1];
+		if (ally.IsPenetrate)
+			ally.attackTrigger.SendMessage("OnTriggerEnter", enemy.collider);
+		else
+			ally.attackCollider.SendMessage("OnCollisionEnter", new Collision(enemy.gameObject, enemy.transform.position));
+		Console.WriteLine("[Start] enemy " + n + ": " + enemy.health + " HP left");
+	}
+
+	// The physics engine's linear drag on the flying allies.
+	static void SlowAllies()
+	{
+		foreach (PlayerPawn ally in UnityEngine.Object.FindObjectsOfType<PlayerPawn>())
+			ally.rigidbody.velocity = ally.rigidbody.velocity * (1f / (1f + FrameTime * ally.rigidbody.drag));
 	}
 
 	// NGUI's cameras deliver clicks; with every one of them turned off (SceneManager.DisableAllInput) none arrives.

@@ -76,9 +76,18 @@ public class BattleManager : MonoBehaviour {
 
 	/// <summary>
 	/// The quest comes from BattlePersistentData (for an event battle areaId is the event). The
-	/// party's and the helper's images are fetched before the pawns are set up.
+	/// party's and the helper's images are fetched before the pawns are set up. A battle resumed
+	/// from LoadPlayerData goes on from its snapshot: its quest and round, its pawns and its drops.
 	/// </summary>
 	IEnumerator Start() {
+		BattleSnapShot snapShot = BattleSnapShotManager.Instance.WasInBattle ? BattleSnapShotManager.Instance.GetBattleSnapShot() : null;
+		if (snapShot != null) {
+			BattlePersistentData.Instance.SetBattleId(snapShot.areaId, snapShot.questId);
+			BattlePersistentData.Instance.isEvent = snapShot.isEvent;
+			BattlePersistentData.Instance.partyId = snapShot.partyId;
+			currentBattle = snapShot.currentBattle;
+		}
+
 		areaId = BattlePersistentData.Instance.areaId;
 		questId = BattlePersistentData.Instance.questId;
 		isEvent = BattlePersistentData.Instance.isEvent;
@@ -101,7 +110,14 @@ public class BattleManager : MonoBehaviour {
 		yield return StartCoroutine(AssetBundleManager.Instance.CollectRequiredBattleAssets(areaId, questId, isEvent, partyId, FriendHelperData.Instance.monsterId));
 
 		SetupPlayerPawns();
-		endOfBattleRewards.AssignRewards(isEvent, areaId, questId);
+		if (snapShot != null) {
+			for (int i = 0; i < snapShot.pawnStates.Count; i++) {
+				PlayerManager.Instance.playerPawns[i].JumpStartState(snapShot.pawnStates[i]);
+			}
+			endOfBattleRewards.SetData(snapShot.rewardState);
+		} else {
+			endOfBattleRewards.AssignRewards(isEvent, areaId, questId);
+		}
 		comboCounter.InitCombo();
 
 		Debug.Log("Battle start: " + (isEvent ? "event " : "area ") + areaId + ", quest " + questId + ", " + totalBattle + " rounds");
@@ -374,6 +390,35 @@ public class BattleManager : MonoBehaviour {
 		}
 
 		isWeaknessHitSlowdownApplied = false;
+
+		SaveSnapShot();
+	}
+
+	/// <summary>
+	/// Once per player turn, when the shot is over, the battle is saved so that it can be resumed
+	/// after the app was quit. The tutorial battle is not saved.
+	/// </summary>
+	void SaveSnapShot() {
+		if (__isTutorial) {
+			return;
+		}
+
+		BattleSnapShot snapShot = new BattleSnapShot();
+		snapShot.areaId = areaId;
+		snapShot.questId = questId;
+		snapShot.isEvent = isEvent;
+		snapShot.partyId = partyId;
+		snapShot.currentBattle = currentBattle;
+		snapShot.helperState.ExtractData(FriendHelperData.Instance);
+		List<PlayerPawn> pawns = PlayerManager.Instance.playerPawns;
+		for (int i = 0; i < pawns.Count; i++) {
+			PawnState state = new PawnState();
+			state.ExtractData(pawns[i]);
+			snapShot.pawnStates.Add(state);
+		}
+		snapShot.rewardState.ExtractData(endOfBattleRewards);
+
+		BattleSnapShotManager.Instance.SaveBattleSnapShot(snapShot);
 	}
 
 	public void AddBossTurn() {

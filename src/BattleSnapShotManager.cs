@@ -1,12 +1,12 @@
 /// <summary>
-/// Holds the snapshot of a battle in progress. WasInBattle stays false until a battle has stored a
-/// snapshot; Reset discards it.
+/// Keeps the snapshot of a battle in progress in the local save, so the next launch can offer to
+/// resume it. WasInBattle stays false until a battle has stored a snapshot; Reset discards it.
 /// </summary>
 public class BattleSnapShotManager {
 
-	private static BattleSnapShotManager _instance;
+	private const string snapShotIdentifier = "battle.sts?tag=snapShot";
 
-	private BattleSnapShot snapShot;
+	private static BattleSnapShotManager _instance;
 
 	public static BattleSnapShotManager Instance {
 		get {
@@ -19,14 +19,31 @@ public class BattleSnapShotManager {
 	}
 
 	public bool WasInBattle {
-		get { return snapShot != null; }
+		get { return ES2.Exists(snapShotIdentifier); }
 	}
 
+	/// <summary>
+	/// Reads the saved snapshot; only call it when WasInBattle.
+	/// </summary>
 	public BattleSnapShot GetBattleSnapShot() {
+		BattleSnapShot snapShot = new BattleSnapShot();
+		using (ES2Reader reader = ES2Reader.Create(snapShotIdentifier)) {
+			snapShot.DeserializeData(reader);
+		}
 		return snapShot;
 	}
 
+	/// <summary>
+	/// Replaces the saved snapshot with this one.
+	/// </summary>
+	public void SaveBattleSnapShot(BattleSnapShot snapShot) {
+		using (ES2Writer writer = ES2Writer.Create(snapShotIdentifier)) {
+			snapShot.SerializeData(writer);
+			writer.Save();
+		}
+	}
+
 	public void Reset() {
-		snapShot = null;
+		ES2.Delete(snapShotIdentifier);
 	}
 }

@@ -170,21 +170,22 @@ public class QuestRewards
                     }
                 }
             }
-            // Counts each drop of an item id as 1, not the rolled amount.
+            // The rolled amount is added to the item id's total.
             int rewardListIndex = BattlePersistentData.Instance.evoDroppedIds.IndexOf(rewardIds[rewardIds.Count - 1]);
             if (rewardListIndex == -1)
             {
                 BattlePersistentData.Instance.evoDroppedIds.Add(rewardIds[rewardIds.Count - 1]);
-                BattlePersistentData.Instance.evoDroppedAmount.Add(1);
+                BattlePersistentData.Instance.evoDroppedAmount.Add(rewardAmount[rewardAmount.Count - 1]);
             }
             else
             {
-                BattlePersistentData.Instance.evoDroppedAmount[rewardListIndex] += 1;
+                BattlePersistentData.Instance.evoDroppedAmount[rewardListIndex] += rewardAmount[rewardAmount.Count - 1];
             }
         }
         else if (rewardType == "coins")
         {
             rewardTypes.Add(RewardType.Gold);
+            rewardIds.Add(0);
             rng = UnityEngine.Random.Range(0f, 1f);
             currentOdds = 0;
             // loop through gold pool list

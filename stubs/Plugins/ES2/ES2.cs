@@ -1,6 +1,6 @@
-// Stand-in for Easy Save 2's ES2 and ES2Settings: values saved under "file?tag=name" identifiers, one JSON file per
-// `file` under Application.persistentDataPath holding its tags (System.Text.Json). The `encrypt` setting is kept
-// but nothing is encrypted.
+// Stand-in for Easy Save 2's ES2 and ES2Settings: values saved (and deleted) under "file?tag=name" identifiers, one
+// JSON file per `file` under Application.persistentDataPath holding its tags (System.Text.Json). The `encrypt`
+// setting is kept but nothing is encrypted.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -43,6 +43,14 @@ public static class ES2
 
 	public static bool Exists(string identifier, ES2Settings settings) { return Exists(identifier); }
 
+	public static void Delete(string identifier)
+	{
+		string path, tag;
+		Split(identifier, out path, out tag);
+		JsonObject file = ReadFile(path);
+		if (file.Remove(tag)) File.WriteAllText(path, file.ToJsonString());
+	}
+
 	static void Split(string identifier, out string path, out string tag)
 	{
 		int index = identifier.IndexOf("?tag=", StringComparison.Ordinal);
@@ -55,7 +63,7 @@ public static class ES2
 		return File.Exists(path) ? (JsonNode.Parse(File.ReadAllText(path)) as JsonObject ?? new JsonObject()) : new JsonObject();
 	}
 
-	static JsonNode Read(string identifier)
+	internal static JsonNode Read(string identifier)
 	{
 		string path, tag;
 		Split(identifier, out path, out tag);
@@ -64,7 +72,7 @@ public static class ES2
 		return node;
 	}
 
-	static void Write(string identifier, JsonNode node)
+	internal static void Write(string identifier, JsonNode node)
 	{
 		string path, tag;
 		Split(identifier, out path, out tag);

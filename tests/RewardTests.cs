@@ -1,0 +1,251 @@
+// The reward screen after a won battle (JOBS.md J12) and the resume of an interrupted battle (J6): the game's own
+// battle, reward and load code through the scene table, against the stand-in server and a local save folder.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Boomlagoon.JSON;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class RewardTests
+{
+	// J12: the chests come one by one (a click shows the rest), then the result counts up (a click completes it) to
+	// what the win added, then the helper's card offers a non-friend helper a friend request, and OK leaves for Main.
+	[Fact]
+	public void WonBattleShowsRewardsResultAndHelperCardThenMain()
+	{
+		Begin();
+		int helper = CreatePlayer("Kai");
+		int id = EnterBattle(0, helper);
+		WinBattle();
+
+		QuestRewards rewards = BattlePersistentData.Instance.questRewards;
+		int chests = rewards.rewardTypes.Count(t => t != RewardType.None);
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("rewardUI/chest1"), 3f));
+		Assert.True(chests < 2 || ActiveChests() == 1);
+		TestHost.Click("Reward");
+		Assert.Equal(chests, ActiveChests());
+		Assert.Equal(1, RewardManager.Instance.currentUI);
+
+		TestHost.Click("Reward");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("resultUI"), 2f));
+		TestHost.Click("resultUI");
+		RewardResultHelper result = RewardManager.Instance.resultHelper;
+		int gold = BattlePersistentData.Instance.totalGold;
+		Assert.Equal(gold.ToString(), result.coinLabel.text);
+		Assert.Equal("50", result.expLabel.text);
+		Assert.Equal(2000 + gold, DBManager.Instance.GetPlayerGold());
+
+		TestHost.Click("resultUI");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("makeFriend"), 3f));
+		Assert.Equal("Kai", RewardManager.Instance.friendHelper.friendButton.nameLabel.text);
+		Assert.Equal("10/1000", RewardManager.Instance.friendHelper.makeFriendPalPointLabel.text);
+		TestHost.Click("yesMakeFriendButton");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("invitationSent"), 5f));
+		Assert.Equal(id, (int)ServerPlayer(helper)["friend_requests"].Array[0].Obj["id"].Number);
+
+		TestHost.Click("invitationOkButton");
+		Assert.True(TestHost.RunUntilScene("Main", 5f));
+		Assert.Equal((2000 + gold).ToString(), UnityEngine.Object.FindObjectOfType<MainController>().gold.text);
+	}
+
+	// The chests follow the rolls slot by slot: a coins chest keeps its place in the ids too, so the chests after it
+	// show their own items (before, the ids fell out of step and the screen failed to set up or showed another
+	// item). An item pool entry counts its rolled amount (SLIP 7). Leaving right after tutorial step 5 goes to
+	// TutorialMain and records step 6.
+	[Fact]
+	public void ChestsShowTheirOwnRollsAndItemsCountTheRolledAmount()
+	{
+		Begin();
+		Login(CreatePlayer("Rin"));
+		BattlePersistentData data = BattlePersistentData.Instance;
+		data.partyId = 0;
+		data.isEvent = false;
+		FriendHelperData.Instance.SetData(0, "Kai", 3, true, 1, 1, 0, 0, 0, 100);
+		JSONArray pool = DBManager.Instance.GetQuestData(0, 0)["reward"].Obj["after_battle_reward_pool"].Obj["evolutions"].Array;
+		for (int i = 0; i < pool.Length; i++)
+			pool[i].Obj["amount"] = 3;
+
+		// The rolls as the won battle makes them, the first whose coins chest comes before an item chest.
+		QuestRewards rewards = new QuestRewards();
+		int seed = 0;
+		do {
+			UnityEngine.Random.seed = seed++;
+			data.SetBattleId(0, 0);
+			data.totalGold = 0;
+			rewards.GenerateAllRewards();
+		} while (!(rewards.rewardTypes.IndexOf(RewardType.Gold) >= 0
+			&& rewards.rewardTypes.LastIndexOf(RewardType.Evolution) > rewards.rewardTypes.IndexOf(RewardType.Gold)));
+		Assert.Equal(3 * rewards.rewardTypes.Count(t => t == RewardType.Evolution), data.evoDroppedAmount.Sum());
+
+		// The reward scene as the battle leaves it.
+		data.questRewards = rewards;
+		data.stalePlayerData = DBManager.Instance.GetPlayerData();
+		SceneManager.Instance.LoadScene(BattleManager.rewardSceneName);
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("rewardUI"), 5f));
+		TestHost.Click("Reward");
+		List<RewardChestHelper> chests = RewardManager.Instance.chestHelper;
+		for (int i = 0, egg = 0; i < chests.Count; i++) {
+			if (rewards.rewardTypes[i] == RewardType.Monster)
+				Assert.Equal(DBManager.Instance.GetMonsterName(data.eggDroppedIds[egg++]), chests[i].itemName.text);
+			else if (rewards.rewardTypes[i] == RewardType.Evolution)
+				Assert.Contains(chests[i].itemName.text, data.evoDroppedIds.Select(e => DBManager.Instance.GetEvolutionItemData(e).name));
+			else if (rewards.rewardTypes[i] == RewardType.Gold)
+				Assert.Equal("Gold x " + rewards.rewardAmount[i], chests[i].itemName.text);
+		}
+
+		TestHost.Click("Reward");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("resultUI"), 2f));
+		TestHost.Click("resultUI");
+		Assert.Equal("x " + data.evoDroppedAmount[0], GameObject.Find("gridItems").transform.GetChild(0).Find("itemQuantity").GetComponent<UILabel>().text);
+
+		LocalSaveManager.Instance.UpdateTutorialCompletion(5);
+		TestHost.Click("resultUI");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("friendGetPalPoint"), 3f));
+		TestHost.Click("friendOkButton");
+		Assert.True(TestHost.RunUntilScene("TutorialMain", 5f));
+		Assert.Contains(6, LocalSaveManager.Instance.tutorialCompleted);
+	}
+
+	// J6: after a player turn the battle is saved; the app quits, and the next launch offers to continue. Resume
+	// loads the battle with the quest, the helper, the pawns and the end-of-battle drops it had; Forfeit drops it.
+	[Fact]
+	public void InterruptedBattleIsOfferedOnNextLaunchAndResumesOrIsForfeited()
+	{
+		Begin();
+		EnterBattle(1, CreatePlayer("Kai"));
+		PlayerPawn pawn = Shoot();
+		pawn.transform.position = new Vector3(1f, 2f, 0f);
+		pawn.ChangeDamageModifier(1.5f, 2);
+		Stop(pawn);
+		Assert.True(TestHost.RunUntil(() => BattleSnapShotManager.Instance.WasInBattle, 10f));
+		EndOfBattleRewards drops = UnityEngine.Object.FindObjectOfType<EndOfBattleRewards>();
+		string treasures = string.Join(",", drops.treasureList.Select(t => t.rewardType + " " + t.id));
+
+		Quit();
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("windowContinueBattle"), 30f));
+		TestHost.Click("resumeButton");
+		Assert.True(TestHost.RunUntilScene("Battle", 10f));
+		Assert.True(TestHost.RunUntil(() => InputEvents.Instance != null && InputEvents.Instance.canMove, 30f));
+		Assert.Equal(1, BattlePersistentData.Instance.questId);
+		Assert.Equal(3, TurnManager.Instance.enemyPawns.Count);
+		Assert.Equal("Kai", FriendHelperData.Instance.playerName);
+		pawn = PlayerManager.Instance.playerPawns[0];
+		Assert.Equal(new Vector3(1f, 2f, 0f), pawn.transform.position);
+		Assert.Equal(1.5f, pawn.damageModifier, 2);
+		drops = UnityEngine.Object.FindObjectOfType<EndOfBattleRewards>();
+		Assert.Equal(150, drops.totalCoinDrop);
+		Assert.Equal(treasures, string.Join(",", drops.treasureList.Select(t => t.rewardType + " " + t.id)));
+
+		Quit();
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("windowContinueBattle"), 30f));
+		TestHost.Click("forfeitButton");
+		Assert.False(BattleSnapShotManager.Instance.WasInBattle);
+		Assert.True(TestHost.RunUntilScene("Main", 10f));
+		// Nothing is offered on the launch after.
+		Quit();
+		Assert.True(TestHost.RunUntilScene("Main", 30f));
+	}
+
+	// ---- Helpers ----
+
+	static void Begin()
+	{
+		TestHost.Begin();
+		Assert.True(TestHost.RunUntilScene("Title"));
+	}
+
+	// A player with 2000 gold, level 2 (150 exp) and party 0 = monsters 1, 6, 11 (bounce, penetrate, bounce).
+	static int CreatePlayer(string name)
+	{
+		string box = "{\"id\":-1,\"monster_id\":M,\"current_level\":1,\"current_exp\":0,\"extra_hp\":0,\"extra_attack\":0,\"extra_speed\":0,\"extra_luck\":0,\"is_lock\":false}";
+		string body = "{\"nickname\":\"" + name + "\",\"level\":2,\"experience\":150,\"gold\":2000,\"magic_stones\":10,\"max_friend_points\":1000,"
+			+ "\"stamina_points\":25,\"max_stamina_points\":31,\"stamina_time_stamp\":\"" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + "\","
+			+ "\"ally_boxes\":[" + box.Replace("M", "1") + "," + box.Replace("M", "6") + "," + box.Replace("M", "11") + "]}";
+		return (int)JSONObject.Parse(TestHost.ServerPost("v1/players", body))["id"].Number;
+	}
+
+	// The player past the tutorial battle, loaded as the start does, on the map.
+	static void Login(int id)
+	{
+		LocalSaveManager.Instance.SavePlayerId(id);
+		LocalSaveManager.Instance.UpdateTutorialCompletion(0);
+		LocalSaveManager.Instance.UpdateTutorialCompletion(1);
+		TestHost.Relaunch();
+		TestHost.TapToStart();
+		Assert.True(TestHost.RunUntilScene(Scenes.TabScenes[0]));
+	}
+
+	// Area 0's quest as the map leaves it (party 0, the other player's monster 6 as a stranger's help).
+	static int EnterBattle(int questId, int helper)
+	{
+		int id = CreatePlayer("Rin");
+		Login(id);
+		BattlePersistentData.Instance.SetBattleId(0, questId);
+		BattlePersistentData.Instance.partyId = 0;
+		BattlePersistentData.Instance.isEvent = false;
+		FriendHelperData.Instance.SetData(helper, "Kai", 2, false, 6, 1, 0, 0, 0, 0);
+		SceneManager.Instance.LoadScene("Battle");
+		Assert.True(TestHost.RunUntilScene("Battle"));
+		return id;
+	}
+
+	// The app quits and starts again (same save folder): the session's plain singletons start empty, as in a new
+	// process.
+	static void Quit()
+	{
+		foreach (Type type in new[] { typeof(BattlePersistentData), typeof(FriendHelperData) })
+			type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		TestHost.Relaunch();
+		TestHost.TapToStart();
+	}
+
+	// Area 0's first quest: two enemies, then the boss; the coins are picked up with one touch.
+	static void WinBattle()
+	{
+		for (int round = 0; round < 2; round++) {
+			PlayerPawn pawn = Shoot();
+			foreach (EnemyPawn enemy in new List<EnemyPawn>(TurnManager.Instance.enemyPawns))
+				for (int i = 0; i < 100 && enemy.health > 0; i++) {
+					if (pawn.IsPenetrate)
+						pawn.attackTrigger.SendMessage("OnTriggerEnter", enemy.collider);
+					else
+						pawn.attackCollider.SendMessage("OnCollisionEnter", new Collision(enemy.gameObject, enemy.transform.position));
+				}
+			Stop(pawn);
+		}
+		Assert.True(TestHost.RunUntil(() => BattleManager.Instance.hasWin, 30f));
+		TestHost.RunFor(1.5f);
+		TestHost.Tap();
+		Assert.True(TestHost.RunUntilScene(BattleManager.rewardSceneName, 30f));
+	}
+
+	// What InputEvents does when the drag is released.
+	static PlayerPawn Shoot()
+	{
+		Assert.True(TestHost.RunUntil(() => InputEvents.Instance != null && InputEvents.Instance.canMove, 60f));
+		GameObject monster = InputEvents.Instance.currentPlayerMonster;
+		InputEvents.Instance.canMove = false;
+		monster.SendMessage("Shoot", Vector3.up);
+		EngineHost.Step();
+		return monster.GetComponent<PlayerPawn>();
+	}
+
+	static void Stop(PlayerPawn pawn)
+	{
+		pawn.rigidbody.velocity = new Vector3(0.5f, 0f, 0f);
+		EngineHost.Step();
+	}
+
+	static int ActiveChests()
+	{
+		return RewardManager.Instance.chestHelper.Count(c => c.gameObject.activeSelf);
+	}
+
+	static JSONObject ServerPlayer(int id)
+	{
+		return JSONObject.Parse(TestHost.ServerGet("v1/players/" + id));
+	}
+}
