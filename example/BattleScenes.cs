@@ -20,14 +20,16 @@ public static class BattleScenes
 
 	public static void Register()
 	{
-		EngineHost.RegisterScene("Battle", Battle);
+		EngineHost.RegisterScene("Battle", () => Battle<BattleManager, TurnManager>());
 		EngineHost.RegisterScene(BattleManager.rewardSceneName, Reward);
 		EngineHost.RegisterScene(BattleManager.tutorialRewardSceneName, TutorialReward);
 	}
 
 	// ---- Battle ----
 
-	static void Battle()
+	// The battle scene with managers of types TManager and TTurns (the tutorial battle uses its own); answers the
+	// battle manager and the turn manager.
+	internal static KeyValuePair<TManager, TTurns> Battle<TManager, TTurns>() where TManager : BattleManager where TTurns : TurnManager
 	{
 		Scenes.UiCamera(null);
 		GameObject camera = Root("Main Camera");
@@ -36,7 +38,7 @@ public static class BattleScenes
 		camera.transform.position = new Vector3(0f, 0f, -10f);
 
 		// Everything that registers with the TurnManager in Awake/OnEnable comes after it.
-		Root("TurnManager").AddComponent<TurnManager>();
+		TTurns turns = Root("TurnManager").AddComponent<TTurns>();
 		Root("AttackInfoManager").AddComponent<AttackInfoManager>();
 		BattleHUDDamageManager damageNumbers = Root("BattleHUDDamageManager").AddComponent<BattleHUDDamageManager>();
 		Root("NGUIHitEffectManager").AddComponent<NGUIHitEffectManager>();
@@ -56,14 +58,15 @@ public static class BattleScenes
 		InputEventsObject();
 		Pools(damageNumbers);
 		Party();
-		BattleManagerObject();
+		TManager manager = BattleManagerObject<TManager>();
 		LoseWindows();
+		return new KeyValuePair<TManager, TTurns>(manager, turns);
 	}
 
-	static void BattleManagerObject()
+	static T BattleManagerObject<T>() where T : BattleManager
 	{
 		GameObject root = Root("BattleManager");
-		BattleManager manager = root.AddComponent<BattleManager>();
+		T manager = root.AddComponent<T>();
 
 		GameObject grid = Child(root, "enemyGrid");
 		grid.transform.position = new Vector3(0f, 2.5f, 0f);
@@ -79,6 +82,7 @@ public static class BattleScenes
 		counter.comboGO = Animated(combo, "combo", false);
 		counter.comboText = Child(counter.comboGO, "comboText").AddComponent<UILabel>();
 		Set(manager, "comboCounter", counter);
+		return manager;
 	}
 
 	// Four walls (tag Barrier) around the field, for the wall-damage attack.

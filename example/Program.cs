@@ -26,13 +26,16 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		string dataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-		EngineHost.PersistentDataPath = string.IsNullOrEmpty(dataPath) ? Path.GetFullPath(".savedata") : dataPath;
-
 		string serverUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 		if (string.IsNullOrEmpty(serverUrl)) {
 			serverUrl = GameServer.Server.Start(FreePort(), Path.Combine(AppContext.BaseDirectory, "Data", "statics.json"));
 			Console.WriteLine("[Start] Stand-in server on " + serverUrl);
+			// The server in this process forgets its players when the start stops, so by default every run is a
+			// first run with new local saves.
+			if (string.IsNullOrEmpty(dataPath))
+				dataPath = Directory.CreateTempSubdirectory("game-saves-").FullName;
 		}
+		EngineHost.PersistentDataPath = string.IsNullOrEmpty(dataPath) ? Path.GetFullPath(".savedata") : dataPath;
 		EngineHost.ServerUrl = serverUrl;
 		Console.WriteLine("[Start] Local saves in " + EngineHost.PersistentDataPath);
 

@@ -104,6 +104,25 @@ public class StartTests
 		Assert.True(TestHost.RunUntilScene("LoadPlayerData"));
 	}
 
+	[Fact]
+	public void GameUpdateRetriesAFailedDownloadThenOffersRetry()
+	{
+		TestHost.Begin();
+		Assert.True(TestHost.RunUntilScene("Title"));
+		EngineHost.ServerUrl = TestHost.DeadUrl();
+		TestHost.TapToStart();
+		Assert.True(TestHost.RunUntilScene("GameUpdate"));
+
+		// Five automatic tries after the first failure, then the Retry button.
+		Func<int> failures = () => TestHost.Log.FindAll(line => line.Contains("Connection refused")).Count;
+		Assert.True(TestHost.RunUntil(() => failures() > 0 && TestHost.IsActive("btnRetry"), 30f));
+		Assert.Equal(AssetConstants.MaxReconnectionAttempts + 1, failures());
+
+		EngineHost.ServerUrl = TestHost.ServerUrl;
+		TestHost.Click("btnRetry");
+		Assert.True(TestHost.RunUntilScene("OpeningCinematics"));
+	}
+
 	// J4: opening cinematic.
 	[Fact]
 	public void OpeningEndsInMonsterSelectWhenSkippedOrFinished()
