@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using static Scenes;
 
 public static class BattleScenes
 {
@@ -207,16 +208,16 @@ public static class BattleScenes
 	{
 		GameObject root = Root("LoseHelper");
 		LoseHelper lose = root.AddComponent<LoseHelper>();
-		lose.revivePlayerPanel = Window(root, "revivePlayerPanel");
+		lose.revivePlayerPanel = Window(root, "revivePlayerPanel", false);
 		Button(lose.revivePlayerPanel.gameObject, "reviveYesButton", lose.RevivePlayerYesButtonPressed);
 		Button(lose.revivePlayerPanel.gameObject, "reviveNoButton", lose.RevivePlayerNoButtonPressed);
-		lose.insufficientStonePanel = Window(root, "insufficientStonePanel");
+		lose.insufficientStonePanel = Window(root, "insufficientStonePanel", false);
 		Button(lose.insufficientStonePanel.gameObject, "insufficientStoneYesButton", lose.InsufficientStoneYesButtonPressed);
 		Button(lose.insufficientStonePanel.gameObject, "insufficientStoneNoButton", lose.InsufficientStoneNoButtonPressed);
-		lose.confirmNotContinue = Window(root, "confirmNotContinue");
+		lose.confirmNotContinue = Window(root, "confirmNotContinue", false);
 		Button(lose.confirmNotContinue.gameObject, "confirmGiveUpYesButton", lose.ConfirmYesButtonPressed);
 		Button(lose.confirmNotContinue.gameObject, "confirmGiveUpNoButton", lose.ConfirmNoButtonPressed);
-		lose.purchasedPanel = Window(root, "purchasedPanel");
+		lose.purchasedPanel = Window(root, "purchasedPanel", false);
 		lose.purchasedPanel.gameObject.AddComponent<PurchaseStatusHandler>();
 		Button(lose.purchasedPanel.gameObject, "purchasedOkButton", lose.PurchaseOkButtonPressed);
 		lose.loadMagicStoneOverlay = Child(root, "loadMagicStoneOverlay").AddComponent<LoadOverlayScene>();
@@ -414,42 +415,5 @@ public static class BattleScenes
 		GameObject go = Child(parent, name, false);
 		go.AddComponent<GameObjectGenerator>().objectToGenerate = item.gameObject;
 		return go.AddComponent<UIGrid>();
-	}
-
-	// ---- Helpers (the rest are the table's own, in Scenes) ----
-
-	static GameObject Root(string name)
-	{
-		return Scenes.Root(name);
-	}
-
-	static GameObject Child(GameObject parent, string name, bool active = true)
-	{
-		GameObject child = Scenes.Child(parent, name);
-		child.SetActive(active);
-		return child;
-	}
-
-	// An object with an Animation (the clips the code plays on it).
-	static GameObject Animated(GameObject parent, string name, bool active)
-	{
-		GameObject go = Child(parent, name, active);
-		go.AddComponent<Animation>();
-		return go;
-	}
-
-	static UIButton Button(GameObject parent, string name, EventDelegate.Callback onClick)
-	{
-		return Scenes.Button(parent, name, onClick);
-	}
-
-	static WindowTransitionHandler Window(GameObject parent, string name)
-	{
-		return Scenes.Window(parent, name, false);
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		Scenes.Set(target, field, value);
 	}
 }

@@ -8,6 +8,7 @@
 // with PartyScenes (MonsterSelector below); the info panel a long press opens is PartyScenes.MonsterInfo.
 using System.Collections.Generic;
 using UnityEngine;
+using static Scenes;
 
 public static class FusionScenes
 {
@@ -99,7 +100,20 @@ public static class FusionScenes
 		PartyScenes.MonsterInfo(root);
 		EvolutionManager manager = root.AddComponent<EvolutionManager>();
 
-		EvolutionDropContainer drop = Child(root, "evolutionBase").AddComponent<EvolutionDropContainer>();
+		EvolutionBase(root, manager, Child(root, "evolutionBase").AddComponent<EvolutionDropContainer>());
+
+		manager.evolveButton = ColliderButton(root, "evolveButton", manager.OnClickAttemptEvolve);
+
+		root.AddComponent<Animation>();
+		GameObject anim = Child(root, "evolutionAnim");
+		EvolutionAnim(manager, anim);
+		anim.SetActive(false);
+	}
+
+	// The evolution screen's base slot, result (evolved monster, item rows, gold needed) and stats; the tutorial's
+	// screen shares them.
+	internal static void EvolutionBase(GameObject root, EvolutionManager manager, EvolutionDropContainer drop)
+	{
 		drop.evolutionManager = manager;
 		drop.monsterUiTexture = drop.gameObject.AddComponent<UITexture>();
 		manager.monsterBaseTexture = drop.monsterUiTexture;
@@ -123,11 +137,11 @@ public static class FusionScenes
 		Set(stats, "baseLabelLevel", baseLevel.AddComponent<UILabel>());
 		baseLevel.AddComponent<TweenColor>();
 		Set(manager, "statsViewHandler", stats);
+	}
 
-		manager.evolveButton = ColliderButton(root, "evolveButton", manager.OnClickAttemptEvolve);
-
-		root.AddComponent<Animation>();
-		GameObject anim = Child(root, "evolutionAnim");
+	// The evolution cinematic's item sprites, before and after sprites and sound.
+	internal static void EvolutionAnim(EvolutionManager manager, GameObject anim)
+	{
 		manager.evolutionAnim = anim;
 		manager.animEvoItemSprite = new List<UISprite>();
 		for (int i = 1; i <= EvolutionItemRows; i++)
@@ -135,7 +149,6 @@ public static class FusionScenes
 		manager.beforeSprite = Child(anim, "beforeSprite").AddComponent<SpriteRenderer>();
 		manager.afterSprite = Child(anim, "afterSprite").AddComponent<SpriteRenderer>();
 		anim.AddComponent<EvolutionSFXPlayer>();
-		anim.SetActive(false);
 	}
 
 	// ---- Evolution items (list and transmute) ----
@@ -217,9 +230,7 @@ public static class FusionScenes
 		data.disableLabel = Child(slot, "disableLabel").AddComponent<UILabel>();
 		data.labelNew = Child(slot, "labelNew");
 		data.level = Child(slot, "level").AddComponent<UILabel>();
-		data.lockIconHelper = Child(slot, "lockIcon").AddComponent<MiniLockIconHelper>();
-		Set(data.lockIconHelper, "iconLock", Child(data.lockIconHelper.gameObject, "iconLock"));
-		Set(data.lockIconHelper, "iconUnlock", Child(data.lockIconHelper.gameObject, "iconUnlock"));
+		data.lockIconHelper = LockIcon(slot);
 
 		GameObject grid = Child(root, "grid");
 		selector.grid = grid.AddComponent<UIGrid>();
@@ -236,15 +247,8 @@ public static class FusionScenes
 		Scenes.Button(root, "sortButton", selector.ShowOrderSelection);
 		GameObject sorts = Child(root, "sortOrder");
 		selector.sortOrderGO = sorts;
-		Scenes.Button(sorts, "sortByObtained", selector.SortByObtained);
-		Scenes.Button(sorts, "sortByHp", selector.SortByHp);
-		Scenes.Button(sorts, "sortByFavourite", selector.SortByFavourite);
-		Scenes.Button(sorts, "sortByElement", selector.SortByElement);
-		Scenes.Button(sorts, "sortByAtk", selector.SortByAtk);
-		Scenes.Button(sorts, "sortBySpd", selector.SortBySpd);
-		Scenes.Button(sorts, "sortByLuk", selector.SortByLuk);
-		Scenes.Button(sorts, "sortByLv", selector.SortByLv);
-		Scenes.Button(sorts, "sortByRarity", selector.SortByRarity);
+		SortButtons(sorts, "sortBy", selector.SortByObtained, selector.SortByHp, selector.SortByFavourite, selector.SortByElement,
+			selector.SortByAtk, selector.SortBySpd, selector.SortByLuk, selector.SortByLv, selector.SortByRarity);
 		sorts.SetActive(false);
 		return root;
 	}
@@ -255,11 +259,8 @@ public static class FusionScenes
 	// back, hides the selector and then the overlay.
 	static GameObject OverlayRoot(string name)
 	{
-		GameObject root = Root(name);
-		root.AddComponent<SceneInstance>();
-		Scenes.UiCamera(root);
-		GameObject close = Child(root, "closeButton");
-		EventDelegate.Add(close.AddComponent<UIButton>().onClick, close.AddComponent<HideOverlayScene>().HideOverlay);
+		GameObject root = Scenes.OverlayRoot(name);
+		CloseButton(root, "closeButton");
 		return root;
 	}
 
@@ -278,20 +279,5 @@ public static class FusionScenes
 		IconHelper icon = go.AddComponent<IconHelper>();
 		icon.icon = go.AddComponent<UITexture>();
 		return icon;
-	}
-
-	static GameObject Root(string name)
-	{
-		return Scenes.Root(name);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		return Scenes.Child(parent, name);
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		Scenes.Set(target, field, value);
 	}
 }

@@ -5,6 +5,7 @@
 // src, so it holds only its close button). Item templates that the lists instantiate are built inactive, as prefabs.
 using System.Collections.Generic;
 using UnityEngine;
+using static Scenes;
 
 public static class MapScenes
 {
@@ -202,9 +203,8 @@ public static class MapScenes
 // (on to the magic stone shop).
 	static void RecoverSpOverlay()
 	{
-		GameObject root = Root("RecoverSpOverlay");
-		SceneInstance scene = root.AddComponent<SceneInstance>();
-		Scenes.UiCamera(root);
+		GameObject root = OverlayRoot("RecoverSpOverlay");
+		SceneInstance scene = root.GetComponent<SceneInstance>();
 		RecoverSpManager manager = root.AddComponent<RecoverSpManager>();
 		manager.sceneInstance = scene;
 
@@ -228,47 +228,8 @@ public static class MapScenes
 
 	static void NotificationOverlay()
 	{
-		GameObject root = Root("NotificationOverlay");
-		SceneInstance scene = root.AddComponent<SceneInstance>();
-		Scenes.UiCamera(root);
+		GameObject root = OverlayRoot("NotificationOverlay");
+		SceneInstance scene = root.GetComponent<SceneInstance>();
 		Button(root, "notificationClose", scene.HideOverlay);
-	}
-
-	// ---- Helpers (the rest are the table's own, in Scenes) ----
-
-	static LoadOverlayScene Loader(GameObject parent, string name, string overlay)
-	{
-		LoadOverlayScene loader = Child(parent, name).AddComponent<LoadOverlayScene>();
-		loader.overlaySceneName = overlay;
-		return loader;
-	}
-
-	static GameObject Root(string name)
-	{
-		return Scenes.Root(name);
-	}
-
-	static GameObject Child(GameObject parent, string name, bool active = true)
-	{
-		GameObject child = Scenes.Child(parent, name);
-		child.SetActive(active);
-		return child;
-	}
-
-	static GameObject Animated(GameObject parent, string name, bool active)
-	{
-		GameObject go = Child(parent, name, active);
-		go.AddComponent<Animation>();
-		return go;
-	}
-
-	static UIButton Button(GameObject parent, string name, EventDelegate.Callback onClick)
-	{
-		return Scenes.Button(parent, name, onClick);
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		Scenes.Set(target, field, value);
 	}
 }

@@ -7,6 +7,7 @@
 // summon object (tests send it).
 using System.Collections.Generic;
 using UnityEngine;
+using static Scenes;
 
 public static class PartyScenes
 {
@@ -105,12 +106,7 @@ public static class PartyScenes
 	internal static CapacityFullManager CapacityFull()
 	{
 		GameObject root = Root("CapacityFull");
-		root.AddComponent<Animation>();
-		Gui_startTransition transition = root.AddComponent<Gui_startTransition>();
-		transition.clipName1 = "anim_windowEnter";
-		transition.clipName2 = "anim_windowExit";
-		WindowTransitionHandler window = root.AddComponent<WindowTransitionHandler>();
-		Set(window, "transition", transition);
+		WindowTransitionHandler window = WindowOn(root);
 		CapacityFullManager manager = root.AddComponent<CapacityFullManager>();
 		Set(manager, "transitionHandler", window);
 		Set(manager, "labelExcessCount", Child(root, "capacityExcessLabel").AddComponent<UILabel>());
@@ -203,15 +199,8 @@ public static class PartyScenes
 		Scenes.Button(main, "boxSortButton", manager.ShowOrderSelection);
 		GameObject sorts = Child(main, "boxSortOrder");
 		manager.sortOrderGO = sorts;
-		Scenes.Button(sorts, "boxSortByObtained", manager.SortByObtained);
-		Scenes.Button(sorts, "boxSortByHp", manager.SortByHp);
-		Scenes.Button(sorts, "boxSortByFavourite", manager.SortByFavourite);
-		Scenes.Button(sorts, "boxSortByElement", manager.SortByElement);
-		Scenes.Button(sorts, "boxSortByAtk", manager.SortByAtk);
-		Scenes.Button(sorts, "boxSortBySpd", manager.SortBySpd);
-		Scenes.Button(sorts, "boxSortByLuk", manager.SortByLuk);
-		Scenes.Button(sorts, "boxSortByLv", manager.SortByLv);
-		Scenes.Button(sorts, "boxSortByRarity", manager.SortByRarity);
+		SortButtons(sorts, "boxSortBy", manager.SortByObtained, manager.SortByHp, manager.SortByFavourite, manager.SortByElement,
+			manager.SortByAtk, manager.SortBySpd, manager.SortByLuk, manager.SortByLv, manager.SortByRarity);
 		sorts.SetActive(false);
 		CloseButton(main, "boxCloseButton");
 		MonsterInfo(root);
@@ -229,9 +218,7 @@ public static class PartyScenes
 		icon.idLabel = Child(go, "idLabel").AddComponent<UILabel>();
 		icon.level = Child(Child(go, "levelFrame"), "level").AddComponent<UILabel>();
 		icon.labelNew = Child(go, "labelNew");
-		icon.lockIconHelper = Child(go, "lockIcon").AddComponent<MiniLockIconHelper>();
-		Set(icon.lockIconHelper, "iconLock", Child(icon.lockIconHelper.gameObject, "iconLock"));
-		Set(icon.lockIconHelper, "iconUnlock", Child(icon.lockIconHelper.gameObject, "iconUnlock"));
+		icon.lockIconHelper = LockIcon(go);
 		return go;
 	}
 
@@ -239,9 +226,8 @@ public static class PartyScenes
 	// player towards the stone shop.
 	static void ExpandPartyOverlay()
 	{
-		GameObject root = Root("Expand Party Overlay");
-		SceneInstance instance = root.AddComponent<SceneInstance>();
-		Scenes.UiCamera(root);
+		GameObject root = OverlayRoot("Expand Party Overlay");
+		SceneInstance instance = root.GetComponent<SceneInstance>();
 		ExpandPartyManager manager = root.AddComponent<ExpandPartyManager>();
 		manager.sceneInstance = instance;
 
@@ -271,42 +257,5 @@ public static class PartyScenes
 		Set(exp, "progressBar", Child(exp.gameObject, "monsterInfoExpBar").AddComponent<UISprite>());
 		Set(helper, "expViewHandler", exp);
 		Scenes.Button(window.gameObject, "monsterInfoCloseButton", helper.TransitionOut);
-	}
-
-	static GameObject OverlayRoot(string name)
-	{
-		GameObject root = Root(name);
-		root.AddComponent<SceneInstance>();
-		Scenes.UiCamera(root);
-		return root;
-	}
-
-	// Closes a party screen: the top UI and the selector go back, then the overlay.
-	static void CloseButton(GameObject parent, string name)
-	{
-		GameObject go = Child(parent, name);
-		EventDelegate.Add(go.AddComponent<UIButton>().onClick, go.AddComponent<HideOverlayScene>().HideOverlay);
-	}
-
-	static LoadOverlayScene Loader(GameObject parent, string name, string overlay)
-	{
-		LoadOverlayScene loader = Child(parent, name).AddComponent<LoadOverlayScene>();
-		loader.overlaySceneName = overlay;
-		return loader;
-	}
-
-	static GameObject Root(string name)
-	{
-		return Scenes.Root(name);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		return Scenes.Child(parent, name);
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		Scenes.Set(target, field, value);
 	}
 }

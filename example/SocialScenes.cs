@@ -5,6 +5,7 @@
 // Overlay names are LoadOverlayScene.overlaySceneName + "Overlay": "ShopMagicStone", "Invite", "RateUs", "LikeUs".
 using System.Collections.Generic;
 using UnityEngine;
+using static Scenes;
 
 public static class SocialScenes
 {
@@ -353,9 +354,8 @@ public static class SocialScenes
 	// button.
 	static GameObject Overlay(string name)
 	{
-		GameObject root = Root(name);
-		SceneInstance instance = root.AddComponent<SceneInstance>();
-		Scenes.UiCamera(root);
+		GameObject root = OverlayRoot(name);
+		SceneInstance instance = root.GetComponent<SceneInstance>();
 		Button(root, "closeButton", instance.HideOverlay);
 		return root;
 	}
@@ -375,14 +375,4 @@ public static class SocialScenes
 	{
 		return Child(parent, name).AddComponent<UILabel>();
 	}
-
-	static GameObject Root(string name) { return Scenes.Root(name); }
-
-	static GameObject Child(GameObject parent, string name) { return Scenes.Child(parent, name); }
-
-	static UIButton Button(GameObject parent, string name, EventDelegate.Callback onClick) { return Scenes.Button(parent, name, onClick); }
-
-	static WindowTransitionHandler Window(GameObject parent, string name, bool active) { return Scenes.Window(parent, name, active); }
-
-	static void Set(object target, string field, object value) { Scenes.Set(target, field, value); }
 }

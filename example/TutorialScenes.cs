@@ -7,6 +7,7 @@
 // the tutorial battle with a click on the tip. The reward scene after the battle is BattleScenes'.
 using System.Collections.Generic;
 using UnityEngine;
+using static Scenes;
 
 public static class TutorialScenes
 {
@@ -230,28 +231,7 @@ public static class TutorialScenes
 		manager.monsterToEvolveBoxId = TutorialEvolution;
 		manager.backButtonCollider = BackButton(root, "evolutionBackButton", manager.BackButtonPressed);
 
-		EvolutionDropContainer drop = Child(root, "evolutionBase").AddComponent<TutorialEvolutionDropContainer>();
-		drop.evolutionManager = manager;
-		drop.monsterUiTexture = drop.gameObject.AddComponent<UITexture>();
-		manager.monsterBaseTexture = drop.monsterUiTexture;
-
-		GameObject result = Child(root, "containerResult");
-		Set(manager, "containerResult", result);
-		manager.monsterEvolvedTexture = Child(result, "evolvedTexture").AddComponent<UITexture>();
-		for (int i = 1; i <= FusionScenes.EvolutionItemRows; i++) {
-			GameObject row = Child(result, "evolutionItem" + i);
-			EvolutionSetupMaterialUi ui = row.AddComponent<EvolutionSetupMaterialUi>();
-			ui.materialTexture = row.AddComponent<UISprite>();
-			ui.tweenBlink = row.AddComponent<TweenColor>();
-			manager.evoSetupMaterialUi.Add(ui);
-		}
-		manager.goldNeededLabel = Child(result, "goldNeeded").AddComponent<UILabel>();
-		EvolutionStatsViewHandler stats = Child(root, "stats").AddComponent<EvolutionStatsViewHandler>();
-		Set(stats, "goldTweenColor", manager.goldNeededLabel.gameObject.AddComponent<TweenColor>());
-		GameObject baseLevel = Child(stats.gameObject, "baseLabelLevel");
-		Set(stats, "baseLabelLevel", baseLevel.AddComponent<UILabel>());
-		baseLevel.AddComponent<TweenColor>();
-		Set(manager, "statsViewHandler", stats);
+		FusionScenes.EvolutionBase(root, manager, Child(root, "evolutionBase").AddComponent<TutorialEvolutionDropContainer>());
 
 		manager.evolveButton = Button(root, "evolveButton", manager.OnClickAttemptEvolve);
 		EventDelegate.Add(manager.evolveButton.onClick, manager.EvolveButtonPressed);
@@ -259,14 +239,7 @@ public static class TutorialScenes
 
 		// The cinematic ends with an animation event calling EvolutionEnded on the root.
 		root.AddComponent<Animation>();
-		GameObject anim = Child(root, "evolutionAnim", false);
-		manager.evolutionAnim = anim;
-		manager.animEvoItemSprite = new List<UISprite>();
-		for (int i = 1; i <= FusionScenes.EvolutionItemRows; i++)
-			manager.animEvoItemSprite.Add(Child(anim, "animItem" + i).AddComponent<UISprite>());
-		manager.beforeSprite = Child(anim, "beforeSprite").AddComponent<SpriteRenderer>();
-		manager.afterSprite = Child(anim, "afterSprite").AddComponent<SpriteRenderer>();
-		anim.AddComponent<EvolutionSFXPlayer>();
+		FusionScenes.EvolutionAnim(manager, Child(root, "evolutionAnim", false));
 	}
 
 	// The map tab (MapScenes' map screen) with TutorialMapManager: its dialog, the panels it lowers once the new
@@ -323,42 +296,11 @@ public static class TutorialScenes
 		return Child(parent, "dialogHelper", false).AddComponent<TutorialDialogHelper>();
 	}
 
-	// An overlay's root: SceneInstance marks it for SceneManager.HideOverlay.
-	static GameObject OverlayRoot(string name)
-	{
-		GameObject root = Root(name);
-		root.AddComponent<SceneInstance>();
-		Scenes.UiCamera(root);
-		return root;
-	}
-
 	// The back button of a tutorial overlay: tells the manager, then closes the overlay as the close buttons do.
 	static BoxCollider BackButton(GameObject parent, string name, EventDelegate.Callback pressed)
 	{
 		UIButton button = Button(parent, name, pressed);
 		EventDelegate.Add(button.onClick, button.gameObject.AddComponent<HideOverlayScene>().HideOverlay);
 		return button.gameObject.AddComponent<BoxCollider>();
-	}
-
-	static GameObject Root(string name)
-	{
-		return Scenes.Root(name);
-	}
-
-	static GameObject Child(GameObject parent, string name, bool active = true)
-	{
-		GameObject child = Scenes.Child(parent, name);
-		child.SetActive(active);
-		return child;
-	}
-
-	static UIButton Button(GameObject parent, string name, EventDelegate.Callback onClick)
-	{
-		return Scenes.Button(parent, name, onClick);
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		Scenes.Set(target, field, value);
 	}
 }

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using Boomlagoon.JSON;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 [Collection("Engine")]
 public class BattleTests
@@ -123,13 +124,9 @@ public class BattleTests
 	static int EnterBattle()
 	{
 		TestHost.Begin();
-		int id = CreatePlayerOnServer();
+		int id = TestHost.CreatePlayer("Rin");
 		Assert.True(TestHost.RunUntilScene("Title"));
-		LocalSaveManager.Instance.SavePlayerId(id);
-		LocalSaveManager.Instance.UpdateTutorialCompletion(0);
-		LocalSaveManager.Instance.UpdateTutorialCompletion(1);
-		TestHost.Relaunch();
-		TestHost.TapToStart();
+		TestHost.RelaunchAs(id);
 		Assert.True(TestHost.RunUntilScene(Scenes.TabScenes[0]));
 
 		BattlePersistentData.Instance.SetBattleId(0, 0);
@@ -141,43 +138,17 @@ public class BattleTests
 		return id;
 	}
 
-	static int CreatePlayerOnServer()
-	{
-		string box = "{\"id\":-1,\"monster_id\":M,\"current_level\":1,\"current_exp\":0,\"extra_hp\":0,\"extra_attack\":0,\"extra_speed\":0,\"extra_luck\":0,\"is_lock\":false}";
-		string body = "{\"nickname\":\"Rin\",\"level\":2,\"experience\":150,\"gold\":2000,\"magic_stones\":10,\"max_friend_points\":1000,"
-			+ "\"stamina_points\":25,\"max_stamina_points\":31,\"stamina_time_stamp\":\"" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + "\","
-			+ "\"ally_boxes\":[" + box.Replace("M", "1") + "," + box.Replace("M", "6") + "," + box.Replace("M", "11") + "]}";
-		return (int)JSONObject.Parse(TestHost.ServerPost("v1/players", body))["id"].Number;
-	}
-
-	// What InputEvents does when the drag is released: the current ally gets Shoot with the arrow's direction.
-	static PlayerPawn Shoot()
-	{
-		Assert.True(TestHost.RunUntil(() => InputEvents.Instance != null && InputEvents.Instance.canMove, 60f));
-		GameObject monster = InputEvents.Instance.currentPlayerMonster;
-		InputEvents.Instance.canMove = false;
-		monster.SendMessage("Shoot", Vector3.up);
-		EngineHost.Step();
-		return monster.GetComponent<PlayerPawn>();
-	}
-
 	// The shot ally touching the enemy: a bouncing ally's collider or a penetrating ally's trigger.
 	static void HitUntilDead(PlayerPawn pawn, EnemyPawn enemy)
 	{
-		for (int i = 0; i < 100 && enemy.health > 0; i++) {
-			if (pawn.IsPenetrate)
-				pawn.attackTrigger.SendMessage("OnTriggerEnter", enemy.collider);
-			else
-				pawn.attackCollider.SendMessage("OnCollisionEnter", new Collision(enemy.gameObject, enemy.transform.position));
-		}
+		Hit(pawn, enemy, 100);
 		Assert.Equal(0, enemy.health);
 	}
 
 	// The drag slows the ally below the dead zone and PlayerPawn stops it.
 	static void Stop(PlayerPawn pawn)
 	{
-		pawn.rigidbody.velocity = new Vector3(0.5f, 0f, 0f);
-		EngineHost.Step();
+		TestHost.Stop(pawn);
 		Assert.Equal(Vector3.zero, pawn.rigidbody.velocity);
 	}
 

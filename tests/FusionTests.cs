@@ -7,6 +7,7 @@ using System.Linq;
 using Boomlagoon.JSON;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 [Collection("Engine")]
 public class FusionTests
@@ -317,11 +318,6 @@ public class FusionTests
 	static string Label(string name)
 	{
 		return GameObject.Find(name).GetComponent<UILabel>().text;
-	}
-
-	static JSONObject ServerPlayer(int id)
-	{
-		return JSONObject.Parse(TestHost.ServerGet("v1/players/" + id));
 	}
 
 	// A copy of the static tables with text replaced (pairs of old, new).

@@ -8,6 +8,7 @@ using System.IO;
 using Boomlagoon.JSON;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 public class PartyTests
 {
@@ -257,11 +258,7 @@ public class PartyTests
 			+ DateTime.Now.ToString("yyyyMMddHHmmssfff") + "\",\"ally_boxes\":[" + string.Join(",", boxes) + "]}";
 		int id = (int)JSONObject.Parse(TestHost.ServerPost("v1/players", body))["id"].Number;
 		Assert.True(TestHost.RunUntilScene("Title"));
-		LocalSaveManager.Instance.SavePlayerId(id);
-		LocalSaveManager.Instance.UpdateTutorialCompletion(0);
-		LocalSaveManager.Instance.UpdateTutorialCompletion(1);
-		TestHost.Relaunch();
-		TestHost.TapToStart();
+		TestHost.RelaunchAs(id);
 		Assert.True(TestHost.RunUntilScene(Scenes.TabScenes[0]));
 		return id;
 	}
@@ -339,11 +336,6 @@ public class PartyTests
 			if (icon.gameObject.activeSelf)
 				icons.Add(icon);
 		return icons;
-	}
-
-	static JSONObject ServerPlayer(int id)
-	{
-		return JSONObject.Parse(TestHost.ServerGet("v1/players/" + id));
 	}
 
 	static int[] BoxIds(int id)

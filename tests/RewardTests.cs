@@ -7,6 +7,7 @@ using System.Reflection;
 using Boomlagoon.JSON;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 [Collection("Engine")]
 public class RewardTests
@@ -157,24 +158,10 @@ public class RewardTests
 		Assert.True(TestHost.RunUntilScene("Title"));
 	}
 
-	// A player with 2000 gold, level 2 (150 exp) and party 0 = monsters 1, 6, 11 (bounce, penetrate, bounce).
-	static int CreatePlayer(string name)
-	{
-		string box = "{\"id\":-1,\"monster_id\":M,\"current_level\":1,\"current_exp\":0,\"extra_hp\":0,\"extra_attack\":0,\"extra_speed\":0,\"extra_luck\":0,\"is_lock\":false}";
-		string body = "{\"nickname\":\"" + name + "\",\"level\":2,\"experience\":150,\"gold\":2000,\"magic_stones\":10,\"max_friend_points\":1000,"
-			+ "\"stamina_points\":25,\"max_stamina_points\":31,\"stamina_time_stamp\":\"" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + "\","
-			+ "\"ally_boxes\":[" + box.Replace("M", "1") + "," + box.Replace("M", "6") + "," + box.Replace("M", "11") + "]}";
-		return (int)JSONObject.Parse(TestHost.ServerPost("v1/players", body))["id"].Number;
-	}
-
 	// The player past the tutorial battle, loaded as the start does, on the map.
 	static void Login(int id)
 	{
-		LocalSaveManager.Instance.SavePlayerId(id);
-		LocalSaveManager.Instance.UpdateTutorialCompletion(0);
-		LocalSaveManager.Instance.UpdateTutorialCompletion(1);
-		TestHost.Relaunch();
-		TestHost.TapToStart();
+		TestHost.RelaunchAs(id);
 		Assert.True(TestHost.RunUntilScene(Scenes.TabScenes[0]));
 	}
 
@@ -208,12 +195,7 @@ public class RewardTests
 		for (int round = 0; round < 2; round++) {
 			PlayerPawn pawn = Shoot();
 			foreach (EnemyPawn enemy in new List<EnemyPawn>(TurnManager.Instance.enemyPawns))
-				for (int i = 0; i < 100 && enemy.health > 0; i++) {
-					if (pawn.IsPenetrate)
-						pawn.attackTrigger.SendMessage("OnTriggerEnter", enemy.collider);
-					else
-						pawn.attackCollider.SendMessage("OnCollisionEnter", new Collision(enemy.gameObject, enemy.transform.position));
-				}
+				Hit(pawn, enemy, 100);
 			Stop(pawn);
 		}
 		Assert.True(TestHost.RunUntil(() => BattleManager.Instance.hasWin, 30f));
@@ -222,30 +204,8 @@ public class RewardTests
 		Assert.True(TestHost.RunUntilScene(BattleManager.rewardSceneName, 30f));
 	}
 
-	// What InputEvents does when the drag is released.
-	static PlayerPawn Shoot()
-	{
-		Assert.True(TestHost.RunUntil(() => InputEvents.Instance != null && InputEvents.Instance.canMove, 60f));
-		GameObject monster = InputEvents.Instance.currentPlayerMonster;
-		InputEvents.Instance.canMove = false;
-		monster.SendMessage("Shoot", Vector3.up);
-		EngineHost.Step();
-		return monster.GetComponent<PlayerPawn>();
-	}
-
-	static void Stop(PlayerPawn pawn)
-	{
-		pawn.rigidbody.velocity = new Vector3(0.5f, 0f, 0f);
-		EngineHost.Step();
-	}
-
 	static int ActiveChests()
 	{
 		return RewardManager.Instance.chestHelper.Count(c => c.gameObject.activeSelf);
-	}
-
-	static JSONObject ServerPlayer(int id)
-	{
-		return JSONObject.Parse(TestHost.ServerGet("v1/players/" + id));
 	}
 }

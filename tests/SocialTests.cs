@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using Boomlagoon.JSON;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 [Collection("Engine")]
 public class SocialTests
@@ -293,28 +294,9 @@ public class SocialTests
 	// The game launched again with this player's id saved, up to the main screen.
 	static void StartAsPlayer(int id)
 	{
-		LocalSaveManager.Instance.SavePlayerId(id);
-		LocalSaveManager.Instance.UpdateTutorialCompletion(0);
-		LocalSaveManager.Instance.UpdateTutorialCompletion(1);
-		TestHost.Relaunch();
-		TestHost.TapToStart();
+		TestHost.RelaunchAs(id);
 		Assert.True(TestHost.RunUntilScene(Scenes.TabScenes[0]));
 		TestHost.RunFor(1f);
-	}
-
-	static int CreatePlayer(string nickname, string extra)
-	{
-		string box = "{\"id\":-1,\"monster_id\":M,\"current_level\":1,\"current_exp\":0,\"extra_hp\":0,\"extra_attack\":0,\"extra_speed\":0,\"extra_luck\":0,\"is_lock\":false}";
-		string body = "{\"nickname\":\"" + nickname + "\",\"level\":2,\"experience\":150,\"gold\":2000,\"magic_stones\":10,\"max_friend_points\":1000,"
-			+ "\"stamina_points\":25,\"max_stamina_points\":31,\"stamina_time_stamp\":\"" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + "\","
-			+ "\"ally_boxes\":[" + box.Replace("M", "1") + "," + box.Replace("M", "6") + "," + box.Replace("M", "11") + "]"
-			+ (extra.Length > 0 ? "," + extra : "") + "}";
-		return (int)JSONObject.Parse(TestHost.ServerPost("v1/players", body))["id"].Number;
-	}
-
-	static JSONObject ServerPlayer(int id)
-	{
-		return JSONObject.Parse(TestHost.ServerGet("v1/players/" + id));
 	}
 
 	static void OpenTab(int index)

@@ -8,7 +8,9 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using Boomlagoon.JSON;
 using UnityEngine;
+using Xunit;
 
 public static class TestHost
 {
@@ -44,6 +46,16 @@ public static class TestHost
 	{
 		EngineHost.Reset();
 		Launch();
+	}
+
+	// Launched again with this player's id saved and the tutorial battle done, tapped past the title.
+	public static void RelaunchAs(int playerId)
+	{
+		LocalSaveManager.Instance.SavePlayerId(playerId);
+		LocalSaveManager.Instance.UpdateTutorialCompletion(0);
+		LocalSaveManager.Instance.UpdateTutorialCompletion(1);
+		Relaunch();
+		TapToStart();
 	}
 
 	static void Launch()
@@ -129,6 +141,52 @@ public static class TestHost
 			response.EnsureSuccessStatusCode();
 			return response.Content.ReadAsStringAsync().Result;
 		}
+	}
+
+	// A player made on the server: level 2 (150 exp), 2000 gold, 10 stones, party 0 = monsters 1, 6, 11 (bounce,
+	// penetrate, bounce); extra adds fields.
+	public static int CreatePlayer(string nickname, string extra = "")
+	{
+		string box = "{\"id\":-1,\"monster_id\":M,\"current_level\":1,\"current_exp\":0,\"extra_hp\":0,\"extra_attack\":0,\"extra_speed\":0,\"extra_luck\":0,\"is_lock\":false}";
+		string body = "{\"nickname\":\"" + nickname + "\",\"level\":2,\"experience\":150,\"gold\":2000,\"magic_stones\":10,\"max_friend_points\":1000,"
+			+ "\"stamina_points\":25,\"max_stamina_points\":31,\"stamina_time_stamp\":\"" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + "\","
+			+ "\"ally_boxes\":[" + box.Replace("M", "1") + "," + box.Replace("M", "6") + "," + box.Replace("M", "11") + "]"
+			+ (extra.Length > 0 ? "," + extra : "") + "}";
+		return (int)JSONObject.Parse(ServerPost("v1/players", body))["id"].Number;
+	}
+
+	public static JSONObject ServerPlayer(int id)
+	{
+		return JSONObject.Parse(ServerGet("v1/players/" + id));
+	}
+
+	// What InputEvents does when the drag is released: the current ally gets Shoot with the arrow's direction.
+	public static PlayerPawn Shoot()
+	{
+		Assert.True(RunUntil(() => InputEvents.Instance != null && InputEvents.Instance.canMove, 60f));
+		GameObject monster = InputEvents.Instance.currentPlayerMonster;
+		InputEvents.Instance.canMove = false;
+		monster.SendMessage("Shoot", Vector3.up);
+		EngineHost.Step();
+		return monster.GetComponent<PlayerPawn>();
+	}
+
+	// The shot ally touching the enemy (a bouncing ally's collider, a penetrating one's trigger), at most n times.
+	public static void Hit(PlayerPawn pawn, EnemyPawn enemy, int n)
+	{
+		for (int i = 0; i < n && enemy.health > 0; i++) {
+			if (pawn.IsPenetrate)
+				pawn.attackTrigger.SendMessage("OnTriggerEnter", enemy.collider);
+			else
+				pawn.attackCollider.SendMessage("OnCollisionEnter", new Collision(enemy.gameObject, enemy.transform.position));
+		}
+	}
+
+	// The drag slows the ally below the dead zone and PlayerPawn stops it.
+	public static void Stop(PlayerPawn pawn)
+	{
+		pawn.rigidbody.velocity = new Vector3(0.5f, 0f, 0f);
+		EngineHost.Step();
 	}
 
 	static int FreePort()

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using Boomlagoon.JSON;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 [Collection("Engine")]
 public class TutorialTests
@@ -237,11 +238,6 @@ public class TutorialTests
 		return main.arrowTransform.gameObject.activeSelf;
 	}
 
-	static JSONObject ServerPlayer(int id)
-	{
-		return JSONObject.Parse(TestHost.ServerGet("v1/players/" + id));
-	}
-
 	// The box ids in the player's box order.
 	static int[] BoxIds()
 	{
@@ -302,23 +298,5 @@ public class TutorialTests
 		monster.SendMessage("Shoot", Vector3.up);
 		EngineHost.Step();
 		return monster.GetComponent<PlayerPawn>();
-	}
-
-	// The shot ally touching the enemy (a bouncing ally's collider, a penetrating one's trigger), at most n times.
-	static void Hit(PlayerPawn pawn, EnemyPawn enemy, int n)
-	{
-		for (int i = 0; i < n && enemy.health > 0; i++) {
-			if (pawn.IsPenetrate)
-				pawn.attackTrigger.SendMessage("OnTriggerEnter", enemy.collider);
-			else
-				pawn.attackCollider.SendMessage("OnCollisionEnter", new Collision(enemy.gameObject, enemy.transform.position));
-		}
-	}
-
-	// The drag slows the ally below the dead zone and PlayerPawn stops it.
-	static void Stop(PlayerPawn pawn)
-	{
-		pawn.rigidbody.velocity = new Vector3(0.5f, 0f, 0f);
-		EngineHost.Step();
 	}
 }

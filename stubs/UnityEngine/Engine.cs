@@ -393,6 +393,7 @@ namespace UnityEngine
 			ForEachBehaviour(mb => { if (mb.m_Started) Send(mb, "Update"); });
 			RunCoroutines(Phase.Update);
 			ForEachBehaviour(mb => { if (mb.m_Started) Send(mb, "LateUpdate"); });
+			ForEachBehaviour(mb => { if (mb.m_Started) Send(mb, "OnGUI"); });
 			RunCoroutines(Phase.EndOfFrame);
 			FlushDestroyQueue();
 			Application.ProcessLoads(false);

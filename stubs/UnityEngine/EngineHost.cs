@@ -79,10 +79,17 @@ namespace UnityEngine
 		}
 
 		// Destroys every object (DontDestroyOnLoad ones too) and clears the scene table, time, input and coroutines.
+		// A click on the OnGUI button (debug panels) with this label, seen in the next frame's OnGUI.
+		public static void ClickGUI(string label)
+		{
+			GUI.QueueClick(label);
+		}
+
 		public static void Reset()
 		{
 			Engine.Reset();
 			Application.Reset();
+			GUI.ClearClicks();
 			pendingTap = null;
 		}
 
