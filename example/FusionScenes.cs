@@ -40,23 +40,7 @@ public static class FusionScenes
 		FusionManager manager = root.AddComponent<FusionManager>();
 		FusionDropManager drops = root.AddComponent<FusionDropManager>();
 
-		FusionBaseDropContainer baseContainer = Child(root, "fusionBase").AddComponent<FusionBaseDropContainer>();
-		baseContainer.type = FusionDropType.Base;
-		baseContainer.fusionManager = manager;
-		baseContainer.monsterUiTexture = baseContainer.gameObject.AddComponent<UITexture>();
-		manager.baseContainer = baseContainer;
-		Set(drops, "baseContainer", baseContainer);
-
-		var slots = new List<FusionMaterialDropContainer>();
-		for (int i = 1; i <= FusionMaterialSlots; i++) {
-			FusionMaterialDropContainer slot = Child(root, "fusionMaterial" + i).AddComponent<FusionMaterialDropContainer>();
-			slot.containerId = i;
-			slot.fusionManager = manager;
-			slot.monsterUiTexture = slot.gameObject.AddComponent<UITexture>();
-			slots.Add(slot);
-			manager.fusionMaterialMonsterBoxIds.Add(Constants.defaultId);
-		}
-		Set(drops, "materialSlots", slots);
+		DropSlots<FusionBaseDropContainer, FusionMaterialDropContainer>(root, manager, drops);
 
 		manager.confirmButton = ColliderButton(root, "fuseButton", manager.OnClickAttemptFuse);
 		manager.confirmBtnSprite = manager.confirmButton.gameObject.AddComponent<UISprite>();
@@ -279,5 +263,28 @@ public static class FusionScenes
 		IconHelper icon = go.AddComponent<IconHelper>();
 		icon.icon = go.AddComponent<UITexture>();
 		return icon;
+	}
+
+	// The fusion screen's drop slots, the base and the materials (the tutorial's screen has its own container classes).
+	internal static void DropSlots<TBase, TMaterial>(GameObject root, FusionManager manager, FusionDropManager drops)
+		where TBase : FusionBaseDropContainer where TMaterial : FusionMaterialDropContainer
+	{
+		FusionBaseDropContainer baseContainer = Child(root, "fusionBase").AddComponent<TBase>();
+		baseContainer.type = FusionDropType.Base;
+		baseContainer.fusionManager = manager;
+		baseContainer.monsterUiTexture = baseContainer.gameObject.AddComponent<UITexture>();
+		manager.baseContainer = baseContainer;
+		Set(drops, "baseContainer", baseContainer);
+
+		var slots = new List<FusionMaterialDropContainer>();
+		for (int i = 1; i <= FusionMaterialSlots; i++) {
+			FusionMaterialDropContainer slot = Child(root, "fusionMaterial" + i).AddComponent<TMaterial>();
+			slot.containerId = i;
+			slot.fusionManager = manager;
+			slot.monsterUiTexture = slot.gameObject.AddComponent<UITexture>();
+			slots.Add(slot);
+			manager.fusionMaterialMonsterBoxIds.Add(Constants.defaultId);
+		}
+		Set(drops, "materialSlots", slots);
 	}
 }

@@ -185,23 +185,7 @@ public static class TutorialScenes
 		manager.arrowToMaterial = Child(root, "arrowToMaterial", false);
 		manager.backButtonCollider = BackButton(root, "fusionBackButton", manager.BackButtonPressed);
 
-		FusionBaseDropContainer baseContainer = Child(root, "fusionBase").AddComponent<TutorialFusionBaseDropContainer>();
-		baseContainer.type = FusionDropType.Base;
-		baseContainer.fusionManager = manager;
-		baseContainer.monsterUiTexture = baseContainer.gameObject.AddComponent<UITexture>();
-		manager.baseContainer = baseContainer;
-		Set(drops, "baseContainer", baseContainer);
-		var slots = new List<FusionMaterialDropContainer>();
-		for (int i = 1; i <= FusionScenes.FusionMaterialSlots; i++) {
-			FusionMaterialDropContainer slot = Child(root, "fusionMaterial" + i).AddComponent<TutorialFusionMaterialDropContainer>();
-			slot.type = FusionDropType.Material;
-			slot.containerId = i;
-			slot.fusionManager = manager;
-			slot.monsterUiTexture = slot.gameObject.AddComponent<UITexture>();
-			slots.Add(slot);
-			manager.fusionMaterialMonsterBoxIds.Add(Constants.defaultId);
-		}
-		Set(drops, "materialSlots", slots);
+		FusionScenes.DropSlots<TutorialFusionBaseDropContainer, TutorialFusionMaterialDropContainer>(root, manager, drops);
 
 		manager.confirmButton = Button(root, "fuseButton", manager.OnClickAttemptFuse);
 		manager.confirmButton.gameObject.AddComponent<BoxCollider>();
