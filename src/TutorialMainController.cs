@@ -23,6 +23,11 @@ public class TutorialMainController : MainController {
 	private TutorialDialogHelper dialogHelper;
 
 	protected override void Awake() {
+		// A header left from an earlier TutorialMain gives way to this one, which goes on with the steps.
+		if (Instance != null && Instance != this) {
+			Destroy(Instance.gameObject);
+			Instance = null;
+		}
 		base.Awake();
 
 		if (TutorialManager.Instance == null) {
@@ -160,6 +165,8 @@ public class TutorialMainController : MainController {
 		summonCollider.GetComponent<UIPanel>().depth = 7;
 		summonCollider.enabled = false;
 		arrowTransform.gameObject.SetActive(false);
+		LocalSaveManager.Instance.UpdateTutorialCompletion(8);
+		CheckTutorialStatus();
 	}
 
 	public void OnPartyPressed()

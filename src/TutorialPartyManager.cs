@@ -87,6 +87,8 @@ public class TutorialPartyManager : MonoBehaviour {
 		teamUpButtonCollider.GetComponent<UIPanel>().depth = 1;
 		tmc.blackBg.SetActive(false);
 		tmc.DisableArrow();
+		LocalSaveManager.Instance.UpdateTutorialCompletion(2);
+		CheckTutorial();
 	}
 
 	public void OnFusionClicked()

@@ -111,8 +111,7 @@ public class TutorialTests
 		Assert.False(LocalSaveManager.Instance.isFullTutorial);
 	}
 
-	// TutorialMain points at the party tab; the party tab at team-up (step 2: nothing in src records it, so the test
-	// does), then fusion (base and material are the tutorial's boxes only; step 3 on the server's answer), then
+	// TutorialMain points at the party tab; the party tab at team-up (step 2 once its overlay opens), then fusion (base and material are the tutorial's boxes only; step 3 on the server's answer), then
 	// evolution (step 4); back on the header, the arrow moves to the map, where area 1 leads to a quest (step 5 once
 	// the stamina is spent) and the battle.
 	[Fact]
@@ -130,8 +129,9 @@ public class TutorialTests
 		Assert.True(TestHost.RunUntil(() => Arrow(main) && TutorialPartyManager.Instance.teamUpButtonCollider.enabled, 5f));
 		Assert.False(TutorialPartyManager.Instance.fusionButtonCollider.enabled);
 
-		LocalSaveManager.Instance.UpdateTutorialCompletion(2);
-		TutorialPartyManager.Instance.CheckTutorial();
+		Press("btnTeamUp");
+		Assert.Contains(2, LocalSaveManager.Instance.tutorialCompleted);
+		Press("teamUpCloseButton");
 		Assert.True(TestHost.RunUntil(() => TutorialPartyManager.Instance.fusionButtonCollider.enabled, 5f));
 		Press("btnFusion");
 		Press("dialogHelper");
@@ -193,7 +193,7 @@ public class TutorialTests
 
 	// Back from the first quest's rewards (step 6), TutorialMain opens the mission step: its dialog (input stays off
 	// until it ends), the mission tab's completed mission 0 claimed on the server (step 7), then the arrow moves to
-	// summon. With every step done (8 is recorded by nothing in src), TutorialMain leaves for Main.
+	// summon, whose tab ends the tutorial.
 	[Fact]
 	public void TutorialMainStepsThroughMissionAndSummonThenLeavesForMain()
 	{
@@ -219,14 +219,10 @@ public class TutorialTests
 		for (int i = 0; i < 3; i++)
 			Press("dialogHelper");
 		Assert.True(TestHost.RunUntil(() => Arrow(main) && main.summonCollider.enabled, 5f));
+		// The summon tab ends the tutorial (step 8): TutorialMain leaves for Main.
 		Press("toggleSummon");
 		Assert.False(Arrow(main));
-		Assert.True(TestHost.RunUntilScene("Summon", 10f));
-
-		// Back on TutorialMain with step 8 done (as a summon step would come back), the tutorial ends.
-		LocalSaveManager.Instance.UpdateTutorialCompletion(8);
-		EngineHost.LoadScene("TutorialMain");
-		Assert.True(TestHost.RunUntilScene("TutorialMain"));
+		Assert.Contains(8, LocalSaveManager.Instance.tutorialCompleted);
 		Assert.True(TestHost.RunUntilScene("Main", 10f));
 	}
 
