@@ -1,7 +1,8 @@
 // The start: plays the engine player's part for the game in src/. It sets the persistent data folder, points the
 // game's server URLs at the stand-in server (GAME_SERVER_URL, or a stand-in started in this process on a free
 // port), registers the scene table, loads the first scene and steps frames in real time, logging the game's
-// Debug lines and each scene load. Standard input gives the player's input, one command a line:
+// Debug lines and each scene load. An argument names another first scene (a debug scene of DebugScenes).
+// Standard input gives the player's input, one command a line:
 //   tap                  a touch for the next frame
 //   click <ObjectName>   an NGUI click on the named active object (dropped while the game has input disabled)
 //   wait <seconds>       let that much game time pass before the next command
@@ -9,6 +10,7 @@
 //                        released there; the ally flies the opposite way, as from a slingshot
 //   hit <n>              in battle: the flying ally touches the n-th enemy still on the field (1 the first): the
 //                        contact the physics engine would give
+//   gui <label>          a click on the debug panel's OnGUI button with that label (line breaks typed as spaces)
 //   quit                 stop (the end of the input stops too, once its commands have run)
 // There is no physics engine: allies don't move, they only slow down by their drag until they stop.
 using System;
@@ -50,7 +52,7 @@ public static class Program
 			commands.CompleteAdding();
 		}) { IsBackground = true }.Start();
 
-		EngineHost.LoadScene(Scenes.First);
+		EngineHost.LoadScene(args.Length > 0 ? args[0] : Scenes.First);
 
 		float waitUntil = 0f;
 		while (true) {
@@ -110,8 +112,14 @@ public static class Program
 			else
 				Console.WriteLine("[Start] hit needs an enemy's number: hit <n>");
 			break;
+		case "gui":
+			if (parts.Length < 2)
+				Console.WriteLine("[Start] gui needs a button's label");
+			else
+				EngineHost.ClickGUI(parts[1]);
+			break;
 		default:
-			Console.WriteLine("[Start] unknown command (tap, click <ObjectName>, wait <seconds>, shoot <x> <y>, hit <n>, quit)");
+			Console.WriteLine("[Start] unknown command (tap, click <ObjectName>, wait <seconds>, shoot <x> <y>, hit <n>, gui <label>, quit)");
 			break;
 		}
 		return 0f;

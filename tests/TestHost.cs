@@ -25,8 +25,8 @@ public static class TestHost
 
 	public static string DataPath { get; private set; }
 
-	// A fresh start: new save folder, normal server mode, the first scene loaded.
-	public static void Begin(string staticsPath = null)
+	// A fresh start: new save folder, normal server mode, the first scene (or the start's argument's scene) loaded.
+	public static void Begin(string staticsPath = null, string firstScene = Scenes.First)
 	{
 		staticsPath = staticsPath ?? StaticsPath;
 		EngineHost.Reset();
@@ -38,7 +38,7 @@ public static class TestHost
 		if (DataPath != null && Directory.Exists(DataPath))
 			Directory.Delete(DataPath, true);
 		DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-		Launch();
+		Launch(firstScene);
 	}
 
 	// The game quit and launched again: same save folder, same server.
@@ -58,7 +58,7 @@ public static class TestHost
 		TapToStart();
 	}
 
-	static void Launch()
+	static void Launch(string firstScene = Scenes.First)
 	{
 		// A new process: StaminaRecTimer's and IAPHandler's static flags (first commit) outlive EngineHost.Reset.
 		foreach (string flag in new[] { "__init", "__isRunning" })
@@ -70,7 +70,7 @@ public static class TestHost
 		EngineHost.Log = line => Log.Add(line);
 		Scenes.PlayerName = "Player";
 		Scenes.Register();
-		EngineHost.LoadScene(Scenes.First);
+		EngineHost.LoadScene(firstScene);
 	}
 
 	public static bool RunUntilScene(string sceneName, float maxSeconds = 60f)

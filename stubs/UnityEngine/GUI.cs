@@ -1,5 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI and GUILayout: nothing is drawn; a button returns true when the host
-// has queued a click on its label (GUI.QueueClick), once per queued click.
+// has queued a click on its label (GUI.QueueClick), once per queued click; labels match as one line (line breaks
+// and runs of spaces count as one space).
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,7 +15,7 @@ namespace UnityEngine
 		// The next button drawn with this label (by GUI or GUILayout) reports a click.
 		internal static void QueueClick(string label)
 		{
-			queuedClicks.Add(label);
+			queuedClicks.Add(OneLine(label));
 		}
 
 		internal static void ClearClicks()
@@ -23,7 +25,12 @@ namespace UnityEngine
 
 		internal static bool TakeClick(string label)
 		{
-			return enabled && queuedClicks.Remove(label);
+			return enabled && queuedClicks.Remove(OneLine(label));
+		}
+
+		static string OneLine(string label)
+		{
+			return string.Join(" ", label.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
 		}
 
 		public static bool Button(Rect position, string text)
