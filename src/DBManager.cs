@@ -93,8 +93,15 @@ public class DBManager : MonoBehaviour {
 		return playerData;
 	}
 
+	/// <summary>
+	/// Also records each box monster as owned in the monster dictionary.
+	/// </summary>
 	public void UpdatePlayerData(string json) {
 		playerData = JSONObject.Parse(json);
+		JSONArray allyBoxes = playerData["ally_boxes"].Array;
+		for (int i = 0; i < allyBoxes.Length; i++) {
+			LocalSaveManager.Instance.SaveAllyDictionaryId((int)allyBoxes[i].Obj["monster_id"].Number);
+		}
 		NotifyDataUpdated();
 	}
 

@@ -179,8 +179,8 @@ public class EnemyPawn : BasePawn {
             UIBossHealthManager.Instance.SetupUi(health, maxHealth, pawnElement);
 
             // One way of doing things. get them weaknesses!
+            enemyWeaknessPosition.Clear();
             for(int i = 0; i < monsterQuestData["weakness_position"].Array.Length; i++) {
-                // Positions are appended. Nothing here clears entries already in the list.
                 enemyWeaknessPosition.Add(new Vector2((float)monsterQuestData["weakness_position"].Array[i].Obj["x"].Number, (float)monsterQuestData["weakness_position"].Array[i].Obj["y"].Number));
             }
 

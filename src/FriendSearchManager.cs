@@ -69,6 +69,7 @@ public class FriendSearchManager : MonoBehaviour {
 		                                   System.Globalization.DateTimeStyles.None, out tmpTime)) {
 			fData.lastLoginTime = DBManager.Instance.GetFormattedTimeStamp();
 		}
+		searchInfoUI.HideError ();
 		searchInfoUI.SetupUi (fData.monsterId, fData.monsterLevel, fData.name, fData.level, fData.lastLoginTime);
 		if(DBManager.Instance.IsFriend (fData.id)){
 			searchInfoUI.ShowSucceedFriend ();

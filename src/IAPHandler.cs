@@ -199,13 +199,16 @@ public class IAPHandler : MonoBehaviour
     }
 
     private void displayPurchaseFailed() {
-        LoseHelper.Instance.FailedPurchaseOkButton();
+        if(LoseHelper.Instance != null) {
+            LoseHelper.Instance.FailedPurchaseOkButton();
+        }
     }
 
     private void purchaseFailed(string error)
     {
         __isTransactionActive = false;
         Debug.Log("[IAPHandler] " + error);
+        displayPurchaseFailed();
     }
     
     private void billingSupported()

@@ -216,13 +216,10 @@ public class InputEvents : MonoBehaviour
         canMove = stat;
     }
 
-    /// <summary>
-    /// Each call adds another handler; calling it again while active makes the count fall faster
-    /// per turn.
-    /// </summary>
     public void NavigatorOn(int turnActive)
     {
         fleetNavigatorTurnActive = turnActive;
+        TurnManager.Instance.reduceAllyActiveSkillCountEvent -= ReduceNavigatorTurnActive;
         TurnManager.Instance.reduceAllyActiveSkillCountEvent += ReduceNavigatorTurnActive;
     }
     #endregion

@@ -20,9 +20,7 @@ public class LitJsonTest : MonoBehaviour  {
             }";
 
 		JsonData jsonData = JsonMapper.ToObject(jsonString);
-		// The key is "name_" plus the language, so the plain "name" field in the sample is not
-		// what this reads.
-		Debug.Log("Name :" + jsonData["name_" + Constants.Language]);
+		Debug.Log("Name :" + jsonData["name"]);
 		// Casting to IDictionary gives a key test that does not throw on an absent key.
 		Debug.Log("Nuuuu available:" + ((IDictionary)jsonData).Contains("nuuu"));
 		Debug.Log("Age :" + jsonData["age"]);

@@ -93,8 +93,8 @@ public class OpeningCinematicSceneTraverser : MonoBehaviour {
 	private IEnumerator DoNextSceneTransition() {
 		ScreenFader.Instance.FadeOut();
 		
-		// Waits one fade length before loading, assuming fadeSpeed is a duration in seconds.
-		yield return new WaitForSeconds (ScreenFader.Instance.fadeSpeed);
+		// Waits one fade length before loading.
+		yield return new WaitForSeconds (1f / ScreenFader.Instance.fadeSpeed);
 
 		SceneManager.Instance.LoadScene("TutorialMonsterSelect");
 	}

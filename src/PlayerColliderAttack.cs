@@ -227,8 +227,10 @@ public class PlayerColliderAttack : MonoBehaviour
                     }
                     else
                     {
-                        // Any hit tagged Enemy or Weakness lands here, so its pawn must be an
-                        // EnemyPawn or the cast yields null and the property access throws.
+                        if (pawn is EnemyWeaknessPawn)
+                        {
+                            pawn = (pawn as EnemyWeaknessPawn).owner;
+                        }
                         if (!(pawn as EnemyPawn).IsAlreadyIncreasedCD)
                         {
                             (pawn as EnemyPawn).AddEnemyAttackCountdown(enemyAttackCountdownIncreament);

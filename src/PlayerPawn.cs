@@ -319,9 +319,7 @@ public class PlayerPawn : BasePawn {
 		JSONObject monsterData = DBManager.Instance.GetMonsterData(FriendHelperData.Instance.monsterId);
 		
 		isPenetrate = monsterData["launch_type"].Str.ToLower().Contains("penetrate");
-		// For the helper pawn, extraAttack is added to the raw speed, and its HP gets no extra
-		// bonus.
-		initialVelocity = MonsterGrowthCalculator.getImprovedBaseSPD((float)monsterData["base_speed"].Number, (float)monsterData["max_speed"].Number, (int)FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + (float)FriendHelperData.Instance.extraAttack;
+		initialVelocity = MonsterGrowthCalculator.getImprovedBaseSPD((float)monsterData["base_speed"].Number, (float)monsterData["max_speed"].Number, (int)FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + (float)FriendHelperData.Instance.extraSpeed;
 
 		// Uses the same curve as SetupPawn, so a helper with the same raw speed launches just as
 		// fast as an ally.
@@ -333,7 +331,7 @@ public class PlayerPawn : BasePawn {
 		pawnElement = DBManager.Instance.ParseElementFromString((string)monsterData["element"].Str);
 		race = DBManager.Instance.ParseRaceFromString((string)monsterData["race_en"].Str);
 		
-		health = MonsterGrowthCalculator.getImprovedBaseHP((int)monsterData["base_hp"].Number, (int)monsterData["max_hp"].Number, (int)FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number));
+		health = MonsterGrowthCalculator.getImprovedBaseHP((int)monsterData["base_hp"].Number, (int)monsterData["max_hp"].Number, (int)FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + FriendHelperData.Instance.extraHp;
 		
 		(collider as SphereCollider).radius = Constants.allyColliderRadius;
 		(attackTrigger.collider as SphereCollider).radius = 0.75f * Constants.allyColliderRadius;
@@ -346,8 +344,7 @@ public class PlayerPawn : BasePawn {
 		monsterId = FriendHelperData.Instance.monsterId;
 		
 		reactiveSkillId = (int)monsterData["reactive_skill_id"].Number;
-		// The reactive damage here uses currentLevel, while the other stats use monsterLevel.
-		reactiveSkillDamage = MonsterGrowthCalculator.GetReactiveAttackDamage((int)FriendHelperData.Instance.currentLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number),
+		reactiveSkillDamage = MonsterGrowthCalculator.GetReactiveAttackDamage((int)FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number),
 		                                                                       (int)monsterData["reactive_skill_min_attack"].Number, (int)monsterData["reactive_skill_max_attack"].Number);
 		
 		reactiveSkill.SetReactiveSkill(reactiveSkillId, (int)monsterData["reactive_skill_level"].Number, reactiveSkillDamage, pawnElement);
@@ -593,8 +590,7 @@ public class PlayerPawn : BasePawn {
 	
 	/// <summary>
 	/// The skill can only be toggled by the currently selected monster. After the shot it is locked
-	/// in its current state. Pressing while it is active, or before the countdown reaches 0, turns
-	/// it off.
+	/// in its current state. Pressing while it is active turns it off.
 	/// </summary>
 	public bool ActiveSkillButtonPressed() {
 		if (InputEvents.Instance.currentPlayerMonster != this.gameObject) {
@@ -612,8 +608,10 @@ public class PlayerPawn : BasePawn {
 			return true;
 		}
 		else {
-			isActiveSkillActivated = false;
-			activeSkill.Activate(isActiveSkillActivated);
+			if (isActiveSkillActivated) {
+				isActiveSkillActivated = false;
+				activeSkill.Activate(isActiveSkillActivated);
+			}
 			return false;
 		}
 	}
@@ -878,9 +876,7 @@ public class PlayerPawn : BasePawn {
 	}
 
 	public void SpeedUpPawn(float factor) {
-		// A factor of 0 still adds the full current velocity, which doubles the speed. Example: a
-		// factor of 0.5 gives 2.5 times the speed.
-		float newFactor = 1f + factor;
+		float newFactor = factor;
 		rigidbody.AddForce(rigidbody.velocity.normalized * rigidbody.velocity.magnitude * newFactor, ForceMode.VelocityChange);
 	}
 	

@@ -123,13 +123,13 @@ public class SummonManager : MonoBehaviour
     
     /// <summary>
     /// After an overlay closes the capacity is rechecked, and the confirmation reopens only when
-    /// the monster box has room.
+    /// the monster box has room and an offer was picked.
     /// </summary>
     private void OverlayHidden()
     {
         CheckCapacity();
         MainController.Instance.GoToTabbedScene(TabbedScene.Summon, 0.3f, true);
-        if (!DBManager.Instance.isMonsterBoxFull())
+        if (!DBManager.Instance.isMonsterBoxFull() && summonSelectedIndex >= 0)
         {
             subConfirmationWindow.TransitionIn();
 		}

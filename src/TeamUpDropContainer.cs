@@ -32,6 +32,7 @@ public class TeamUpDropContainer : MonoBehaviour
 		{
         	monsterIcon.mainTexture = go.GetComponent<UITexture>().mainTexture;
 			boxId = _boxId;
+			health = DBManager.Instance.GetHealthFromBoxId(boxId);
 			slotsManager.UpdateTeamUpFormation();
 		}
     }

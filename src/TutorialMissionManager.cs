@@ -28,10 +28,9 @@ public class TutorialMissionManager : MissionManager
 		buttonInstances.Add(Instantiate(buttonCompletedMission) as MissionButton);
 		AddToGrid(buttonInstances[buttonInstances.Count-1]);
 
-		// Mission 0 is added as completed before its id is read back as the first completed entry.
 		DBManager.Instance.AddCompletedMission(0);
 
-		buttonInstances[buttonInstances.Count - 1].SetupMissionCompleted((int)DBManager.Instance.GetPlayerMissionData()["completed"].Array[0].Number, false);
+		buttonInstances[buttonInstances.Count - 1].SetupMissionCompleted(0, false);
 
 		buttonInstances[buttonInstances.Count-1].gameObject.SetActive(true);
 

@@ -108,6 +108,17 @@ public class BattleTests
 		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("insufficientStonePanel"), 5f));
 		Assert.Equal(0, PlayerHealth.Instance.playerHealth);
 
+		// Buying stones there fails (billing answers unpaid): the result says so over the revive window.
+		TestHost.RunFor(1.5f);
+		TestHost.Click("insufficientStoneYesButton");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("purchaseMagicStone_3"), 5f));
+		TestHost.Click("purchaseMagicStone_3");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("purchasedPanel") && TestHost.IsActive("revivePlayerPanel"), 5f));
+		TestHost.RunFor(1f);
+		TestHost.Click("purchasedOkButton");
+		TestHost.Click("reviveYesButton");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("insufficientStonePanel"), 5f));
+
 		TestHost.Click("insufficientStoneNoButton");
 		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("revivePlayerPanel"), 5f));
 		TestHost.Click("reviveNoButton");
@@ -117,11 +128,35 @@ public class BattleTests
 		Assert.True(TestHost.RunUntilScene("Main"));
 	}
 
+	// The helper (monster 1 at level 1, as the party's first ally) takes its monster's level, not its player's, and its
+	// extra HP and speed, not its extra attack, as speed. A skill pressed before it is charged stays off.
+	[Fact]
+	public void HelperTakesItsMonstersLevelAndExtrasAndAnUnchargedSkillStaysOff()
+	{
+		EnterBattle(30, 50, 40);
+		Assert.True(TestHost.RunUntil(() => InputEvents.Instance.canMove, 30f));
+		List<PlayerPawn> pawns = TurnManager.Instance.GetAllPlayerPawns();
+		Assert.Equal(pawns[0].health + 50, pawns[3].health);
+		Assert.Equal(pawns[0].initialVelocity, pawns[3].initialVelocity);
+		Assert.Equal(pawns[0].reactiveSkillDamage, pawns[3].reactiveSkillDamage);
+
+		TestHost.Click("skillButton1");
+		Assert.False(pawns[0].isActiveSkillActivated);
+		Assert.False(TestHost.Logged("[Exception]"));
+
+		// A speed pickup of 0.5 makes the collector half as fast again.
+		PlayerPawn pawn = Shoot();
+		float speed = pawn.rigidbody.velocity.magnitude;
+		pawn.SpeedUpPawn(0.5f);
+		Assert.Equal(1.5f * speed, pawn.rigidbody.velocity.magnitude, 3);
+	}
+
 	// ---- Helpers ----
 
 	// A player whose party 0 is monsters 1, 6 and 11 (bounce, penetrate, bounce), loaded as the start does, then the
-	// quest picked as the map leaves it: area 0, quest 0, party 0, the stand-in helper (monster 1).
-	static int EnterBattle()
+	// quest picked as the map leaves it: area 0, quest 0, party 0, the stand-in helper (monster 1 at level 1, of a
+	// player at playerLevel).
+	static int EnterBattle(int playerLevel = 1, int extraHp = 0, int extraAttack = 0)
 	{
 		TestHost.Begin();
 		int id = TestHost.CreatePlayer("Rin");
@@ -132,7 +167,7 @@ public class BattleTests
 		BattlePersistentData.Instance.SetBattleId(0, 0);
 		BattlePersistentData.Instance.partyId = 0;
 		BattlePersistentData.Instance.isEvent = false;
-		FriendHelperData.Instance.SetData(0, "Helper", 1, false, 1, 1, 0, 0, 0, 0);
+		FriendHelperData.Instance.SetData(0, "Helper", playerLevel, false, 1, 1, extraHp, extraAttack, 0, 0);
 		SceneManager.Instance.LoadScene("Battle");
 		Assert.True(TestHost.RunUntilScene("Battle"));
 		return id;

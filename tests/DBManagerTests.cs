@@ -34,6 +34,7 @@ public class DBManagerTests : IDisposable
 		EngineHost.Reset();
 		EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory("dbmanager-tests").FullName;
 		db = new GameObject("DBManager").AddComponent<DBManager>();
+		new GameObject("LocalSaveManager").AddComponent<LocalSaveManager>();
 		db.SetupStaticData(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "statics.json")));
 		db.UpdatePlayerData(Player.Replace("STAMP", db.GetFormattedTimeStamp()));
 		db.UpdateBoxId();

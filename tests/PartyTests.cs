@@ -47,6 +47,7 @@ public class PartyTests
 		Assert.True(TestHost.Logged("Local summoned monster id " + monster));
 		Assert.Contains(monster, new[] { 3, 8, 13, 18, 23, 4, 9, 14, 19, 24, 5, 10, 15, 20, 25 });
 		Assert.Equal(5, DBManager.Instance.GetMagicStoneAmount());
+		Assert.Contains(monster, LocalSaveManager.Instance.allyDictionaryIds);
 
 		// The banner follows the rarity (3-4 rare, 5 super rare); input stays off until the reveal's end event.
 		TestHost.RunFor(5f);
@@ -109,6 +110,9 @@ public class PartyTests
 		TestHost.RunFor(2f);
 		Assert.False(TestHost.IsActive("CapacityFull"));
 		Assert.True(Toggle("toggleSummon").value);
+		// No offer was picked, so the summon confirmation stays closed.
+		Assert.False(TestHost.IsActive("confirmCancelButton"));
+		Assert.False(TestHost.Logged("[Exception]"));
 
 		SceneManager.Instance.LoadOverlay("ExpandPartyOverlay", 0.3f);
 		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("expandInsufficientText"), 5f));
@@ -138,6 +142,8 @@ public class PartyTests
 		Assert.Equal(new[] { box[3], box[1], box[2] }, team.slotManagers[0].boxIds.ToArray());
 		Assert.True(team.confirmButton.isEnabled);
 		Assert.Equal(new[] { true, false, false, false, true }, Draggable(box));
+		team.centerOnChild.Recenter();
+		Assert.Equal((DBManager.Instance.GetHealthFromBoxId(box[3]) + DBManager.Instance.GetHealthFromBoxId(box[1]) + DBManager.Instance.GetHealthFromBoxId(box[2])).ToString(), team.totalHealth.text);
 
 		EngineHost.ServerUrl = TestHost.DeadUrl();
 		TestHost.Click("teamUpConfirmButton");
@@ -214,13 +220,12 @@ public class PartyTests
 		Assert.False(ServerPlayer(id)["ally_boxes"].Array[0].Obj["is_lock"].Boolean);
 	}
 
-	// J17: the dictionary lists every monster, 25 a page; only the acquired ones open their info (no lock there).
+	// J17: the dictionary lists every monster, 25 a page; only the acquired ones (those the box has held) open their
+	// info (no lock there).
 	[Fact]
 	public void DictionaryShowsAcquiredMonstersOnly()
 	{
-		Enter(10, 50, Box(1), Box(6), Box(11));
-		foreach (int monster in new[] { 1, 6, 30 })
-			LocalSaveManager.Instance.SaveAllyDictionaryId(monster);
+		Enter(10, 50, Box(1), Box(6), Box(30));
 		OpenOverlay("btnDictionary");
 		MonsterBoxManager manager = MonsterBoxManager.Instance;
 		int total = Statics()["monsters"].Array.Length;

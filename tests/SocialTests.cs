@@ -173,6 +173,10 @@ public class SocialTests
 		Search(id + 100);
 		Assert.Equal(FriendSearchErrorFeedback.InvalidPlayerId, Label("errorFeedback"));
 		Assert.False(TestHost.IsActive("searchedPlayer"));
+		// A later search that finds a player clears the error.
+		Search(CreatePlayer("Ren", ""));
+		Assert.True(TestHost.IsActive("searchedPlayer"));
+		Assert.False(TestHost.IsActive("searchError"));
 	}
 
 	// J25: billing answers unpaid and nothing is credited; a purchase the test lets succeed credits its stones and

@@ -168,7 +168,7 @@ public class StartTests
 		Assert.Equal(monsters.Length, boxes.Length);
 		for (int i = 0; i < monsters.Length; i++)
 			Assert.Equal(monsters[i], (int)boxes[i].Obj["monster_id"].Number);
-		Assert.Equal(new[] { 6, 28, 7 }, LocalSaveManager.Instance.allyDictionaryIds.ToArray());
+		Assert.Equal(new[] { 6, 28, 7, 37 }, LocalSaveManager.Instance.allyDictionaryIds.ToArray());
 		Assert.Contains(0, LocalSaveManager.Instance.tutorialCompleted);
 	}
 

@@ -198,6 +198,8 @@ public class TutorialTests
 	public void TutorialMainStepsThroughMissionAndSummonThenLeavesForMain()
 	{
 		int id = EnterTutorial(true, 0, 1, 2, 3, 4, 5, 6);
+		// The tutorial battle (area 0, quest 0) completed mission 1 before the one the mission step adds.
+		DBManager.Instance.UpdateMission(0, 0);
 		TutorialMainController main = Assert.IsType<TutorialMainController>(MainController.Instance);
 		// The map tab comes up behind the dialog.
 		Assert.True(TestHost.RunUntilScene("TutorialMap", 10f));
