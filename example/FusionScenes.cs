@@ -3,8 +3,8 @@
 // shared monster selector reads for its drag rules ("Fusion Overlay", "Evolution Overlay", "Sell Overlay"). The
 // evolution-item overlay's name isn't in the code: "EvolutionItemOverlay" is this table's (PartyScenes' party tab
 // loads all four). Drops on the slots are NGUI's OnDrop(GameObject) with the dragged selector slot, as
-// UIDragDropItem delivers them. The fusion and evolution cinematics are clips of an Animation on the overlay root
-// that end with an animation event calling FusionEnded / EvolutionEnded (tests send it). The selector is shared
+// UIDragDropItem delivers them. The fusion and evolution cinematics end with an animation event calling
+// FusionEnded / EvolutionEnded (Scenes.Cinematic). The selector is shared
 // with PartyScenes (MonsterSelector below); the info panel a long press opens is PartyScenes.MonsterInfo.
 using System.Collections.Generic;
 using UnityEngine;
@@ -46,9 +46,9 @@ public static class FusionScenes
 		manager.confirmBtnSprite = manager.confirmButton.gameObject.AddComponent<UISprite>();
 
 		// The cinematic and the result; the skip button jumps to the result's end.
-		root.AddComponent<Animation>();
 		GameObject anims = Child(root, "fuseAnims");
 		manager.fuseAnims = anims;
+		Cinematic(anims, "FusionEnded", 5f);
 		for (int i = 1; i <= FusionMaterialSlots; i++)
 			manager.fusionMaterialSprite.Add(Child(anims, "materialSprite" + i).AddComponent<SpriteRenderer>());
 		manager.fusionBaseSprite = Child(anims, "baseSprite").AddComponent<SpriteRenderer>();
@@ -88,7 +88,6 @@ public static class FusionScenes
 
 		manager.evolveButton = ColliderButton(root, "evolveButton", manager.OnClickAttemptEvolve);
 
-		root.AddComponent<Animation>();
 		GameObject anim = Child(root, "evolutionAnim");
 		EvolutionAnim(manager, anim);
 		anim.SetActive(false);
@@ -127,6 +126,7 @@ public static class FusionScenes
 	internal static void EvolutionAnim(EvolutionManager manager, GameObject anim)
 	{
 		manager.evolutionAnim = anim;
+		Cinematic(anim, "EvolutionEnded", 5f);
 		manager.animEvoItemSprite = new List<UISprite>();
 		for (int i = 1; i <= EvolutionItemRows; i++)
 			manager.animEvoItemSprite.Add(Child(anim, "animItem" + i).AddComponent<UISprite>());

@@ -3,8 +3,7 @@
 // with the overlays of the team screen, the monster box, the dictionary and the box expansion. Their scene names
 // are the tab's sceneToLoad (Scenes.TabScenes) and LoadOverlayScene's overlaySceneName + "Overlay"; the roots'
 // names are this table's, except "Team Up Overlay", which the selector's drag rules read. The shared selector is
-// FusionScenes.MonsterSelector(). The reveal's clips end with an animation event that calls SummonEnded on the
-// summon object (tests send it).
+// FusionScenes.MonsterSelector(). The reveal's clip ends with an animation event that calls SummonEnded.
 using System.Collections.Generic;
 using UnityEngine;
 using static Scenes;
@@ -42,8 +41,6 @@ public static class PartyScenes
 		Tip();
 
 		GameObject root = Root("Summon");
-		// The reveal's clips; the last one's end event calls SummonEnded.
-		root.AddComponent<Animation>();
 		SummonManager manager = root.AddComponent<SummonManager>();
 		manager.segmentScrollView = Child(root, "segmentScroll").AddComponent<UIScrollView>();
 		manager.segmentGrid = Child(manager.segmentScrollView.gameObject, "segmentGrid").AddComponent<UIGrid>();
@@ -76,6 +73,8 @@ public static class PartyScenes
 		}
 		Set(manager, "rarityLabelHandler", rarity);
 		manager.summonAnims = anims;
+		// The rarity banner comes at 4 s; the reveal ends at 6.
+		Scenes.Cinematic(anims, "SummonEnded", 6f);
 		anims.SetActive(false);
 	}
 

@@ -191,10 +191,9 @@ public static class TutorialScenes
 		manager.confirmButton.gameObject.AddComponent<BoxCollider>();
 		manager.confirmBtnSprite = manager.confirmButton.gameObject.AddComponent<UISprite>();
 
-		// The cinematic ends with an animation event calling FusionEnded on the root.
-		root.AddComponent<Animation>();
 		GameObject anims = Child(root, "fuseAnims", false);
 		manager.fuseAnims = anims;
+		Cinematic(anims, "FusionEnded", 5f);
 		for (int i = 1; i <= FusionScenes.FusionMaterialSlots; i++)
 			manager.fusionMaterialSprite.Add(Child(anims, "materialSprite" + i).AddComponent<SpriteRenderer>());
 		manager.fusionBaseSprite = Child(anims, "baseSprite").AddComponent<SpriteRenderer>();
@@ -221,8 +220,6 @@ public static class TutorialScenes
 		EventDelegate.Add(manager.evolveButton.onClick, manager.EvolveButtonPressed);
 		manager.evolveButton.gameObject.AddComponent<BoxCollider>();
 
-		// The cinematic ends with an animation event calling EvolutionEnded on the root.
-		root.AddComponent<Animation>();
 		FusionScenes.EvolutionAnim(manager, Child(root, "evolutionAnim", false));
 	}
 

@@ -57,10 +57,9 @@ public class FusionTests
 		Assert.Equal(5, (int)fused["extra_hp"].Number);
 		Assert.Equal(2, (int)fused["extra_luck"].Number);
 
-		// The cinematic ends; the slots are empty and the label shows the gold left.
-		TestHost.RunFor(2f);
-		GameObject.Find("Fusion Overlay").SendMessage("FusionEnded");
-		Assert.True(Program.InputEnabled());
+		// The cinematic ends (its end event gives input back); the slots are empty and the label shows the gold left.
+		Assert.False(Program.InputEnabled());
+		Assert.True(TestHost.RunUntil(Program.InputEnabled, 5f));
 		Assert.Equal("1800", Label("currentGoldLabel"));
 		Assert.Equal("0", Label("experienceToAddLabel"));
 		Assert.Equal(4, UIMonsterSelector.Instance.idSortData.Count);
@@ -146,8 +145,8 @@ public class FusionTests
 
 		// The animation cleared the screen; its end gives input back.
 		Assert.False(TestHost.IsActive("containerResult"));
-		GameObject.Find("Evolution Overlay").SendMessage("EvolutionEnded");
-		Assert.True(Program.InputEnabled());
+		Assert.False(Program.InputEnabled());
+		Assert.True(TestHost.RunUntil(Program.InputEnabled, 5f));
 		Assert.Equal("500", Label("currentGoldLabel"));
 	}
 

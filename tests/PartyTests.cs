@@ -53,8 +53,8 @@ public class PartyTests
 		int rarity = (int)DBManager.Instance.GetMonsterData(monster)["rarity"].Number;
 		Assert.True(TestHost.IsActive(rarity <= 4 ? "EN_rare" : "EN_superRare"));
 		Assert.False(Program.InputEnabled());
-		SummonManager.Instance.SendMessage("SummonEnded");
-		Assert.True(Program.InputEnabled());
+		Assert.True(TestHost.RunUntil(Program.InputEnabled, 2f));
+		Assert.False(TestHost.IsActive("summonAnims"));
 		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("CapacityFull"), 2f));
 	}
 

@@ -149,8 +149,7 @@ public class TutorialTests
 		Press("fuseButton");
 		Assert.True(TestHost.RunUntil(() => LocalSaveManager.Instance.tutorialCompleted.Contains(3), 10f));
 		Assert.Equal(4, ServerPlayer(id)["ally_boxes"].Array.Length);
-		TestHost.RunFor(3f);
-		GameObject.Find("Tutorial Fusion Overlay").SendMessage("FusionEnded");
+		Assert.True(TestHost.RunUntil(Program.InputEnabled, 10f));
 		for (int i = 0; i < 4; i++)
 			Press("dialogHelper");
 		Press("fusionBackButton");
@@ -165,8 +164,7 @@ public class TutorialTests
 		Press("evolveButton");
 		Assert.True(TestHost.RunUntil(() => LocalSaveManager.Instance.tutorialCompleted.Contains(4), 10f));
 		Assert.Equal(7, (int)ServerPlayer(id)["ally_boxes"].Array[0].Obj["monster_id"].Number);
-		TestHost.RunFor(3f);
-		GameObject.Find("Tutorial Evolution Overlay").SendMessage("EvolutionEnded");
+		Assert.True(TestHost.RunUntil(Program.InputEnabled, 10f));
 		Press("dialogHelper");
 		Press("dialogHelper");
 		Press("evolutionBackButton");

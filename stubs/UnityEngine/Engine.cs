@@ -1,6 +1,7 @@
 // Stand-in for the engine's player loop internals: the live objects, messages sent by reflection (private or
 // public, inherited included; an exception is logged and the frame goes on), activation, end-of-frame
-// destruction, coroutine scheduling, scene builds with placeholders, and one frame (EngineHost.Step).
+// destruction, coroutine scheduling, scene builds with placeholders, and one frame (EngineHost.Step; animations move
+// on after Update).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -392,6 +393,7 @@ namespace UnityEngine
 
 			ForEachBehaviour(mb => { if (mb.m_Started) Send(mb, "Update"); });
 			RunCoroutines(Phase.Update);
+			Animation.Advance(Time.deltaTime);
 			ForEachBehaviour(mb => { if (mb.m_Started) Send(mb, "LateUpdate"); });
 			ForEachBehaviour(mb => { if (mb.m_Started) Send(mb, "OnGUI"); });
 			RunCoroutines(Phase.EndOfFrame);
