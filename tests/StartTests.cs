@@ -118,6 +118,14 @@ public class StartTests
 		Assert.True(TestHost.RunUntil(() => failures() > 0 && TestHost.IsActive("btnRetry"), 30f));
 		Assert.Equal(AssetConstants.MaxReconnectionAttempts + 1, failures());
 
+		// Retry fetches the content list; the bundles after the first then fail as many times before Retry shows.
+		EngineHost.ServerUrl = TestHost.ServerUrl;
+		TestHost.Click("btnRetry");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("progressBarHolder"), 10f));
+		EngineHost.ServerUrl = TestHost.DeadUrl();
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("btnRetry"), 30f));
+		Assert.Equal(2 * (AssetConstants.MaxReconnectionAttempts + 1), failures());
+
 		EngineHost.ServerUrl = TestHost.ServerUrl;
 		TestHost.Click("btnRetry");
 		Assert.True(TestHost.RunUntilScene("OpeningCinematics"));
