@@ -1,5 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI and GUILayout: nothing is drawn; a button returns true when the host
-// has queued a click on its label (GUI.QueueClick), once per queued click.
+// has queued a click on its label (GUI.QueueClick), once per queued click; a label's text goes to the log, as the
+// game's Debug lines do, once each time the text at its place changes.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,6 +8,7 @@ namespace UnityEngine
 	public static class GUI
 	{
 		static readonly List<string> queuedClicks = new List<string>();
+		static readonly Dictionary<Rect, string> labels = new Dictionary<Rect, string>();
 
 		public static bool enabled = true;
 
@@ -38,6 +40,12 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text)
 		{
+			string shown;
+			labels.TryGetValue(position, out shown);
+			if ((shown ?? "") == (text ?? ""))
+				return;
+			labels[position] = text;
+			EngineHost.Write("[GUI] " + text);
 		}
 	}
 
