@@ -398,6 +398,9 @@ public static class BattleScenes
 
 		manager.helperUI = Child(root, "helperUI", false);
 		RewardFriendHelper friend = manager.friendHelper = manager.helperUI.AddComponent<RewardFriendHelper>();
+		// The helper's card belongs to no helper list.
+		friend.friendButton = Child(manager.helperUI, "friendButton").AddComponent<FriendButton>();
+		friend.friendButton.friendHelperSelect = Unset<FriendHelperSelect>(friend.friendButton.gameObject, "friendHelperSelect");
 		friend.friendGetPalPoint = Child(manager.helperUI, "friendGetPalPoint", false);
 		Button(friend.friendGetPalPoint, "friendOkButton", friend.OkPressed);
 		friend.makeFriend = Child(manager.helperUI, "makeFriend", false);

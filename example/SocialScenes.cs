@@ -152,8 +152,10 @@ public static class SocialScenes
 		template.SetActive(false);
 		manager.baseInstance = info;
 
-		// The list's own confirmation: its Yes deletes the friend (FriendListManager.DeleteRequest).
+		// The list's own confirmation: its Yes deletes the friend (FriendListManager.DeleteRequest); it has no
+		// request manager.
 		manager.confirmPanelInfo = ConfirmPanel(root, "deleteFriendPanel", null);
+		manager.confirmPanelInfo.friendConfirmManager = Unset<FriendConfirmationManager>(manager.confirmPanelInfo.gameObject, "friendConfirmManager");
 		Button(manager.confirmPanelInfo.gameObject, "deleteFriendYesButton", manager.DeleteRequest);
 		Button(manager.confirmPanelInfo.gameObject, "deleteFriendNoButton", manager.HideConfirmPanelInfo);
 	}

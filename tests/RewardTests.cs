@@ -50,6 +50,7 @@ public class RewardTests
 		TestHost.Click("invitationOkButton");
 		Assert.True(TestHost.RunUntilScene("Main", 5f));
 		Assert.Equal((2000 + gold).ToString(), UnityEngine.Object.FindObjectOfType<MainController>().gold.text);
+		Assert.False(TestHost.Logged("[Exception]"));
 	}
 
 	// The chests follow the rolls slot by slot: a coins chest keeps its place in the ids too, so the chests after it
@@ -170,6 +171,9 @@ public class RewardTests
 	{
 		int id = CreatePlayer("Rin");
 		Login(id);
+		// The map fetches the helpers when a quest is picked.
+		MapManager.Instance.GoToHelperSelection();
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("helperGrid/00"), 10f));
 		BattlePersistentData.Instance.SetBattleId(0, questId);
 		BattlePersistentData.Instance.partyId = 0;
 		BattlePersistentData.Instance.isEvent = false;

@@ -158,6 +158,7 @@ public class SocialTests
 		Assert.True(TestHost.RunUntil(() => ServerPlayer(aki)["friends"].Array.Length == 0, 10f));
 		Assert.Equal(0, ServerPlayer(ren)["friends"].Array.Length);
 		Assert.True(TestHost.RunUntil(() => !TestHost.IsActive("friendInfo(Clone)"), 5f));
+		Assert.False(TestHost.Logged("[Exception]"));
 	}
 
 	// J23: the search refuses the player's own id and ids the server doesn't know.
