@@ -224,6 +224,7 @@ public class FusionTests
 		Drop(boxIds[4], "sellSlot2");
 		Assert.Equal("2/ 10", Label("totalMonsterLabel"));
 		Assert.Equal(700, SellManager.Instance.goldEarned);
+		Assert.Equal("Total: 700 gold", Label("goldEarnedLabel"));
 
 		TestHost.Click("sellButton");
 		TestHost.RunFor(2f);

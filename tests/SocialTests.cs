@@ -185,6 +185,7 @@ public class SocialTests
 		OpenTab(4);
 		OpenStoneShop();
 		Assert.Equal(SocialScenes.InspectorPrice, Label("price"));
+		Assert.Equal("Magic stones: 1", Label("title"));
 
 		TestHost.Click("purchaseMagicStone_3");
 		TestHost.RunFor(1f);
