@@ -158,6 +158,7 @@ public class SocialTests
 		Assert.True(TestHost.RunUntil(() => ServerPlayer(aki)["friends"].Array.Length == 0, 10f));
 		Assert.Equal(0, ServerPlayer(ren)["friends"].Array.Length);
 		Assert.True(TestHost.RunUntil(() => !TestHost.IsActive("friendInfo(Clone)"), 5f));
+		Assert.False(TestHost.Logged("[Exception]"));
 	}
 
 	// J23: the search refuses the player's own id and ids the server doesn't know.
@@ -188,6 +189,7 @@ public class SocialTests
 		OpenTab(4);
 		OpenStoneShop();
 		Assert.Equal(SocialScenes.InspectorPrice, Label("price"));
+		Assert.Equal("Magic stones: 1", Label("title"));
 
 		TestHost.Click("purchaseMagicStone_3");
 		TestHost.RunFor(1f);
