@@ -1,6 +1,5 @@
 // The developer test scripts' scenes, started as the start starts them (its first-scene argument); the OnGUI
 // panels' buttons clicked as the start's gui command clicks them.
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -19,11 +18,10 @@ public class DebugTests
 		EngineHost.ClickGUI("Summon rare x2");
 		EngineHost.Step();
 
-		string result = (string)typeof(GachaTest).GetField("result", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<GachaTest>());
+		string result = TestHost.Log.FindLast(line => line.StartsWith("[GUI] Results:"));
 		int draws = 0;
 		foreach (Match m in Regex.Matches(result, @"^(\d+) x \S.* \(id: \d+\)", RegexOptions.Multiline))
 			draws += int.Parse(m.Groups[1].Value);
-		Assert.StartsWith("Results:", result);
 		Assert.Equal(2, draws);
 	}
 
@@ -49,6 +47,10 @@ public class DebugTests
 		TestHost.Begin(firstScene: "ParticlePickupTest");
 		TestHost.Tap();
 		Assert.Contains("Position (0.0, 0.0, 0.0)", TestHost.Log);
+
+		TestHost.Begin(firstScene: "LitJsonTest");
+		EngineHost.Step();
+		Assert.True(TestHost.Log.Exists(line => line.StartsWith("Age :")));
 
 		TestHost.Begin(firstScene: "VattleSceneLoader");
 		Assert.True(TestHost.RunUntilScene("Battle", 6f));
