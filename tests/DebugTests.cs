@@ -52,7 +52,9 @@ public class DebugTests
 		EngineHost.Step();
 		Assert.True(TestHost.Log.Exists(line => line.StartsWith("Age :")));
 
+		// The loader's switch only: the battle needs a player and a quest picked on the map (BattleTests).
 		TestHost.Begin(firstScene: "VattleSceneLoader");
+		EngineHost.RegisterScene("Battle", () => new GameObject("Battle"));
 		Assert.True(TestHost.RunUntilScene("Battle", 6f));
 	}
 }

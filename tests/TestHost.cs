@@ -29,6 +29,7 @@ public static class TestHost
 	public static void Begin(string staticsPath = null, string firstScene = Scenes.First)
 	{
 		staticsPath = staticsPath ?? StaticsPath;
+		EngineHost.Log = null;
 		EngineHost.Reset();
 		if (serverUrl == null || serverStatics != staticsPath) {
 			serverUrl = GameServer.Server.Start(FreePort(), staticsPath);
@@ -44,6 +45,7 @@ public static class TestHost
 	// The game quit and launched again: same save folder, same server.
 	public static void Relaunch()
 	{
+		EngineHost.Log = null;
 		EngineHost.Reset();
 		Launch();
 	}
@@ -67,7 +69,12 @@ public static class TestHost
 		EngineHost.ServerUrl = serverUrl;
 		EngineHost.PersistentDataPath = DataPath;
 		Log.Clear();
-		EngineHost.Log = line => Log.Add(line);
+		// An exception the game logs fails the test, as Unity's console would show it.
+		EngineHost.Log = line => {
+			Log.Add(line);
+			if (line.StartsWith("[Exception]"))
+				throw new Xunit.Sdk.XunitException(line);
+		};
 		Scenes.PlayerName = "Player";
 		Scenes.Register();
 		EngineHost.LoadScene(firstScene);
