@@ -165,7 +165,10 @@ public static class BattleScenes
 		pawn.attackCollider.owner = pawn;
 
 		pawn.reactiveSkill = go.AddComponent<ReactiveSkill>();
+		// The reactive attack is the party's: its bullets take its tag and layer.
 		pawn.reactiveSkill.reactiveAttack = Child(go, "reactiveAttack").AddComponent<BaseAttack>();
+		pawn.reactiveSkill.reactiveAttack.gameObject.tag = "Player";
+		pawn.reactiveSkill.reactiveAttack.gameObject.layer = go.layer;
 
 		pawn.activeSkill = go.AddComponent<ActiveSkillHandler>();
 		pawn.activeSkill.owner = pawn;

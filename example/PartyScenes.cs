@@ -79,12 +79,14 @@ public static class PartyScenes
 		anims.SetActive(false);
 	}
 
-	// One offer of the list (SummonManager instantiates it per offer); its button picks the offer.
+	// One offer of the list (SummonManager instantiates it per offer, named "summonSegment1", ... by its place); its
+	// button picks the offer.
 	static GameObject SummonSegment(GameObject parent)
 	{
 		GameObject prefabs = Child(parent, "prefabs");
 		prefabs.SetActive(false);
 		GameObject segment = Child(prefabs, "summonSegment");
+		segment.AddComponent<ListPlace>();
 		SummonViewInstance instance = segment.AddComponent<SummonViewInstance>();
 		instance.summonButton = Scenes.Button(segment, "summonButton", instance.SummonClicked);
 		return segment;

@@ -9,6 +9,10 @@
 //                        released there; the ally flies the opposite way, as from a slingshot
 //   hit <n>              in battle: the flying ally touches the n-th enemy still on the field (1 the first): the
 //                        contact the physics engine would give
+//   touch <n>            in battle: the flying ally touches the n-th ally (party order, the helper last)
+//   bullet ally|enemy <n>  in battle: the first bullet in flight fired at that side touches its n-th pawn
+//   type <ObjectName> <text>  typing into the named active input field (the rest of the line; may be empty)
+//   drag <From> <To>     NGUI's drag and drop: pressed on From, released over To, which gets OnDrop
 //   quit                 stop (the end of the input stops too, once its commands have run)
 // There is no physics engine: allies don't move, they only slow down by their drag until they stop.
 using System;
@@ -104,14 +108,33 @@ public static class Program
 				Console.WriteLine("[Start] shoot needs a screen point: shoot <x> <y>");
 			break;
 		case "hit":
+		case "touch":
 			int n;
 			if (parts.Length == 2 && int.TryParse(parts[1], out n))
-				Hit(n);
+				Hit(n, parts[0] == "touch");
 			else
-				Console.WriteLine("[Start] hit needs an enemy's number: hit <n>");
+				Console.WriteLine("[Start] " + parts[0] + " needs a number: " + parts[0] + " <n>");
+			break;
+		case "bullet":
+			string[] side = parts.Length == 2 ? parts[1].Split(' ') : new string[0];
+			int pawn;
+			if (side.Length == 2 && (side[0] == "ally" || side[0] == "enemy") && int.TryParse(side[1], out pawn))
+				Bullet(side[0] == "ally", pawn);
+			else
+				Console.WriteLine("[Start] bullet needs a side and a number: bullet ally|enemy <n>");
+			break;
+		case "type":
+		case "drag":
+			string[] names = parts.Length == 2 ? parts[1].Split(new[] { ' ' }, 2) : new string[0];
+			if (names.Length == 0 || (parts[0] == "drag" && names.Length < 2))
+				Console.WriteLine("[Start] type <ObjectName> <text>, drag <FromObject> <ToObject>");
+			else if (!InputEnabled())
+				Console.WriteLine("[Start] input is disabled: " + parts[0] + " dropped");
+			else if (parts[0] == "type" ? !Type(names[0], names.Length == 2 ? names[1] : "") : !Drag(names[0], names[1]))
+				Console.WriteLine("[Start] " + parts[0] + " dropped (no such active object, no input field, or no drag from it)");
 			break;
 		default:
-			Console.WriteLine("[Start] unknown command (tap, click <ObjectName>, wait <seconds>, shoot <x> <y>, hit <n>, quit)");
+			Console.WriteLine("[Start] unknown command (tap, click <ObjectName>, wait <seconds>, shoot <x> <y>, hit <n>, touch <n>, bullet ally|enemy <n>, type <ObjectName> <text>, drag <From> <To>, quit)");
 			break;
 		}
 		return 0f;
@@ -137,25 +160,73 @@ public static class Program
 		EngineHost.RunUntil(() => ally.velocity != Vector3.zero, 0.5f);
 	}
 
-	// The flying ally touching the n-th enemy still on the field: a bouncing ally's collider, a penetrating one's
-	// trigger.
-	static void Hit(int n)
+	// The flying ally touching the n-th enemy still on the field, or the n-th ally.
+	static void Hit(int n, bool ally)
 	{
-		PlayerPawn ally = InputEvents.Instance == null ? null : InputEvents.Instance.currentPlayerMonster.GetComponent<PlayerPawn>();
-		if (ally == null || ally.rigidbody.velocity == Vector3.zero) {
+		PlayerPawn flying = InputEvents.Instance == null ? null : InputEvents.Instance.currentPlayerMonster.GetComponent<PlayerPawn>();
+		if (flying == null || flying.rigidbody.velocity == Vector3.zero) {
 			Console.WriteLine("[Start] no ally is flying");
 			return;
 		}
-		if (n < 1 || n > TurnManager.Instance.enemyPawns.Count) {
-			Console.WriteLine("[Start] enemies on the field: " + TurnManager.Instance.enemyPawns.Count);
+		BasePawn pawn = Pawn(ally, n);
+		if (pawn == flying)
+			Console.WriteLine("[Start] ally " + n + " is the flying one");
+		if (pawn == null || pawn == flying)
 			return;
-		}
-		EnemyPawn enemy = TurnManager.Instance.enemyPawns[n - 1];
+		Touch(flying, pawn.gameObject);
+		Console.WriteLine("[Start] " + (ally ? "ally " : "enemy ") + n + ": " + pawn.health + " HP left");
+	}
+
+	// The n-th ally (party order) or enemy still on the field; null, said, when there is none.
+	static BasePawn Pawn(bool ally, int n)
+	{
+		int count = ally ? TurnManager.Instance.GetAllPlayerPawns().Count : TurnManager.Instance.enemyPawns.Count;
+		if (n >= 1 && n <= count)
+			return ally ? (BasePawn)TurnManager.Instance.GetAllPlayerPawns()[n - 1] : TurnManager.Instance.enemyPawns[n - 1];
+		Console.WriteLine("[Start] " + (ally ? "allies: " : "enemies on the field: ") + count);
+		return null;
+	}
+
+	// The flying ally touching another object: a bouncing ally's collider, a penetrating one's trigger.
+	public static void Touch(PlayerPawn ally, GameObject other)
+	{
 		if (ally.IsPenetrate)
-			ally.attackTrigger.SendMessage("OnTriggerEnter", enemy.collider);
+			ally.attackTrigger.SendMessage("OnTriggerEnter", other.GetComponent<Collider>());
 		else
-			ally.attackCollider.SendMessage("OnCollisionEnter", new Collision(enemy.gameObject, enemy.transform.position));
-		Console.WriteLine("[Start] enemy " + n + ": " + enemy.health + " HP left");
+			ally.attackCollider.SendMessage("OnCollisionEnter", new Collision(other, other.transform.position));
+	}
+
+	// The first bullet in flight fired at that side touching its n-th pawn. The party's bullets are on its layers or
+	// tagged "Player"; the physics engine's layers keep a side's bullets off its own pawns.
+	public static bool Bullet(bool atAlly, int n)
+	{
+		BasePawn pawn = Pawn(atAlly, n);
+		if (pawn == null)
+			return false;
+		foreach (BaseBullet bullet in UnityEngine.Object.FindObjectsOfType<BaseBullet>()) {
+			bool party = bullet.CompareTag("Player") || bullet.gameObject.layer == LayerMask.NameToLayer("Player") || bullet.gameObject.layer == LayerMask.NameToLayer("PlayerPenetrate");
+			if (party != atAlly && bullet.collider.enabled) {
+				bullet.SendMessage("OnTriggerEnter", pawn.collider);
+				Console.WriteLine("[Start] " + (atAlly ? "the party: " + PlayerHealth.Instance.playerHealth : "enemy " + n + ": " + pawn.health) + " HP left");
+				return true;
+			}
+		}
+		Console.WriteLine("[Start] no bullet in flight is fired at the " + (atAlly ? "allies" : "enemies"));
+		return false;
+	}
+
+	// Typing into the named active input field.
+	public static bool Type(string name, string text)
+	{
+		GameObject field = GameObject.Find(name);
+		return field != null && UICamera.Type(field, text);
+	}
+
+	// A drag from one named active object released over another.
+	public static bool Drag(string from, string to)
+	{
+		GameObject dragged = GameObject.Find(from), target = GameObject.Find(to);
+		return dragged != null && target != null && UICamera.Drag(dragged, target);
 	}
 
 	// The physics engine's linear drag on the flying allies.

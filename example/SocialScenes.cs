@@ -1,7 +1,8 @@
 // The social part of the scene table (DESIGN.md "Scenes"): the mission, shop and friend tabs (Scenes.TabScenes
 // [2], [4], [5]), the menu scene with the mailbox, options, data reset and account recovery, and the overlays those
 // screens open: the magic-stone shop, the invite / free-stone overlay and the rate-us and like-us prompts. List rows
-// (missions, messages, friends, requests) are inactive templates that the managers clone, as the prefabs were.
+// (missions, messages, friends, requests) are inactive templates that the managers clone, as the prefabs were; the
+// friend and request rows are named by their place ("friendInfo1", "requestInfo1", ...).
 // Overlay names are LoadOverlayScene.overlaySceneName + "Overlay": "ShopMagicStone", "Invite", "RateUs", "LikeUs".
 using System.Collections.Generic;
 using UnityEngine;
@@ -147,6 +148,7 @@ public static class SocialScenes
 		Set(manager, "windowNoFriends", Window(root, "windowNoFriends", false));
 
 		GameObject template = Child(root, "friendInfo");
+		template.AddComponent<ListPlace>();
 		FriendListInfo info = FriendInfo(template);
 		Button(template, "deleteFriendButton", info.DeleteRequest);
 		template.SetActive(false);
@@ -169,6 +171,7 @@ public static class SocialScenes
 		Set(manager, "btnRejectAll", Button(root, "rejectAllButton", manager.RejectAllButtonPressed).gameObject);
 
 		GameObject template = Child(root, "requestInfo");
+		template.AddComponent<ListPlace>();
 		FriendConfirmationInfo info = template.AddComponent<FriendConfirmationInfo>();
 		info.monsterIcon = Child(template, "monsterIcon").AddComponent<UITexture>();
 		info.nameLabel = Label(template, "name");

@@ -111,8 +111,8 @@ public static class TutorialScenes
 	// ---- TutorialMain ----
 
 	// The main screen's header and tabs (as Scenes' "Main") with TutorialMainController: the arrow that points at the
-	// step's button, the black backdrop and the dialog box. A tab's button is its toggle with the collider and panel
-	// the controller raises above the backdrop; a press also tells the controller (On<Tab>Pressed).
+	// step's button, the black backdrop and the dialog box. A tab's button is its toggle with the collider (off until
+	// its step) and panel the controller raises above the backdrop; a press also tells the controller (On<Tab>Pressed).
 	static void TutorialMain()
 	{
 		Scenes.UiCamera(null);
@@ -139,7 +139,9 @@ public static class TutorialScenes
 			if (i == 0)
 				main.initialToggle = toggle;
 			go.AddComponent<UIPanel>();
-			Set(main, TabColliders[i], go.AddComponent<BoxCollider>());
+			BoxCollider collider = go.AddComponent<BoxCollider>();
+			collider.enabled = false;
+			Set(main, TabColliders[i], collider);
 			if (pressed[i] != null)
 				EventDelegate.Add(go.AddComponent<UIButton>().onClick, pressed[i]);
 		}

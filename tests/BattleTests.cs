@@ -22,11 +22,19 @@ public class BattleTests
 			HitUntilDead(first, enemy);
 		Stop(first);
 
-		// Round 2 opens with the next ally.
+		// Round 2 opens with the next ally. This penetrating ally touching the first sets off the first's reactive
+		// skill, whose bullet hits the boss.
 		PlayerPawn second = Shoot();
 		Assert.NotEqual(first, second);
-		Assert.True(TurnManager.Instance.enemyPawns[0].isBoss);
-		HitUntilDead(second, TurnManager.Instance.enemyPawns[0]);
+		EnemyPawn boss = TurnManager.Instance.enemyPawns[0];
+		Assert.True(boss.isBoss);
+		Program.Touch(second, first.gameObject);
+		TestHost.RunFor(0.5f);
+		int health = boss.health;
+		Assert.True(Program.Bullet(false, 1));
+		Assert.True(boss.health < health);
+		Stop(first);
+		HitUntilDead(second, boss);
 		Stop(second);
 
 		// The coins drop at the field's centre; one touch there picks them up.
@@ -78,17 +86,17 @@ public class BattleTests
 		Assert.Equal(2, TurnManager.Instance.enemyPawns.Count);
 	}
 
-	// At 0 HP the revive window opens; a revive costs a magic stone (also on the server) and restores the HP.
-	// Without stones the player is sent to the stone shop's prompt, and giving up loses the battle.
+	// At 0 HP (an enemy bullet of 100000 damage) the revive window opens; a revive costs a magic stone (also on
+	// the server) and restores the HP. Without stones the player is sent to the stone shop's prompt, and giving up
+	// loses the battle.
 	[Fact]
 	public void ReviveNeedsAMagicStoneAndGivingUpLoses()
 	{
-		int id = EnterBattle();
+		string statics = StaticsWith("\"attack_damage\": 50,", "\"attack_damage\": 100000,");
+		int id = EnterBattle(statics);
 
-		PlayerPawn pawn = Shoot();
-		HitByEnemyBullet(pawn, 100000);
+		HitByEnemyBullet();
 		Assert.Equal(0, PlayerHealth.Instance.playerHealth);
-		Stop(pawn);
 		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("revivePlayerPanel"), 10f));
 
 		TestHost.Click("reviveYesButton");
@@ -96,13 +104,9 @@ public class BattleTests
 		Assert.Equal(PlayerHealth.Instance.maxPlayerHealth, PlayerHealth.Instance.playerHealth);
 		Assert.True(TestHost.RunUntil(() => (int)JSONObject.Parse(TestHost.ServerGet("v1/players/" + id))["magic_stones"].Number == 9, 10f));
 
-		// The battle goes on with the next ally.
-		pawn = Shoot();
-		Assert.Equal(1, TurnManager.Instance.GetCurrentTurnCount());
-
+		// The battle goes on until the party is down again, now without stones.
+		HitByEnemyBullet();
 		DBManager.Instance.AddMagicStone(-DBManager.Instance.GetMagicStoneAmount());
-		HitByEnemyBullet(pawn, 100000);
-		Stop(pawn);
 		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("revivePlayerPanel"), 10f));
 		TestHost.Click("reviveYesButton");
 		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("insufficientStonePanel"), 5f));
@@ -115,15 +119,16 @@ public class BattleTests
 		TestHost.Click("confirmGiveUpYesButton");
 		Assert.True(BattleManager.Instance.IsBattleLost());
 		Assert.True(TestHost.RunUntilScene("Main"));
+		System.IO.File.Delete(statics);
 	}
 
 	// ---- Helpers ----
 
 	// A player whose party 0 is monsters 1, 6 and 11 (bounce, penetrate, bounce), loaded as the start does, then the
 	// quest picked as the map leaves it: area 0, quest 0, party 0, the stand-in helper (monster 1).
-	static int EnterBattle()
+	static int EnterBattle(string statics = null)
 	{
-		TestHost.Begin();
+		TestHost.Begin(statics);
 		int id = TestHost.CreatePlayer("Rin");
 		Assert.True(TestHost.RunUntilScene("Title"));
 		TestHost.RelaunchAs(id);
@@ -152,11 +157,14 @@ public class BattleTests
 		Assert.Equal(Vector3.zero, pawn.rigidbody.velocity);
 	}
 
-	// An enemy projectile reaching the ally.
-	static void HitByEnemyBullet(PlayerPawn pawn, int damage)
+	// Allies shoot and stop until the enemies fire; their first bullet reaches the first ally.
+	static void HitByEnemyBullet()
 	{
-		ProjectileBullet bullet = ItemPoolManager.Instance.gameObjectPool["ProjectileBullet"][0].GetComponent<ProjectileBullet>();
-		bullet.SetProperties(global::Elements.Normal, 1f, damage, 0f);
-		bullet.OnTriggerEnter(pawn.collider);
+		Assert.True(TestHost.RunUntil(() => {
+			if (InputEvents.Instance.canMove)
+				Stop(Shoot());
+			return UnityEngine.Object.FindObjectsOfType<BaseBullet>().Length > 0;
+		}, 60f));
+		Assert.True(Program.Bullet(true, 1));
 	}
 }

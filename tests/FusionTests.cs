@@ -1,6 +1,6 @@
 // Fusion, evolution, evolution items and selling (JOBS.md J14, J15, J18): the overlays opened over the party tab,
-// monsters dragged from the shared selector onto the screens' slots (NGUI's OnDrop from a slot whose drag is on),
-// and the requests checked on the stand-in server.
+// monsters dragged from the shared selector onto the screens' slots (the start's drag: none from a slot whose drag
+// is off), and the requests checked on the stand-in server.
 using System;
 using System.IO;
 using System.Linq;
@@ -300,12 +300,7 @@ public class FusionTests
 	// A drag from the selector slot showing the box onto a screen's slot; false when the slot can't be dragged.
 	static bool Drop(int boxId, string target)
 	{
-		MonsterDataForContainer slot = Slot(boxId);
-		if (!slot.GetComponent<UIDragDropItem>().enabled)
-			return false;
-		GameObject.Find(target).SendMessage("OnDrop", slot.gameObject);
-		EngineHost.Step();
-		return true;
+		return TestHost.Drag(Slot(boxId).name, target);
 	}
 
 	static MonsterDataForContainer Slot(int boxId)
@@ -318,18 +313,5 @@ public class FusionTests
 	static string Label(string name)
 	{
 		return GameObject.Find(name).GetComponent<UILabel>().text;
-	}
-
-	// A copy of the static tables with text replaced (pairs of old, new).
-	static string StaticsWith(params string[] replacements)
-	{
-		string text = File.ReadAllText(TestHost.StaticsPath);
-		for (int i = 0; i < replacements.Length; i += 2) {
-			Assert.Contains(replacements[i], text);
-			text = text.Replace(replacements[i], replacements[i + 1]);
-		}
-		string path = Path.Combine(Path.GetTempPath(), "statics-" + Guid.NewGuid().ToString("N") + ".json");
-		File.WriteAllText(path, text);
-		return path;
 	}
 }

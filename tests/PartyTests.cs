@@ -1,7 +1,7 @@
 // The summon and party tabs (JOBS.md J13, J16, J17, J19, J30): summons, the team screen, the monster box and
 // dictionary, the box-full prompt and the box expansion, from the start's scene table against the stand-in
-// server. Drops are NGUI's OnDrop(GameObject) with the dragged selector slot, sent only while its UIDragDropItem
-// is on (NGUI starts no drag otherwise).
+// server. Drops are the start's drag of a selector slot onto a party slot (none while the slot's UIDragDropItem is
+// off: NGUI starts no drag then).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,7 +32,7 @@ public class PartyTests
 		Assert.False(TestHost.IsActive("tipWindow"));
 		Assert.False(TestHost.IsActive("CapacityFull"));
 
-		Click(Segment(1).summonButton);
+		TestHost.Click("summonSegment2/summonButton");
 		Assert.True(TestHost.IsActive("confirmSummonButton"));
 		Assert.False(TestHost.IsActive("confirmShopButton"));
 		TestHost.Click("confirmSummonButton");
@@ -68,13 +68,13 @@ public class PartyTests
 		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("tipWindow"), 5f));
 		TestHost.Click("tipOkButton");
 
-		Click(Segment(0).summonButton);
+		TestHost.Click("summonSegment1/summonButton");
 		Assert.False(TestHost.IsActive("confirmSummonButton"));
 		Assert.False(TestHost.IsActive("confirmShopButton"));
 		TestHost.Click("confirmCancelButton");
 		TestHost.RunFor(1.5f);
 
-		Click(Segment(1).summonButton);
+		TestHost.Click("summonSegment2/summonButton");
 		Assert.False(TestHost.IsActive("confirmSummonButton"));
 		TestHost.Click("confirmShopButton");
 		Assert.True(TestHost.RunUntil(() => SceneManager.Instance.activeOverlay == "ShopMagicStoneOverlay", 5f));
@@ -230,6 +230,9 @@ public class PartyTests
 		Assert.Equal(1, icons[0].id);
 		Assert.True(icons[0].collider.enabled);
 		Assert.False(icons[1].collider.enabled);
+		Click(icons[1].gameObject);
+		TestHost.RunFor(1f);
+		Assert.False(TestHost.IsActive("monsterInfoWindow"));
 		TestHost.Click("boxRightButton");
 		icons = ActiveIcons();
 		Assert.Equal(total - 25, icons.Count);
@@ -292,21 +295,11 @@ public class PartyTests
 	}
 
 	// An NGUI click on that object (dropped while input is off).
-	static void Click(Component target)
-	{
-		Click(target.gameObject);
-	}
-
 	static void Click(GameObject target)
 	{
 		if (Program.InputEnabled())
-			target.SendMessage("OnClick");
+			EngineHost.Click(target);
 		EngineHost.Step();
-	}
-
-	static SummonViewInstance Segment(int index)
-	{
-		return SummonManager.Instance.segmentGrid.transform.GetChild(index).GetComponent<SummonViewInstance>();
 	}
 
 	static GameObject Slot(int boxId)
@@ -324,9 +317,7 @@ public class PartyTests
 
 	static void Drop(int boxId, Component target)
 	{
-		GameObject slot = Slot(boxId);
-		Assert.True(slot.GetComponent<UIDragDropItem>().enabled);
-		target.SendMessage("OnDrop", slot);
+		Assert.True(TestHost.Drag(Slot(boxId).name, target.name));
 	}
 
 	static List<IconHelper> ActiveIcons()

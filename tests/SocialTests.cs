@@ -141,7 +141,7 @@ public class SocialTests
 
 		StartAsPlayer(ren);
 		OpenTab(5);
-		TestHost.Click("acceptButton");
+		TestHost.Click("requestInfo1/acceptButton");
 		TestHost.Click("requestYesButton");
 		Assert.True(TestHost.RunUntil(() => DBManager.Instance.IsFriend(aki), 10f));
 		Assert.Equal(new[] { ren }, Ids(ServerPlayer(aki)["friends"].Array, "id"));
@@ -152,12 +152,12 @@ public class SocialTests
 
 		OpenTab(4);
 		OpenTab(5);
-		Assert.Equal("Aki", GameObject.Find("friendInfo(Clone)").GetComponent<FriendListInfo>().nameLabel.text);
-		TestHost.Click("deleteFriendButton");
+		Assert.Equal("Aki", GameObject.Find("friendInfo1").GetComponent<FriendListInfo>().nameLabel.text);
+		TestHost.Click("friendInfo1/deleteFriendButton");
 		TestHost.Click("deleteFriendYesButton");
 		Assert.True(TestHost.RunUntil(() => ServerPlayer(aki)["friends"].Array.Length == 0, 10f));
 		Assert.Equal(0, ServerPlayer(ren)["friends"].Array.Length);
-		Assert.True(TestHost.RunUntil(() => !TestHost.IsActive("friendInfo(Clone)"), 5f));
+		Assert.True(TestHost.RunUntil(() => !TestHost.IsActive("friendInfo1"), 5f));
 	}
 
 	// J23: the search refuses the player's own id and ids the server doesn't know.
@@ -350,7 +350,7 @@ public class SocialTests
 
 	static void Search(int playerId)
 	{
-		GameObject.Find("searchInput").GetComponent<UIInput>().value = playerId.ToString();
+		TestHost.Type("searchInput", playerId.ToString());
 		TestHost.Click("searchButton");
 		TestHost.RunFor(1f);
 	}

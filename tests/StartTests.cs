@@ -150,8 +150,7 @@ public class StartTests
 	{
 		TestHost.Begin();
 		Assert.True(TestHost.RunUntilScene("Title"));
-		Scenes.PlayerName = "Hana";
-		EnterName();
+		EnterName("Hana");
 		TestHost.Click("pickWater");
 		TestHost.RunFor(1f);
 		TestHost.Click("confirmButton");
@@ -177,8 +176,7 @@ public class StartTests
 	{
 		TestHost.Begin();
 		Assert.True(TestHost.RunUntilScene("Title"));
-		Scenes.PlayerName = "";
-		EnterName();
+		EnterName("");
 		Assert.True(TestHost.IsActive("windowEnterName"));
 		Assert.False(TestHost.IsActive("windowPicker"));
 		Assert.Equal(-1, LocalSaveManager.Instance.GetPlayerId());
@@ -264,8 +262,8 @@ public class StartTests
 		Assert.True(MainController.Instance == header);
 	}
 
-	// Name entry of TutorialMonsterSelect up to the starter pick (Scenes.PlayerName is typed).
-	static void EnterName()
+	// Name entry of TutorialMonsterSelect up to the starter pick, the name typed.
+	static void EnterName(string name)
 	{
 		EngineHost.LoadScene("TutorialMonsterSelect");
 		Assert.True(TestHost.RunUntilScene("TutorialMonsterSelect"));
@@ -273,6 +271,7 @@ public class StartTests
 		for (int i = 0; i < 4; i++)
 			TestHost.Click("dialogHelper");
 		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("windowEnterName"), 5f));
+		TestHost.Type("nameInputField", name);
 		TestHost.Click("nameOkButton");
 		TestHost.Click("dialogHelper");
 		TestHost.Click("dialogHelper");

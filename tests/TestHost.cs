@@ -68,7 +68,6 @@ public static class TestHost
 		EngineHost.PersistentDataPath = DataPath;
 		Log.Clear();
 		EngineHost.Log = line => Log.Add(line);
-		Scenes.PlayerName = "Player";
 		Scenes.Register();
 		EngineHost.LoadScene(Scenes.First);
 	}
@@ -94,6 +93,20 @@ public static class TestHost
 		if (Program.InputEnabled())
 			EngineHost.Click(gameObjectName);
 		EngineHost.Step();
+	}
+
+	// Typing and drag and drop, as the start gives them (dropped while the game has input disabled).
+	public static void Type(string gameObjectName, string text)
+	{
+		Assert.True(Program.InputEnabled() && Program.Type(gameObjectName, text));
+		EngineHost.Step();
+	}
+
+	public static bool Drag(string from, string to)
+	{
+		bool dropped = Program.InputEnabled() && Program.Drag(from, to);
+		EngineHost.Step();
+		return dropped;
 	}
 
 	public static void Tap()
@@ -174,12 +187,8 @@ public static class TestHost
 	// The shot ally touching the enemy (a bouncing ally's collider, a penetrating one's trigger), at most n times.
 	public static void Hit(PlayerPawn pawn, EnemyPawn enemy, int n)
 	{
-		for (int i = 0; i < n && enemy.health > 0; i++) {
-			if (pawn.IsPenetrate)
-				pawn.attackTrigger.SendMessage("OnTriggerEnter", enemy.collider);
-			else
-				pawn.attackCollider.SendMessage("OnCollisionEnter", new Collision(enemy.gameObject, enemy.transform.position));
-		}
+		for (int i = 0; i < n && enemy.health > 0; i++)
+			Program.Touch(pawn, enemy.gameObject);
 	}
 
 	// The drag slows the ally below the dead zone and PlayerPawn stops it.
@@ -187,6 +196,19 @@ public static class TestHost
 	{
 		pawn.rigidbody.velocity = new Vector3(0.5f, 0f, 0f);
 		EngineHost.Step();
+	}
+
+	// A copy of the static tables with text replaced (pairs of old, new).
+	public static string StaticsWith(params string[] replacements)
+	{
+		string text = File.ReadAllText(StaticsPath);
+		for (int i = 0; i < replacements.Length; i += 2) {
+			Assert.Contains(replacements[i], text);
+			text = text.Replace(replacements[i], replacements[i + 1]);
+		}
+		string path = Path.Combine(Path.GetTempPath(), "statics-" + Guid.NewGuid().ToString("N") + ".json");
+		File.WriteAllText(path, text);
+		return path;
 	}
 
 	static int FreePort()

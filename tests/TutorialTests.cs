@@ -67,7 +67,8 @@ public class TutorialTests
 		Assert.Equal(50, (int)player["experience"].Number);
 		Assert.Equal(2000 + BattlePersistentData.Instance.totalGold, (int)player["gold"].Number);
 
-		// Two dialog lines, then the chests; a click shows the result, another leaves.
+		// Two dialog lines, then the chests; a click shows the result, another leaves once the level-up dialog (the
+		// result's collider is off until then) is dismissed.
 		TestHost.RunFor(1f);
 		TestHost.Click("dialogHelper");
 		TestHost.Click("dialogHelper");
@@ -75,6 +76,10 @@ public class TutorialTests
 		TestHost.Click("TutorialReward");
 		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("resultUI"), 5f));
 		TestHost.RunFor(5f);
+		TestHost.Click("resultUI");
+		TestHost.RunFor(2f);
+		Assert.Equal(BattleManager.tutorialRewardSceneName, EngineHost.LoadedLevelName);
+		TestHost.Click("dialogHelper");
 		TestHost.Click("resultUI");
 		Assert.True(TestHost.RunUntilScene("TutorialContinue", 10f));
 	}
@@ -124,6 +129,9 @@ public class TutorialTests
 		TutorialMainController main = (TutorialMainController)MainController.Instance;
 		Assert.True(TestHost.RunUntil(() => Arrow(main) && main.partyCollider.enabled, 5f));
 		Assert.Equal(9, main.partyCollider.GetComponent<UIPanel>().depth);
+		// The other tabs' colliders are off: a click on one is dropped.
+		TestHost.Click("toggleSummon");
+		Assert.False(GameObject.Find("toggleSummon").GetComponent<UIToggle>().value);
 		Press("toggleParty");
 		Assert.False(Arrow(main));
 		Assert.True(TestHost.RunUntilScene("TutorialParty", 10f));
@@ -248,13 +256,11 @@ public class TutorialTests
 		return ids.ToArray();
 	}
 
-	// A drag from the selector slot showing the box onto a screen's slot (NGUI's OnDrop).
+	// A drag from the selector slot showing the box onto a screen's slot, as the start gives it.
 	static void Drop(int boxId, string target)
 	{
 		UIMonsterSelector selector = UIMonsterSelector.Instance;
-		GameObject slot = selector.groupSprites[selector.idSortData.FindIndex(d => d.id == boxId)].gameObject;
-		GameObject.Find(target).SendMessage("OnDrop", slot);
-		EngineHost.Step();
+		TestHost.Drag(selector.groupSprites[selector.idSortData.FindIndex(d => d.id == boxId)].name, target);
 	}
 
 	// A click on the named object once it shows and input is on.

@@ -1,5 +1,6 @@
 // Stand-in for the engine's player as seen by a host (the console start and the tests): the scene table,
-// frame stepping, taps and NGUI-style clicks, settings (data folder, server URL, log sink) and teardown.
+// frame stepping, taps and NGUI-style clicks (dropped on a collider that is off), settings (data folder, server
+// URL, log sink) and teardown.
 using System;
 using System.IO;
 
@@ -75,7 +76,23 @@ namespace UnityEngine
 			if (go == null)
 				Debug.LogWarning("Click: no active object named '" + gameObjectName + "'.");
 			else
+				Click(go);
+		}
+
+		// NGUI's raycast passes by an object whose collider is turned off: the click is dropped.
+		public static void Click(GameObject go)
+		{
+			if (Touchable(go))
 				go.SendMessage("OnClick");
+			else
+				Debug.LogWarning("Click: the collider of '" + go.name + "' is off.");
+		}
+
+		// An object without a collider stands in for one whose collider is on (the scene table adds few).
+		public static bool Touchable(GameObject go)
+		{
+			Collider collider = go.GetComponent<Collider>();
+			return collider == null || collider.enabled;
 		}
 
 		// Destroys every object (DontDestroyOnLoad ones too) and clears the scene table, time, input and coroutines.
