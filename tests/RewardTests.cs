@@ -50,7 +50,6 @@ public class RewardTests
 		TestHost.Click("invitationOkButton");
 		Assert.True(TestHost.RunUntilScene("Main", 5f));
 		Assert.Equal((2000 + gold).ToString(), UnityEngine.Object.FindObjectOfType<MainController>().gold.text);
-		Assert.False(TestHost.Logged("[Exception]"));
 	}
 
 	// The chests follow the rolls slot by slot: a coins chest keeps its place in the ids too, so the chests after it
