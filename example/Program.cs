@@ -12,7 +12,8 @@
 //   touch <n>            in battle: the flying ally touches the n-th ally (party order, the helper last)
 //   bullet ally|enemy <n>  in battle: the first bullet in flight fired at that side touches its n-th pawn
 //   type <ObjectName> <text>  typing into the named active input field (the rest of the line; may be empty)
-//   drag <From> <To>     NGUI's drag and drop: pressed on From, released over To, which gets OnDrop
+//   drag <From> <To>     NGUI's drag and drop: pressed on From, released over To, which gets OnDrop (a selector
+//                        slot's box is said)
 //   quit                 stop (the end of the input stops too, once its commands have run)
 // There is no physics engine: allies don't move, they only slow down by their drag until they stop.
 using System;
@@ -132,6 +133,8 @@ public static class Program
 				Console.WriteLine("[Start] input is disabled: " + parts[0] + " dropped");
 			else if (parts[0] == "type" ? !Type(names[0], names.Length == 2 ? names[1] : "") : !Drag(names[0], names[1]))
 				Console.WriteLine("[Start] " + parts[0] + " dropped (no such active object, no input field, or no drag from it)");
+			if (parts[0] == "drag" && GameObject.Find(names[0]) != null && GameObject.Find(names[0]).GetComponent<MonsterDataForContainer>() != null)
+				Console.WriteLine("[Start] " + names[0] + " shows box " + GameObject.Find(names[0]).GetComponent<MonsterDataForContainer>().boxId);
 			break;
 		default:
 			Console.WriteLine("[Start] unknown command (tap, click <ObjectName>, wait <seconds>, shoot <x> <y>, hit <n>, touch <n>, bullet ally|enemy <n>, type <ObjectName> <text>, drag <From> <To>, quit)");
