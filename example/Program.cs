@@ -13,7 +13,8 @@
 //   touch <n>            in battle: the flying ally touches the n-th ally (party order, the helper last)
 //   bullet ally|enemy <n>  in battle: the first bullet in flight fired at that side touches its n-th pawn
 //   type <ObjectName> <text>  typing into the named active input field (the rest of the line; may be empty)
-//   drag <From> <To>     NGUI's drag and drop: pressed on From, released over To, which gets OnDrop
+//   drag <From> <To>     NGUI's drag and drop: pressed on From, released over To, which gets OnDrop (a selector
+//                        slot's box is said)
 //   gui <label>          a click on the debug panel's OnGUI button with that label (line breaks typed as spaces)
 //   quit                 stop (the end of the input stops too, once its commands have run)
 // There is no physics engine: allies don't move, they only slow down by their drag until they stop.
@@ -134,6 +135,8 @@ public static class Program
 				Console.WriteLine("[Start] input is disabled: " + parts[0] + " dropped");
 			else if (parts[0] == "type" ? !Type(names[0], names.Length == 2 ? names[1] : "") : !Drag(names[0], names[1]))
 				Console.WriteLine("[Start] " + parts[0] + " dropped (no such active object, no input field, or no drag from it)");
+			if (parts[0] == "drag" && names.Length == 2 && GameObject.Find(names[0]) != null && GameObject.Find(names[0]).GetComponent<MonsterDataForContainer>() != null)
+				Console.WriteLine("[Start] " + names[0] + " shows box " + GameObject.Find(names[0]).GetComponent<MonsterDataForContainer>().boxId);
 			break;
 		case "gui":
 			if (parts.Length < 2)
