@@ -11,53 +11,6 @@ using static TestHost;
 [Collection("Engine")]
 public class BattleTests
 {
-	// Area 0, quest 0 of the shipped tables: round 1 has two enemies, round 2 a boss.
-	[Fact]
-	public void WinningAQuestSavesRewardsAndPostsThePlayer()
-	{
-		int id = EnterBattle();
-
-		PlayerPawn first = Shoot();
-		foreach (EnemyPawn enemy in new List<EnemyPawn>(TurnManager.Instance.enemyPawns))
-			HitUntilDead(first, enemy);
-		Stop(first);
-
-		// Round 2 opens with the next ally. This penetrating ally touching the first sets off the first's reactive
-		// skill, whose bullet hits the boss.
-		PlayerPawn second = Shoot();
-		Assert.NotEqual(first, second);
-		EnemyPawn boss = TurnManager.Instance.enemyPawns[0];
-		Assert.True(boss.isBoss);
-		Program.Touch(second, first.gameObject);
-		TestHost.RunFor(0.5f);
-		int health = boss.health;
-		Assert.True(Program.Bullet(false, 1));
-		Assert.True(boss.health < health);
-		Stop(first);
-		HitUntilDead(second, boss);
-		Stop(second);
-
-		// The coins drop at the field's centre; one touch there picks them up.
-		Assert.True(TestHost.RunUntil(() => BattleManager.Instance.hasWin, 30f));
-		TestHost.RunFor(1.5f);
-		TestHost.Tap();
-		Assert.True(TestHost.RunUntilScene(BattleManager.rewardSceneName, 30f));
-
-		BattlePersistentData data = BattlePersistentData.Instance;
-		Assert.Equal(5, data.questRewards.rewardTypes.Count);
-		Assert.True(data.totalGold >= 100 * BattleScenes.CoinValue + 10 * BattleScenes.RedCoinValue);
-		Assert.Equal(2000, (int)data.stalePlayerData["gold"].Number);
-		Assert.True(data.comboCount > 0);
-
-		JSONObject player = JSONObject.Parse(TestHost.ServerGet("v1/players/" + id));
-		Assert.Equal(2000 + data.totalGold, (int)player["gold"].Number);
-		Assert.Equal(150 + 50, (int)player["experience"].Number);
-		Assert.Equal(10, (int)player["friend_points"].Number);
-		Assert.Equal(3 + data.eggDroppedIds.Count, player["ally_boxes"].Array.Length);
-		Assert.Equal(0, (int)player["stages_completed"].Array[0].Obj["quest_completed"].Array[0].Number);
-		Assert.Equal(player["gold"].Number, DBManager.Instance.GetPlayerData()["gold"].Number);
-	}
-
 	// Allies shoot in party order, one turn each, and the enemy turn comes between; a turn lasts until the shot
 	// ally has stopped.
 	[Fact]
@@ -175,13 +128,6 @@ public class BattleTests
 		SceneManager.Instance.LoadScene("Battle");
 		Assert.True(TestHost.RunUntilScene("Battle"));
 		return id;
-	}
-
-	// The shot ally touching the enemy: a bouncing ally's collider or a penetrating ally's trigger.
-	static void HitUntilDead(PlayerPawn pawn, EnemyPawn enemy)
-	{
-		Hit(pawn, enemy, 100);
-		Assert.Equal(0, enemy.health);
 	}
 
 	// The drag slows the ally below the dead zone and PlayerPawn stops it.

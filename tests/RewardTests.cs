@@ -12,7 +12,7 @@ using static TestHost;
 [Collection("Engine")]
 public class RewardTests
 {
-	// J12: the chests come one by one (a click shows the rest), then the result counts up (a click completes it) to
+	// J11, J12: the win is posted to the server; the chests come one by one (a click shows the rest), then the result counts up (a click completes it) to
 	// what the win added, then the helper's card offers a non-friend helper a friend request, and OK leaves for Main.
 	[Fact]
 	public void WonBattleShowsRewardsResultAndHelperCardThenMain()
@@ -21,6 +21,17 @@ public class RewardTests
 		int helper = CreatePlayer("Kai");
 		int id = EnterBattle(0, helper);
 		WinBattle();
+
+		// The win posted the player: gold, exp, the helper's friend points, the eggs and the quest completed.
+		BattlePersistentData data = BattlePersistentData.Instance;
+		Assert.True(data.totalGold >= 100 * BattleScenes.CoinValue + 10 * BattleScenes.RedCoinValue);
+		Assert.True(data.comboCount > 0);
+		JSONObject player = ServerPlayer(id);
+		Assert.Equal(2000 + data.totalGold, (int)player["gold"].Number);
+		Assert.Equal(150 + 50, (int)player["experience"].Number);
+		Assert.Equal(10, (int)player["friend_points"].Number);
+		Assert.Equal(3 + data.eggDroppedIds.Count, player["ally_boxes"].Array.Length);
+		Assert.Equal(0, (int)player["stages_completed"].Array[0].Obj["quest_completed"].Array[0].Number);
 
 		QuestRewards rewards = BattlePersistentData.Instance.questRewards;
 		int chests = rewards.rewardTypes.Count(t => t != RewardType.None);
@@ -190,21 +201,6 @@ public class RewardTests
 			type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		TestHost.Relaunch();
 		TestHost.TapToStart();
-	}
-
-	// Area 0's first quest: two enemies, then the boss; the coins are picked up with one touch.
-	static void WinBattle()
-	{
-		for (int round = 0; round < 2; round++) {
-			PlayerPawn pawn = Shoot();
-			foreach (EnemyPawn enemy in new List<EnemyPawn>(TurnManager.Instance.enemyPawns))
-				Hit(pawn, enemy, 100);
-			Stop(pawn);
-		}
-		Assert.True(TestHost.RunUntil(() => BattleManager.Instance.hasWin, 30f));
-		TestHost.RunFor(1.5f);
-		TestHost.Tap();
-		Assert.True(TestHost.RunUntilScene(BattleManager.rewardSceneName, 30f));
 	}
 
 	static int ActiveChests()

@@ -198,6 +198,22 @@ public static class TestHost
 			Program.Touch(pawn, enemy.gameObject);
 	}
 
+	// Every round won by shots that hit each enemy until it falls; the coins are picked up with one touch, then the
+	// reward scene loads.
+	public static void WinBattle()
+	{
+		while (!BattleManager.Instance.hasWin) {
+			PlayerPawn pawn = Shoot();
+			foreach (EnemyPawn enemy in new List<EnemyPawn>(TurnManager.Instance.enemyPawns))
+				Hit(pawn, enemy, 100);
+			Stop(pawn);
+			Assert.True(RunUntil(() => BattleManager.Instance.hasWin || InputEvents.Instance.canMove, 30f));
+		}
+		RunFor(1.5f);
+		Tap();
+		Assert.True(RunUntil(() => EngineHost.LoadedLevelName.EndsWith("Reward"), 30f));
+	}
+
 	// The drag slows the ally below the dead zone and PlayerPawn stops it.
 	public static void Stop(PlayerPawn pawn)
 	{

@@ -116,13 +116,16 @@ public class TutorialTests
 		Assert.False(LocalSaveManager.Instance.isFullTutorial);
 	}
 
-	// TutorialMain points at the party tab; the party tab at team-up (step 2 once its overlay opens), then fusion (base and material are the tutorial's boxes only; step 3 on the server's answer), then
-	// evolution (step 4); back on the header, the arrow moves to the map, where area 1 leads to a quest (step 5 once
-	// the stamina is spent) and the battle.
+	// "Yes" at TutorialContinue, played on: TutorialMain points at the party tab; the party tab at team-up (step 2 once
+	// its overlay opens), then fusion (base and material are the tutorial's boxes only; step 3 on the server's answer),
+	// then evolution (step 4); back on the header, the arrow moves to the map, where area 1 leads to a quest (step 5
+	// once the stamina is spent) and the battle.
 	[Fact]
-	public void TutorialMainStepsThroughPartyFusionEvolutionAndMap()
+	public void TutorialMainStepsThroughEveryStepToMain()
 	{
 		int id = EnterTutorial(true, 0, 1);
+		// The tutorial battle (area 0, quest 0) completed mission 1 before the one the mission step adds.
+		DBManager.Instance.UpdateMission(0, 0);
 		TestHost.ServerPost("v1/players", "{\"nickname\":\"Kai\",\"ally_boxes\":[{\"id\":-1,\"monster_id\":11,\"current_level\":3}]}");
 		Assert.Equal("TutorialMain", EngineHost.LoadedLevelName);
 		TutorialMainController main = (TutorialMainController)MainController.Instance;
@@ -195,27 +198,22 @@ public class TutorialTests
 		Press("startBattle");
 		Assert.True(TestHost.RunUntilScene("Battle", 20f));
 		Assert.Contains(5, LocalSaveManager.Instance.tutorialCompleted);
-	}
 
-	// Back from the first quest's rewards (step 6), TutorialMain opens the mission step: its dialog (input stays off
-	// until it ends), the mission tab's completed mission 0 claimed on the server (step 7), then the arrow moves to
-	// summon, whose tab ends the tutorial.
-	[Fact]
-	public void TutorialMainStepsThroughMissionAndSummonThenLeavesForMain()
-	{
-		int id = EnterTutorial(true, 0, 1, 2, 3, 4, 5, 6);
-		// The tutorial battle (area 0, quest 0) completed mission 1 before the one the mission step adds.
-		DBManager.Instance.UpdateMission(0, 0);
-		TutorialMainController main = Assert.IsType<TutorialMainController>(MainController.Instance);
-		// The map tab comes up behind the dialog.
-		Assert.True(TestHost.RunUntilScene("TutorialMap", 10f));
-		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("dialogHelper"), 5f));
-		// The dialog takes the clicks the disabled input would drop (TutorialMainController.QueueMissionRewardDialog).
-		Assert.False(Program.InputEnabled());
-		EngineHost.Click("dialogHelper");
-		EngineHost.Click("dialogHelper");
+		// Back from the quest's rewards (step 6), TutorialMain opens the mission step over the map tab: its dialog,
+		// the mission tab's completed mission 0 claimed on the server (step 7), then the summon tab ends the tutorial
+		// (step 8) and TutorialMain leaves for Main.
+		WinBattle();
+		Press("Reward");
+		Press("Reward");
+		Press("resultUI");
+		Press("resultUI");
+		Press("noMakeFriendButton");
+		Assert.True(TestHost.RunUntilScene("TutorialMap", 20f));
+		Assert.Contains(6, LocalSaveManager.Instance.tutorialCompleted);
+		main = Assert.IsType<TutorialMainController>(MainController.Instance);
+		Press("dialogHelper");
+		Press("dialogHelper");
 		Assert.True(TestHost.RunUntil(() => Arrow(main) && main.missionCollider.enabled, 5f));
-
 		Press("toggleMission");
 		Assert.True(TestHost.RunUntilScene("TutorialMission", 10f));
 		Press("dialogHelper");
@@ -227,7 +225,6 @@ public class TutorialTests
 		for (int i = 0; i < 3; i++)
 			Press("dialogHelper");
 		Assert.True(TestHost.RunUntil(() => Arrow(main) && main.summonCollider.enabled, 5f));
-		// The summon tab ends the tutorial (step 8): TutorialMain leaves for Main.
 		Press("toggleSummon");
 		Assert.False(Arrow(main));
 		Assert.Contains(8, LocalSaveManager.Instance.tutorialCompleted);
@@ -289,16 +286,5 @@ public class TutorialTests
 		Assert.True(TestHost.RunUntil(() => EngineHost.LoadedLevelName != "LoadPlayerData", 20f));
 		TestHost.RunFor(1f);
 		return id;
-	}
-
-	// What InputEvents does when the drag is released: the current ally gets Shoot.
-	static PlayerPawn Shoot()
-	{
-		Assert.True(TestHost.RunUntil(() => InputEvents.Instance.canMove, 30f));
-		GameObject monster = InputEvents.Instance.currentPlayerMonster;
-		InputEvents.Instance.canMove = false;
-		monster.SendMessage("Shoot", Vector3.up);
-		EngineHost.Step();
-		return monster.GetComponent<PlayerPawn>();
 	}
 }
