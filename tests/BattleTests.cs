@@ -155,6 +155,44 @@ public class BattleTests
 		Assert.Equal(1.5f * speed, pawn.rigidbody.velocity.magnitude, 3);
 	}
 
+	// Monster 6's Power Up (countdown 8, one tick per player turn) is charged on its third turn: its button arms it,
+	// the shot hits half as hard again as its first shot did, and after the turn the skill is spent and restarts.
+	[Fact]
+	public void ChargedActiveSkillFromItsButtonRaisesTheShotsDamageAndRestarts()
+	{
+		EnterBattle();
+		PlayerPawn pawn = TurnManager.Instance.GetAllPlayerPawns()[1];
+		EnemyPawn enemy = null;
+		int damage = 0;
+		for (int turn = 0; turn < 9; turn++) {
+			PlayerPawn shot = Shoot();
+			if (turn == 1) {
+				enemy = TurnManager.Instance.enemyPawns[0];
+				damage = enemy.health;
+				Program.Touch(shot, enemy.gameObject);
+				damage -= enemy.health;
+			}
+			Stop(shot);
+		}
+		Assert.True(TestHost.RunUntil(() => InputEvents.Instance.canMove, 30f));
+		Assert.Equal(0, pawn.activeSkill.countdownToActive);
+		TestHost.Click("skillButton2");
+		Assert.True(pawn.isActiveSkillActivated && TestHost.IsActive("skillButton2/skillActivated"));
+		Assert.Equal(1.5f, pawn.damageModifier);
+
+		// The cut-in holds the launch back for 2 s.
+		Assert.Same(pawn, Shoot());
+		TestHost.RunFor(2.5f);
+		int health = enemy.health;
+		Program.Touch(pawn, enemy.gameObject);
+		Assert.InRange(health - enemy.health, 1.5 * damage - 1, 1.5 * damage + 1);
+		Stop(pawn);
+		Assert.True(TestHost.RunUntil(() => InputEvents.Instance.canMove, 30f));
+		Assert.False(pawn.isActiveSkillActivated || TestHost.IsActive("skillButton2/skillActivated"));
+		Assert.Equal(1f, pawn.damageModifier);
+		Assert.Equal(pawn.activeSkill.maxCountdownToActive - 1, pawn.activeSkill.countdownToActive);
+	}
+
 	// ---- Helpers ----
 
 	// A player whose party 0 is monsters 1, 6 and 11 (bounce, penetrate, bounce), loaded as the start does, then the

@@ -248,6 +248,35 @@ public class PartyTests
 		Assert.False(TestHost.IsActive("monsterInfoExp"));
 	}
 
+	// J13: with 150 friend points the first offer (100 points) is summoned: the server spends the points and adds a
+	// monster of the normal odds; the reveal ends by itself and gives input back.
+	[Fact]
+	public void SummonWithFriendPointsSpendsThemForANormalMonster()
+	{
+		TestHost.Begin();
+		int id = CreatePlayer("Rin", "\"friend_points\":150");
+		Assert.True(TestHost.RunUntilScene("Title"));
+		TestHost.RelaunchAs(id);
+		Assert.True(TestHost.RunUntilScene(Scenes.TabScenes[0]));
+		OpenTab(SummonTab);
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("tipWindow"), 5f));
+		TestHost.Click("tipOkButton");
+		TestHost.RunFor(1.5f);
+
+		TestHost.Click("summonSegment1/summonButton");
+		TestHost.Click("confirmSummonButton");
+		Assert.True(TestHost.RunUntil(() => TestHost.Logged("Server summoned monster id"), 10f));
+		JSONObject player = ServerPlayer(id);
+		Assert.Equal(50, (int)player["friend_points"].Number);
+		Assert.Equal(50, DBManager.Instance.GetFriendPointAmount());
+		JSONArray boxes = player["ally_boxes"].Array;
+		Assert.Equal(4, boxes.Length);
+		Assert.Contains((int)boxes[3].Obj["monster_id"].Number, new[] { 1, 6, 11, 16, 21, 2, 7, 12, 17, 22, 37, 3, 8, 13, 18, 23 });
+		Assert.False(Program.InputEnabled());
+		Assert.True(TestHost.RunUntil(Program.InputEnabled, 10f));
+		Assert.False(TestHost.IsActive("summonAnims"));
+	}
+
 	// ---- Helpers ----
 
 	static string Box(int monster, int level = 1, int exp = 0)

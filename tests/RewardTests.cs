@@ -150,6 +150,28 @@ public class RewardTests
 		Assert.True(TestHost.RunUntilScene("Main", 30f));
 	}
 
+	// J12: a win past the level's total (280 + 50 against level 2's 300) shows the level-up banner while the exp
+	// counts up; the bar then spans level 3 (600). The server has the new level, exp and level 3's stamina cap.
+	[Fact]
+	public void WinPastTheLevelsTotalShowsTheLevelUp()
+	{
+		Begin();
+		int id = EnterBattle(0, CreatePlayer("Kai"), 280);
+		WinBattle();
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("rewardUI/chest1"), 3f));
+		TestHost.Click("Reward");
+		TestHost.Click("Reward");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("resultUI/levelUpGO"), 10f));
+		RewardResultHelper result = RewardManager.Instance.resultHelper;
+		Assert.True(TestHost.RunUntil(() => !TestHost.IsActive("resultUI/levelUpGO") && result.expLabel.text == "50", 10f));
+		Assert.Equal("270", result.expToNextLevelLabel.text);
+
+		JSONObject player = ServerPlayer(id);
+		Assert.Equal(3, (int)player["level"].Number);
+		Assert.Equal(330, (int)player["experience"].Number);
+		Assert.Equal(32, (int)player["max_stamina_points"].Number);
+	}
+
 	// ---- Helpers ----
 
 	static void Begin()
@@ -165,10 +187,12 @@ public class RewardTests
 		Assert.True(TestHost.RunUntilScene(Scenes.TabScenes[0]));
 	}
 
-	// Area 0's quest as the map leaves it (party 0, the other player's monster 6 as a stranger's help).
-	static int EnterBattle(int questId, int helper)
+	// Area 0's quest as the map leaves it (party 0, the other player's monster 6 as a stranger's help), for a player
+	// with that much exp (level 2 ends at 300).
+	static int EnterBattle(int questId, int helper, int experience = 150)
 	{
 		int id = CreatePlayer("Rin");
+		ServerPost("v1/players/" + id, "{\"experience\":" + experience + "}");
 		Login(id);
 		// The map fetches the helpers when a quest is picked.
 		MapManager.Instance.GoToHelperSelection();
