@@ -135,8 +135,9 @@ public static class Program
 				Console.WriteLine("[Start] input is disabled: " + parts[0] + " dropped");
 			else if (parts[0] == "type" ? !Type(names[0], names.Length == 2 ? names[1] : "") : !Drag(names[0], names[1]))
 				Console.WriteLine("[Start] " + parts[0] + " dropped (no such active object, no input field, or no drag from it)");
-			if (parts[0] == "drag" && names.Length == 2 && GameObject.Find(names[0]) != null && GameObject.Find(names[0]).GetComponent<MonsterDataForContainer>() != null)
-				Console.WriteLine("[Start] " + names[0] + " shows box " + GameObject.Find(names[0]).GetComponent<MonsterDataForContainer>().boxId);
+			GameObject from = parts[0] == "drag" && names.Length == 2 ? GameObject.Find(names[0]) : null;
+			if (from != null && from.GetComponent<MonsterDataForContainer>() != null)
+				Console.WriteLine("[Start] " + names[0] + " shows box " + from.GetComponent<MonsterDataForContainer>().boxId);
 			break;
 		case "gui":
 			if (parts.Length < 2)

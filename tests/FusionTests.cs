@@ -297,19 +297,6 @@ public class FusionTests
 		TestHost.RunFor(1f);
 	}
 
-	// A drag from the selector slot showing the box onto a screen's slot; false when the slot can't be dragged.
-	static bool Drop(int boxId, string target)
-	{
-		return TestHost.Drag(Slot(boxId).name, target);
-	}
-
-	static MonsterDataForContainer Slot(int boxId)
-	{
-		// The tests' boxes fit on the selector's first page.
-		UIMonsterSelector selector = UIMonsterSelector.Instance;
-		return selector.groupSprites[selector.idSortData.FindIndex(d => d.id == boxId)].GetComponent<MonsterDataForContainer>();
-	}
-
 	static string Label(string name)
 	{
 		return GameObject.Find(name).GetComponent<UILabel>().text;

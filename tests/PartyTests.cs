@@ -135,9 +135,9 @@ public class PartyTests
 		Assert.Equal("1 / 5", team.currentPartyLabel.text);
 		Assert.False(team.confirmButton.isEnabled);
 		Assert.Equal(new[] { false, false, false, true, true }, Draggable(box));
-		Assert.Equal(Localization.Get("SELECTOR_REASON_IN_PARTY"), Slot(box[0]).GetComponent<MonsterDataForContainer>().disableLabel.text);
+		Assert.Equal(Localization.Get("SELECTOR_REASON_IN_PARTY"), Slot(box[0]).disableLabel.text);
 
-		Drop(box[3], team.slotManagers[0].dropContainers[0]);
+		Assert.True(Drop(box[3], team.slotManagers[0].dropContainers[0].name));
 		Assert.Equal(new[] { box[3], box[1], box[2] }, team.slotManagers[0].boxIds.ToArray());
 		Assert.True(team.confirmButton.isEnabled);
 		Assert.Equal(new[] { true, false, false, false, true }, Draggable(box));
@@ -335,22 +335,9 @@ public class PartyTests
 		EngineHost.Step();
 	}
 
-	static GameObject Slot(int boxId)
-	{
-		foreach (UITexture slot in UIMonsterSelector.Instance.groupSprites)
-			if (slot.gameObject.activeSelf && slot.GetComponent<MonsterDataForContainer>().boxId == boxId)
-				return slot.gameObject;
-		throw new InvalidOperationException("No selector slot shows box " + boxId);
-	}
-
 	static bool[] Draggable(int[] boxIds)
 	{
 		return Array.ConvertAll(boxIds, b => Slot(b).GetComponent<UIDragDropItem>().enabled);
-	}
-
-	static void Drop(int boxId, Component target)
-	{
-		Assert.True(TestHost.Drag(Slot(boxId).name, target.name));
 	}
 
 	static List<IconHelper> ActiveIcons()

@@ -116,6 +116,19 @@ public static class TestHost
 		return dropped;
 	}
 
+	// The selector's slot showing the box (the tests' boxes fit on its first page).
+	public static MonsterDataForContainer Slot(int boxId)
+	{
+		UIMonsterSelector selector = UIMonsterSelector.Instance;
+		return selector.groupSprites[selector.idSortData.FindIndex(d => d.id == boxId)].GetComponent<MonsterDataForContainer>();
+	}
+
+	// A drag from the selector slot showing the box onto a screen's object; false when the slot can't be dragged.
+	public static bool Drop(int boxId, string target)
+	{
+		return Drag(Slot(boxId).name, target);
+	}
+
 	public static void Tap()
 	{
 		EngineHost.Tap(new Vector2(Screen.width / 2f, Screen.height / 2f));

@@ -249,13 +249,6 @@ public class TutorialTests
 		return ids.ToArray();
 	}
 
-	// A drag from the selector slot showing the box onto a screen's slot, as the start gives it.
-	static void Drop(int boxId, string target)
-	{
-		UIMonsterSelector selector = UIMonsterSelector.Instance;
-		TestHost.Drag(selector.groupSprites[selector.idSortData.FindIndex(d => d.id == boxId)].name, target);
-	}
-
 	// A click on the named object once it shows and input is on.
 	static void Press(string name)
 	{
