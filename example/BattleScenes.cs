@@ -45,7 +45,7 @@ public static class BattleScenes
 		Root("NGUIHitEffectManager").AddComponent<NGUIHitEffectManager>();
 		Root("UIBossHealthManager").AddComponent<UIBossHealthManager>();
 		Root("RewardParticleHelper").AddComponent<RewardParticleHelper>();
-		Root("BattleItemSpawnHelper").AddComponent<BattleItemSpawnHelper>();
+		BattleItemSpawnHelper itemSpawner = Root("BattleItemSpawnHelper").AddComponent<BattleItemSpawnHelper>();
 		Root("BackgroundLoader").AddComponent<BackgroundLoader>();
 		Root("UISkillDescriptionHelper").AddComponent<UISkillDescriptionHelper>();
 		Root("GetMagicStones").AddComponent<GetMagicStones>();
@@ -57,7 +57,7 @@ public static class BattleScenes
 
 		Walls();
 		InputEventsObject();
-		Pools(damageNumbers);
+		Pools(damageNumbers, itemSpawner);
 		Party();
 		TManager manager = BattleManagerObject<TManager>();
 		LoseWindows();
@@ -229,7 +229,7 @@ public static class BattleScenes
 
 	// ---- ItemPoolManager's prefabs ----
 
-	static void Pools(BattleHUDDamageManager damageNumbers)
+	static void Pools(BattleHUDDamageManager damageNumbers, BattleItemSpawnHelper itemSpawner)
 	{
 		GameObject root = Root("ItemPoolManager");
 		ItemPoolManager pools = root.AddComponent<ItemPoolManager>();
@@ -291,6 +291,21 @@ public static class BattleScenes
 		Set(chest.GetComponent<ChestRewardDrop>(), "spriteItem", Child(chest, "item").AddComponent<SpriteRenderer>());
 		Pool(pools, "BattleTreasureChest", chest, 4);
 
+		// The pickups BattleItemSpawnHelper spawns, one of each kind (Item_Attack, Item_Health, ...), each growing every
+		// two turns.
+		itemSpawner.itemNameToSpawn = new List<string>();
+		foreach (Type type in new[] { typeof(BattleItemPickupAttack), typeof(BattleItemPickupHealth), typeof(BattleItemPickupNavigator),
+			typeof(BattleItemPickupSkillCountdownReduction), typeof(BattleItemPickupSpeed) }) {
+			string name = "Item_" + type.Name.Substring("BattleItemPickup".Length);
+			GameObject item = Prefab(prefabs, name, "Untagged", typeof(SphereCollider));
+			BattleItemPickup pickup = (BattleItemPickup)item.AddComponent(type);
+			Set(pickup, "sprite", item.AddComponent<SpriteRenderer>());
+			pickup.spritesToTransform.Add(Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f), 100f));
+			pickup.turnToTransform = new List<int> { 2, 2 };
+			Pool(pools, name, item, 2);
+			itemSpawner.itemNameToSpawn.Add(name);
+		}
+
 		// The damage numbers of BattleHUDDamageManager.
 		GameObject damageNumber = Prefab(prefabs, "DamageHUD", "Untagged");
 		damageNumber.AddComponent<BattleDamageHelper>();
@@ -311,7 +326,8 @@ public static class BattleScenes
 		pawn.enemyHealthBackground = Child(go, "healthBackground").transform;
 		pawn.enemyCountdown = TextMeshes(go, 5);
 		GameObject slowField = Child(go, "slowField", false);
-		Set(slowField.AddComponent<SlowFieldAffector>(), "collider", slowField.AddComponent<SphereCollider>());
+		slowField.tag = "SlowField";
+		Set(slowField.AddComponent<SlowFieldAffector>(), "collider", slowField.GetComponent<SphereCollider>());
 		Set(pawn, "slowFieldAffector", slowField.GetComponent<SlowFieldAffector>());
 		return pawn;
 	}

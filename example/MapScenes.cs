@@ -101,6 +101,7 @@ public static class MapScenes
 		quests.grid = Child(questWindow, "questGrid").AddComponent<UIGrid>();
 		quests.newQuestButton = QuestButtonTemplate(questWindow, "newQuestButton", quests);
 		quests.completedQuestButton = QuestButtonTemplate(questWindow, "completedQuestButton", quests);
+		Button(questWindow, "questBack", quests.Deactivate);
 		questWindow.SetActive(false);
 
 		GameObject helperWindow = Child(root, "helperSelect");

@@ -10,6 +10,8 @@
 //                        released there; the ally flies the opposite way, as from a slingshot
 //   hit <n>              in battle: the flying ally touches the n-th enemy still on the field (1 the first): the
 //                        contact the physics engine would give
+//   hit <what> <n>       the same with the n-th weakness, shield, wall, slowfield or item on the field (a wrong
+//                        one says what is there)
 //   touch <n>            in battle: the flying ally touches the n-th ally (party order, the helper last)
 //   bullet ally|enemy <n>  in battle: the first bullet in flight fired at that side touches its n-th pawn
 //   type <ObjectName> <text>  typing into the named active input field (the rest of the line; may be empty)
@@ -20,6 +22,7 @@
 // There is no physics engine: allies don't move, they only slow down by their drag until they stop.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -113,10 +116,13 @@ public static class Program
 		case "hit":
 		case "touch":
 			int n;
+			string[] what = parts.Length == 2 ? parts[1].Split(' ') : new string[0];
 			if (parts.Length == 2 && int.TryParse(parts[1], out n))
 				Hit(n, parts[0] == "touch");
+			else if (parts[0] == "hit" && what.Length == 2 && int.TryParse(what[1], out n))
+				HitOnField(what[0], n);
 			else
-				Console.WriteLine("[Start] " + parts[0] + " needs a number: " + parts[0] + " <n>");
+				Console.WriteLine("[Start] " + parts[0] + " needs a number: " + parts[0] + " <n>" + (parts[0] == "hit" ? ", hit weakness|shield|wall|slowfield|item <n>" : ""));
 			break;
 		case "bullet":
 			string[] side = parts.Length == 2 ? parts[1].Split(' ') : new string[0];
@@ -146,7 +152,7 @@ public static class Program
 				EngineHost.ClickGUI(parts[1]);
 			break;
 		default:
-			Console.WriteLine("[Start] unknown command (tap, click <ObjectName>, wait <seconds>, shoot <x> <y>, hit <n>, touch <n>, bullet ally|enemy <n>, type <ObjectName> <text>, drag <From> <To>, gui <label>, quit)");
+			Console.WriteLine("[Start] unknown command (tap, click <ObjectName>, wait <seconds>, shoot <x> <y>, hit <n>, hit <what> <n>, touch <n>, bullet ally|enemy <n>, type <ObjectName> <text>, drag <From> <To>, gui <label>, quit)");
 			break;
 		}
 		return 0f;
@@ -172,14 +178,22 @@ public static class Program
 		EngineHost.RunUntil(() => ally.velocity != Vector3.zero, 0.5f);
 	}
 
+	// The ally in flight; null, said, when there is none.
+	static PlayerPawn Flying()
+	{
+		PlayerPawn flying = InputEvents.Instance == null ? null : InputEvents.Instance.currentPlayerMonster.GetComponent<PlayerPawn>();
+		if (flying != null && flying.rigidbody.velocity != Vector3.zero)
+			return flying;
+		Console.WriteLine("[Start] no ally is flying");
+		return null;
+	}
+
 	// The flying ally touching the n-th enemy still on the field, or the n-th ally.
 	static void Hit(int n, bool ally)
 	{
-		PlayerPawn flying = InputEvents.Instance == null ? null : InputEvents.Instance.currentPlayerMonster.GetComponent<PlayerPawn>();
-		if (flying == null || flying.rigidbody.velocity == Vector3.zero) {
-			Console.WriteLine("[Start] no ally is flying");
+		PlayerPawn flying = Flying();
+		if (flying == null)
 			return;
-		}
 		BasePawn pawn = Pawn(ally, n);
 		if (pawn == flying)
 			Console.WriteLine("[Start] ally " + n + " is the flying one");
@@ -197,6 +211,50 @@ public static class Program
 			return ally ? (BasePawn)TurnManager.Instance.GetAllPlayerPawns()[n - 1] : TurnManager.Instance.enemyPawns[n - 1];
 		Console.WriteLine("[Start] " + (ally ? "allies: " : "enemies on the field: ") + count);
 		return null;
+	}
+
+	// The tags the battle code tells the rest of the field by; an item is a pickup.
+	static readonly Dictionary<string, string> FieldTags = new Dictionary<string, string> {
+		{ "weakness", "Weakness" }, { "shield", "Shield" }, { "wall", "Barrier" }, { "slowfield", "SlowField" }, { "item", null } };
+
+	// The colliders of that kind on the field, in the order they came.
+	static List<Collider> OnField(string kind)
+	{
+		var found = new List<Collider>();
+		foreach (Collider c in UnityEngine.Object.FindObjectsOfType<Collider>())
+			if (c.enabled && (FieldTags[kind] == null ? c.GetComponent<BattleItemPickup>() != null : c.CompareTag(FieldTags[kind])))
+				found.Add(c);
+		return found;
+	}
+
+	// The flying ally touching the n-th weakness, shield, wall, slow field or item on the field. A wall meets the
+	// ally's solid collider, a slow field or an item is a trigger that the ally's trigger feels too, a weakness or a
+	// shield is touched as an enemy is.
+	public static void HitOnField(string kind, int n)
+	{
+		PlayerPawn flying = Flying();
+		if (flying == null)
+			return;
+		List<Collider> found = FieldTags.ContainsKey(kind) ? OnField(kind) : new List<Collider>();
+		if (n < 1 || n > found.Count) {
+			string field = TurnManager.Instance.enemyPawns.Count + " enemies";
+			foreach (string what in FieldTags.Keys)
+				field += ", " + OnField(what).Count + " " + what;
+			Console.WriteLine("[Start] on the field: " + field);
+			return;
+		}
+		GameObject other = found[n - 1].gameObject;
+		if (kind == "wall")
+			flying.attackCollider.SendMessage("OnCollisionEnter", new Collision(other, flying.transform.position));
+		else if (kind == "slowfield" || kind == "item") {
+			other.SendMessage("OnTriggerEnter", flying.collider);
+			flying.attackTrigger.SendMessage("OnTriggerEnter", found[n - 1]);
+		}
+		else
+			Touch(flying, other);
+		BasePawn pawn = other.GetComponent<EnemyWeaknessPawn>() != null ? other.GetComponent<EnemyWeaknessPawn>().owner : other.GetComponent<BasePawn>();
+		Console.WriteLine("[Start] " + kind + " " + n + " (" + other.name + "): " + (pawn != null ? pawn.health + " HP left, " : "") + "the party "
+			+ PlayerHealth.Instance.playerHealth + " HP, the ally's speed " + flying.rigidbody.velocity.magnitude.ToString("0.0"));
 	}
 
 	// The flying ally touching another object: a bouncing ally's collider, a penetrating one's trigger.

@@ -70,17 +70,7 @@ public static class TutorialScenes
 	{
 		KeyValuePair<TutorialBattleManager, TutorialTurnManager> managers = BattleScenes.Battle<TutorialBattleManager, TutorialTurnManager>();
 
-		// The item that BattleItemSpawnHelper.ForceSpawnItem makes appear with the pick-up tip: a health pickup that
-		// grows every two turns.
-		GameObject prefabs = Root("TutorialPrefabs");
-		prefabs.SetActive(false);
-		GameObject item = Child(prefabs, "Item_Health");
-		item.AddComponent<SphereCollider>();
-		BattleItemPickupHealth pickup = item.AddComponent<BattleItemPickupHealth>();
-		Set(pickup, "sprite", item.AddComponent<SpriteRenderer>());
-		pickup.spritesToTransform.Add(Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f), 100f));
-		pickup.turnToTransform = new List<int> { 2, 2 };
-		Object.FindObjectOfType<ItemPoolManager>().pooledObject.Add(new PoolItem { name = "Item_Health", Item = item, initialAmountToPool = 2 });
+		// The item that BattleItemSpawnHelper.ForceSpawnItem makes appear with the pick-up tip: the health pickup.
 		Object.FindObjectOfType<BattleItemSpawnHelper>().itemNameToSpawn = new List<string> { "Item_Health" };
 
 		GameObject root = Root("TutorialBattleTipManager");

@@ -101,11 +101,35 @@ public class BattleTests
 		TestHost.Click("skillButton1");
 		Assert.False(pawns[0].isActiveSkillActivated);
 
-		// A speed pickup of 0.5 makes the collector half as fast again.
+		// A speed pickup (0.5) that appears on the field makes the ally that touches it half as fast again, and is gone.
 		PlayerPawn pawn = Shoot();
+		while (UnityEngine.Object.FindObjectOfType<BattleItemPickupSpeed>() == null)
+			BattleItemSpawnHelper.Instance.ForceSpawnItem();
 		float speed = pawn.rigidbody.velocity.magnitude;
-		pawn.SpeedUpPawn(0.5f);
+		Program.HitOnField("item", Array.FindIndex(UnityEngine.Object.FindObjectsOfType<BattleItemPickup>(), item => item is BattleItemPickupSpeed) + 1);
 		Assert.Equal(1.5f * speed, pawn.rigidbody.velocity.magnitude, 3);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<BattleItemPickupSpeed>());
+	}
+
+	// Quest 0's boss (its second round): a touch on its weak point takes three times what a touch on its body takes.
+	[Fact]
+	public void BossWeakPointTakesThreeTimesTheHit()
+	{
+		EnterBattle();
+		PlayerPawn pawn = Shoot();
+		foreach (EnemyPawn enemy in new List<EnemyPawn>(TurnManager.Instance.enemyPawns))
+			TestHost.Hit(pawn, enemy, 100);
+		Stop(pawn);
+		Assert.True(TestHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<EnemyWeaknessPawn>() != null && InputEvents.Instance.canMove, 30f));
+
+		pawn = Shoot();
+		EnemyPawn boss = TurnManager.Instance.enemyPawns[0];
+		int health = boss.health;
+		Program.Touch(pawn, boss.gameObject);
+		int hit = health - boss.health;
+		health = boss.health;
+		Program.HitOnField("weakness", 1);
+		Assert.InRange(health - boss.health, 3 * hit - 2, 3 * hit + 2);
 	}
 
 	// Monster 6's Power Up (countdown 8, one tick per player turn) is charged on its third turn: its button arms it,
