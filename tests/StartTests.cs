@@ -131,6 +131,18 @@ public class StartTests
 		Assert.True(TestHost.RunUntilScene("OpeningCinematics"));
 	}
 
+	[Fact]
+	public void GameUpdateOffersRetryWhenABundleAnswersAnError()
+	{
+		TestHost.Begin();
+		GameServer.Server.Mode = "bundle-error";
+		TestHost.TapToStart();
+		Assert.True(TestHost.RunUntilScene("GameUpdate"));
+		Func<int> failures = () => TestHost.Log.FindAll(line => line.Contains("500 Internal Server Error")).Count;
+		Assert.True(TestHost.RunUntil(() => failures() > 0 && TestHost.IsActive("btnRetry"), 30f));
+		Assert.Equal(AssetConstants.MaxReconnectionAttempts + 1, failures());
+	}
+
 	// J4: opening cinematic.
 	[Fact]
 	public void OpeningEndsInMonsterSelectWhenSkippedOrFinished()

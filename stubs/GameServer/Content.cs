@@ -28,6 +28,8 @@ namespace GameServer
 			Bundle bundle = bundles.FirstOrDefault(b => b.Name + ".unity3d" == s[3]);
 			if (bundle == null)
 				throw Fail(404, "Unknown bundle " + s[3]);
+			if (Mode == "bundle-error" && bundle == bundles[0])
+				throw Fail(500, "Bundle unavailable");
 			contentType = "application/octet-stream";
 			return bundle.Text;
 		}

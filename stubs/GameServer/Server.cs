@@ -3,7 +3,7 @@
 // authentication (the App-key / App-secret / Device-type headers are not checked), keeps players in memory while it
 // runs, and answers in the shapes the client reads (JOBS.md section 3, CONTEXT.md "The stand-in server <-> DBManager").
 // Errors are HTTP status codes. Mode "maintenance" answers 503 with START-AT/END-AT to every /v1 request; mode
-// "outdated" answers 401 to GET /v1/statics.
+// "outdated" answers 401 to GET /v1/statics; mode "bundle-error" answers 500 to the first bundle of the content list.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -20,7 +20,7 @@ namespace GameServer
 {
 	public static partial class Server
 	{
-		// null, "maintenance" or "outdated"; tests set it when running the server in-process.
+		// null, "maintenance", "outdated" or "bundle-error"; tests set it when running the server in-process.
 		public static string Mode = NullIfEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_MODE"));
 
 		const int StaminaCooldownSeconds = 180;	// Constants.staminaCooldown

@@ -74,8 +74,8 @@ namespace UnityEngine
 
 		public bool isDone { get { return done; } }
 
-		// As Unity 4: the share downloaded, so 0 for a request that failed with nothing downloaded.
-		public float progress { get { return done && _bytes.Length > 0 ? 1f : 0f; } }
+		// As Unity 4: the share downloaded, so 0 for a request that failed, even with an error body.
+		public float progress { get { return done && _error == null ? 1f : 0f; } }
 
 		public byte[] bytes { get { return done ? _bytes : new byte[0]; } }
 
