@@ -42,6 +42,7 @@ public class TeamUpSlotsManager : MonoBehaviour
             slotInstances[i].UpdateSlot(dropContainers[i].boxId);
 		}
 		teamUpManager.TeamHasChanged = true;
+		teamUpManager.totalHealth.text = GetTotalHealth() + "";
 	}
 
     public void InitContainers(List<string> texturePaths, List<int> ids)

@@ -141,7 +141,6 @@ public class PartyTests
 		Assert.Equal(new[] { box[3], box[1], box[2] }, team.slotManagers[0].boxIds.ToArray());
 		Assert.True(team.confirmButton.isEnabled);
 		Assert.Equal(new[] { true, false, false, false, true }, Draggable(box));
-		team.centerOnChild.Recenter();
 		Assert.Equal((DBManager.Instance.GetHealthFromBoxId(box[3]) + DBManager.Instance.GetHealthFromBoxId(box[1]) + DBManager.Instance.GetHealthFromBoxId(box[2])).ToString(), team.totalHealth.text);
 
 		EngineHost.ServerUrl = TestHost.DeadUrl();
