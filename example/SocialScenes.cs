@@ -289,6 +289,7 @@ public static class SocialScenes
 		GameObject templates = Child(root, "templates");
 		manager.unreadButton = MessageButtonTemplate(templates, "unreadMessageButton");
 		manager.readButton = MessageButtonTemplate(templates, "readMessageButton");
+		manager.readButton.gameObject.AddComponent<ListPlace>();
 
 		// The confirmations close when answered.
 		manager.confirmDelete = Child(root, "confirmDelete");

@@ -121,7 +121,7 @@ public class SocialTests
 		TestHost.Click("confirmDeleteAllYesButton");
 		Assert.True(TestHost.RunUntil(() => ServerPlayer(id)["messages"].Array.Length == 1, 10f));
 		Assert.Equal("Gift", ServerPlayer(id)["messages"].Array[0].Obj["title"].Str);
-		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("readMessageButton(Clone)"), 5f));
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("readMessageButton1"), 5f));
 		Assert.False(TestHost.IsActive("00"));
 	}
 
