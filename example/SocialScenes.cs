@@ -203,13 +203,13 @@ public static class SocialScenes
 
 		GameObject result = Child(root, "searchResult");
 		FriendSearchInfo info = result.AddComponent<FriendSearchInfo>();
-		info.iconTexture = Child(result, "foundIcon").AddComponent<UITexture>();
-		info.nameLabel = Label(result, "foundName");
-		info.levelLabel = Label(result, "foundLevel");
-		info.lastLoginLabel = Label(result, "foundLastLogin");
+		info.searchedPlayerUi = Child(result, "searchedPlayer");
+		info.iconTexture = Child(info.searchedPlayerUi, "foundIcon").AddComponent<UITexture>();
+		info.nameLabel = Label(info.searchedPlayerUi, "foundName");
+		info.levelLabel = Label(info.searchedPlayerUi, "foundLevel");
+		info.lastLoginLabel = Label(info.searchedPlayerUi, "foundLastLogin");
 		info.errorGO = Child(result, "searchError");
 		Set(manager, "labelErrorFeedback", Label(info.errorGO, "errorFeedback"));
-		info.searchedPlayerUi = Child(result, "searchedPlayer");
 		info.friendUi = Child(result, "alreadyFriend");
 		info.notFriendUi = Child(result, "notFriend");
 		Button(info.notFriendUi, "sendRequestButton", manager.SendFriendRequest);

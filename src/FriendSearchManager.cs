@@ -57,6 +57,7 @@ public class FriendSearchManager : MonoBehaviour {
 	private void FailedToFindId(string error) {
 		Debug.Log ("Failed to find id");
 		labelErrorFeedback.text = error;
+		searchInfoUI.HideSearchedPlayer ();
 		searchInfoUI.ShowError ();
 	}
 	

@@ -177,6 +177,10 @@ public class SocialTests
 		Search(CreatePlayer("Ren", ""));
 		Assert.True(TestHost.IsActive("searchedPlayer"));
 		Assert.False(TestHost.IsActive("searchError"));
+		// A failed search after it hides the player found.
+		Search(id);
+		Assert.False(TestHost.IsActive("searchedPlayer"));
+		Assert.False(TestHost.IsActive("foundName"));
 	}
 
 	// J25: billing answers unpaid and nothing is credited; a purchase the test lets succeed credits its stones and
