@@ -184,7 +184,7 @@ public class SocialTests
 	}
 
 	// J25: billing answers unpaid and nothing is credited; a purchase the test lets succeed credits its stones and
-	// posts the new total. Store prices show once billing is up.
+	// posts the new total. The stand-in store knows no price, so the shop keeps the scene's.
 	[Fact]
 	public void MagicStonesAreCreditedOnlyForAPaidPurchase()
 	{
@@ -208,7 +208,7 @@ public class SocialTests
 		TestHost.Click("closeButton");
 		TestHost.RunFor(1f);
 		OpenStoneShop();
-		Assert.Equal("$0.99", Label("price"));
+		Assert.Equal(SocialScenes.InspectorPrice, Label("price"));
 	}
 
 	// J26: the like-us and rate-us offers each give one stone, once per install; invites open their apps.

@@ -1,6 +1,6 @@
 // Stand-in for Prime31's Google billing plug-in (GoogleIAB, GoogleIABManager, GooglePurchase, GoogleSkuInfo):
-// billing that answers unpaid. init reports billing supported, queryInventory answers no owned purchases and the
-// SKUs asked for with a price, purchaseProduct fails. Only a test's own call to SetNextPurchaseSucceedsForTest
+// billing that answers unpaid. init reports billing supported, queryInventory answers no owned purchases and no
+// product details (the stand-in store knows no product or price), purchaseProduct fails. Only a test's own call to SetNextPurchaseSucceedsForTest
 // makes the next purchase succeed; consumeProduct succeeds for a purchase that did.
 using System;
 using System.Collections.Generic;
@@ -62,9 +62,7 @@ public static class GoogleIAB
 
 	public static void queryInventory(string[] skus)
 	{
-		List<GoogleSkuInfo> infos = new List<GoogleSkuInfo>();
-		foreach (string sku in skus) infos.Add(new GoogleSkuInfo { productId = sku, price = "$0.99" });
-		GoogleIABManager.QueryInventorySucceeded(new List<GooglePurchase>(), infos);
+		GoogleIABManager.QueryInventorySucceeded(new List<GooglePurchase>(), new List<GoogleSkuInfo>());
 	}
 
 	public static void purchaseProduct(string sku, string developerPayload)
