@@ -11,8 +11,11 @@ public class DebugTests
 	public void GachaTestDrawsFromTheServersOdds()
 	{
 		TestHost.Begin(firstScene: "GachaTest");
+		// A click on a button not drawn yet is dropped, not kept for when it shows.
+		EngineHost.ClickGUI("Summon rare x1");
 		EngineHost.ClickGUI("Download data");
 		TestHost.RunFor(1f);
+		Assert.False(TestHost.Logged("[GUI] Results:"));
 		EngineHost.ClickGUI("+");
 		TestHost.RunFor(0.3f);
 		EngineHost.ClickGUI("Summon rare x2");

@@ -396,6 +396,7 @@ namespace UnityEngine
 			Animation.Advance(Time.deltaTime);
 			ForEachBehaviour(mb => { if (mb.m_Started) Send(mb, "LateUpdate"); });
 			ForEachBehaviour(mb => { if (mb.m_Started) Send(mb, "OnGUI"); });
+			GUI.ClearClicks();
 			RunCoroutines(Phase.EndOfFrame);
 			FlushDestroyQueue();
 			Application.ProcessLoads(false);

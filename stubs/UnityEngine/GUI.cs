@@ -1,6 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI and GUILayout: nothing is drawn; a button returns true when the host
-// has queued a click on its label (GUI.QueueClick), once per queued click; labels match as one line (line breaks
-// and runs of spaces count as one space). A label's text goes to the log, as the game's Debug lines do, once each
+// has queued a click on its label (GUI.QueueClick), once per queued click; a click no button of the next OnGUI pass
+// takes is dropped; labels match as one line (line breaks and runs of spaces count as one space). A label's text goes to the log, as the game's Debug lines do, once each
 // time the text at its place changes.
 using System;
 using System.Collections.Generic;
@@ -14,7 +14,7 @@ namespace UnityEngine
 
 		public static bool enabled = true;
 
-		// The next button drawn with this label (by GUI or GUILayout) reports a click.
+		// A button drawn with this label (by GUI or GUILayout) in the next OnGUI pass reports a click.
 		internal static void QueueClick(string label)
 		{
 			queuedClicks.Add(OneLine(label));
