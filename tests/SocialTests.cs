@@ -121,7 +121,7 @@ public class SocialTests
 		TestHost.Click("confirmDeleteAllYesButton");
 		Assert.True(TestHost.RunUntil(() => ServerPlayer(id)["messages"].Array.Length == 1, 10f));
 		Assert.Equal("Gift", ServerPlayer(id)["messages"].Array[0].Obj["title"].Str);
-		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("readMessageButton(Clone)"), 5f));
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("readMessageButton1"), 5f));
 		Assert.False(TestHost.IsActive("00"));
 	}
 
@@ -177,10 +177,14 @@ public class SocialTests
 		Search(CreatePlayer("Ren", ""));
 		Assert.True(TestHost.IsActive("searchedPlayer"));
 		Assert.False(TestHost.IsActive("searchError"));
+		// A failed search after it hides the player found.
+		Search(id);
+		Assert.False(TestHost.IsActive("searchedPlayer"));
+		Assert.False(TestHost.IsActive("foundName"));
 	}
 
 	// J25: billing answers unpaid and nothing is credited; a purchase the test lets succeed credits its stones and
-	// posts the new total. Store prices show once billing is up.
+	// posts the new total. The stand-in store knows no price, so the shop keeps the scene's.
 	[Fact]
 	public void MagicStonesAreCreditedOnlyForAPaidPurchase()
 	{
@@ -204,7 +208,7 @@ public class SocialTests
 		TestHost.Click("closeButton");
 		TestHost.RunFor(1f);
 		OpenStoneShop();
-		Assert.Equal("$0.99", Label("price"));
+		Assert.Equal(SocialScenes.InspectorPrice, Label("price"));
 	}
 
 	// J26: the like-us and rate-us offers each give one stone, once per install; invites open their apps.
