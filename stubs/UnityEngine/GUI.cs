@@ -1,7 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI and GUILayout: nothing is drawn; a button returns true when the host
 // has queued a click on its label (GUI.QueueClick), once per queued click; a click no button of the next OnGUI pass
-// takes is dropped; labels match as one line (line breaks and runs of spaces count as one space). A label's text goes to the log, as the game's Debug lines do, once each
-// time the text at its place changes.
+// takes is dropped; labels match as one line (line breaks and runs of spaces count as one space). A label's text
+// goes to the log, as the game's Debug lines do, once each time the text at its place changes.
 using System;
 using System.Collections.Generic;
 
