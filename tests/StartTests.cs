@@ -131,6 +131,7 @@ public class StartTests
 		Assert.True(TestHost.RunUntilScene("OpeningCinematics"));
 	}
 
+	// A bundle the server answers with an error status (its body is no download) uses up the tries too.
 	[Fact]
 	public void GameUpdateOffersRetryWhenABundleAnswersAnError()
 	{

@@ -1,7 +1,7 @@
 // Stand-in for Prime31's Google billing plug-in (GoogleIAB, GoogleIABManager, GooglePurchase, GoogleSkuInfo):
 // billing that answers unpaid. init reports billing supported, queryInventory answers no owned purchases and no
-// product details (the stand-in store knows no product or price), purchaseProduct fails. Only a test's own call to SetNextPurchaseSucceedsForTest
-// makes the next purchase succeed; consumeProduct succeeds for a purchase that did.
+// product details (the stand-in store knows no product or price), purchaseProduct fails. Only a test's own call to
+// SetNextPurchaseSucceedsForTest makes the next purchase succeed; consumeProduct succeeds for a purchase that did.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
