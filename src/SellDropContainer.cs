@@ -46,16 +46,14 @@ public class SellDropContainer : MonoBehaviour {
 
         _boxId = go.GetComponent<MonsterDataForContainer>().boxId;
 
-        // A monster already queued is refused and the slot is emptied; an accepted one replaces
-        // and unqueues the slot's earlier monster.
+        // A monster already queued is refused and the slot keeps its monster; an accepted one
+        // replaces and unqueues the slot's earlier monster.
         if (sellManager.CanSellMonster(_boxId)) {
             if (boxId != Constants.defaultId) {
                 sellManager.RemoveSellMonster(boxId);
             }
             boxId = _boxId;
             monsterUiTexture.mainTexture = AssetBundleManager.Instance.GetMonsterIcon(DBManager.Instance.GetMonsterIdFromBoxId(boxId));
-        } else {
-            boxId = Constants.defaultId;
         }
 
         UIMonsterSelector.Instance.UpdateGroup();

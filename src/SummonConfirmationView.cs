@@ -84,6 +84,7 @@ public class SummonConfirmationView : MonoBehaviour
         }
         else
         {
+            shopButtonGO.SetActive(false);
             currentAsset = DBManager.Instance.GetFriendPointAmount();
             if (currentAsset >= summonPrice)
             {

@@ -30,6 +30,7 @@ public class SummonManager : MonoBehaviour
     /// when the animation ends.
     /// </summary>
     private bool __isSummonActive = false;
+    private bool _isFirstTimeEnabled = true;
     private SummonType __summonType;
     private JSONObject summonedMonster;
 	#endregion
@@ -78,10 +79,15 @@ public class SummonManager : MonoBehaviour
     }
 	
     /// <summary>
-    /// Named Enable, not OnEnable, so Unity does not call it automatically.
+    /// The first enable comes before Start, which checks the capacity and listens itself.
     /// </summary>
-    private void Enable()
+    private void OnEnable()
     {
+        if (_isFirstTimeEnabled)
+        {
+            _isFirstTimeEnabled = false;
+            return;
+        }
         CheckCapacity();
         AddListeners();
     }

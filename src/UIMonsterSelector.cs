@@ -434,6 +434,8 @@ public class UIMonsterSelector : MonoBehaviour
     public void ShowSelector(string callerSceneName)
     {
         currentSceneName = callerSceneName;
+        // Off first, so a selector still showing or hiding stops its pending hide and refreshes.
+        gameObject.SetActive(false);
         gameObject.SetActive(true);
     }
 

@@ -60,7 +60,7 @@ public class PartyTests
 	}
 
 	// J13: too few stones offer the stone shop instead (overlay over the summon tab, shop tab lit); too few friend
-	// points offer nothing. Nothing is posted.
+	// points offer nothing, not the shop button the stone offer showed before. Nothing is posted.
 	[Fact]
 	public void SummonWithoutEnoughStonesOrPointsIsNotSent()
 	{
@@ -68,6 +68,10 @@ public class PartyTests
 		OpenTab(SummonTab);
 		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("tipWindow"), 5f));
 		TestHost.Click("tipOkButton");
+		TestHost.Click("summonSegment2/summonButton");
+		Assert.True(TestHost.IsActive("confirmShopButton"));
+		TestHost.Click("confirmCancelButton");
+		TestHost.RunFor(1.5f);
 
 		TestHost.Click("summonSegment1/summonButton");
 		Assert.False(TestHost.IsActive("confirmSummonButton"));
