@@ -500,9 +500,14 @@ public class AssetBundleManager : MonoBehaviour
 				continue;
 			}
 			
+			bundle.Clear();
+			
 			yield return StartCoroutine(GetMonsterTextureBundle(monsterIds[i], bundle));
 			
-			_iconsTable.Add(monsterIds[i], bundle.icon);
+			if (bundle.icon)
+			{
+				_iconsTable.Add(monsterIds[i], bundle.icon);
+			}
 			
 			i++;
 		}

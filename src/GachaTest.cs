@@ -286,15 +286,18 @@ public class GachaTest : MonoBehaviour {
 		// button stays available for another try.
 		if(dload.error !=null && dload.error != string.Empty) {
 			Debug.Log("Error downloading static data! Try again later.\n"+dload.error);
+			dload.Dispose();
 			yield break;
 		}
 		else if(CheckForErrorStatusCode(dload.text)) {
 			Debug.Log("Error downloading static data! Try again later.\n"+dload.text);
+			dload.Dispose();
 			yield break;
 		}
 		else {
 			InitData(dload.text);
 			_dataFetched = true;
+			dload.Dispose();
 		}
 	}
 	

@@ -61,7 +61,8 @@ public class GameUpdateManager : MonoBehaviour
     }
 
     private void OnDestroy(){
-        Instance = null;
+        if (Instance == this)
+            Instance = null;
     }
 
     public void OnClickRetry()

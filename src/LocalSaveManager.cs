@@ -976,6 +976,11 @@ public class LocalSaveManager : MonoBehaviour {
 
 		messageTimeStamps.Clear();
 		messageRead.Clear();
+		messageLocked.Clear();
+		ES2.Save(messageLocked, SaveDataTags.saveFileName + SaveDataTags.messageLock);
+		allyBoxIdLock.Clear();
+		normalQuestCollectedRewardDrops.Clear();
+		eventQuestCollectedRewardDrops.Clear();
 
 		InitializedData();
 		LoadData();

@@ -132,7 +132,7 @@ public class NetworkManager : MonoBehaviour
 
 	private bool IsServerUnderMaintenance(string error, Dictionary<string, string> responseHeaders)
 	{
-		if (error.Contains("503"))
+		if (error.Contains("503") && responseHeaders.ContainsKey("START-AT") && responseHeaders.ContainsKey("END-AT"))
 		{
 			LoadingTransitionHandler.Instance.ShowServerUnderMaintenance(
 				responseHeaders["START-AT"],
@@ -212,7 +212,7 @@ public class NetworkManager : MonoBehaviour
 		data["stamina_points"] = 30;
 		data["max_stamina_points"] = 30;
 		data["max_friend_points"] = 1000;
-        data["time_zone"] = DateTime.Now.Hour - DateTime.UtcNow.Hour;
+        data["time_zone"] = TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).Hours;
         string deviceToken = App42PushManager.Instance.GetDevToken();
         if (deviceToken == null)
             deviceToken = string.Empty;
@@ -255,6 +255,7 @@ public class NetworkManager : MonoBehaviour
 
 			if(tempData.ContainsKey("status"))
 			{
+				yield return StartCoroutine(HideLoadingWindow(false));
 				failCallback(dload.text);
 			}
 			else
@@ -402,6 +403,7 @@ public class NetworkManager : MonoBehaviour
 			LogSuccess(dload.text);
 			LoadingTransitionHandler.Instance.HideLoadingWindow(true);
 			yield return loadingWindowAnimDelay;
+			completeCallback(dload.text);
 		}
 	}
 	#endregion
@@ -443,13 +445,13 @@ public class NetworkManager : MonoBehaviour
 
         if (timeZone == 500)
         {
-            data["time_zone"] = DateTime.Now.Hour - DateTime.UtcNow.Hour;
+            data["time_zone"] = TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).Hours;
         }
         else
         {
-            if (timeZone != (DateTime.Now.Hour - DateTime.UtcNow.Hour))
+            if (timeZone != (TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).Hours))
             {
-                data["time_zone"] = DateTime.Now.Hour - DateTime.UtcNow.Hour;
+                data["time_zone"] = TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).Hours;
             }
         }
         

@@ -111,8 +111,8 @@ public class QuestRewards
         }
         string rewardType = rewards[UnityEngine.Random.Range(0, rewards.Count)];
 
-        if (questRewards["after_battle_reward_pool"].Obj["monsters"].Array.Length == 0) rng = 1f;
-        else if (questRewards["after_battle_reward_pool"].Obj["evolutions"].Array.Length == 0) rng = 0f;
+        if (!rewards.Contains("monsters")) rng = 1f;
+        else if (!rewards.Contains("evolutions")) rng = 0f;
         else rng = UnityEngine.Random.Range(0f, 1f);
         if (rewardType == "monsters")
         {

@@ -183,6 +183,19 @@ public class RewardTests
 		Assert.Equal(32, (int)player["max_stamina_points"].Number);
 	}
 
+	// A quest whose reward pool leaves out the monsters key rolls its items and coins for every chest earned.
+	[Fact]
+	public void RewardPoolWithoutMonstersStillGivesItsRewards()
+	{
+		TestHost.Begin(StaticsWith("\"monsters\": [{\"monster_id\": 1, \"odds\": 0.5}, {\"monster_id\": 6, \"odds\": 0.5}],", ""));
+		Assert.True(TestHost.RunUntilScene("Title"));
+		EnterBattle(0, CreatePlayer("Kai"));
+		WinBattle();
+		QuestRewards rewards = BattlePersistentData.Instance.questRewards;
+		Assert.Contains(rewards.rewardTypes[0], new[] { RewardType.Evolution, RewardType.Gold });
+		Assert.DoesNotContain(RewardType.Monster, rewards.rewardTypes);
+	}
+
 	// ---- Helpers ----
 
 	static void Begin()

@@ -275,6 +275,33 @@ public class SocialTests
 		Assert.True(TestHost.RunUntilScene("OpeningCinematics"));
 	}
 
+	// J33: clearing the local data forgets the locked messages and boxes and the quests' collected drops, on the next
+	// launch too.
+	[Fact]
+	public void ClearedLocalDataForgetsLocksAndCollectedDrops()
+	{
+		StartAtMain("Aki");
+		OpenMenu();
+		TestHost.Click("00");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("messageInfo"), 10f));
+		TestHost.Click("lockMessageButton");
+		TestHost.Click("messageBackButton");
+		LocalSaveManager save = LocalSaveManager.Instance;
+		save.LockAllyBox(1);
+		save.SaveNormalQuestCollectedReward(0, new List<int> { 1 }, new List<int>());
+		save.SaveEventQuestCollectedReward(0, new List<int> { 1 }, new List<int>());
+		Assert.NotEmpty(save.messageLocked);
+		TestHost.Click("clearDataButton");
+
+		TestHost.Relaunch();
+		Assert.True(TestHost.RunUntilScene("Title"));
+		save = LocalSaveManager.Instance;
+		Assert.Empty(save.messageLocked);
+		Assert.Empty(save.allyBoxIdLock);
+		Assert.Empty(save.normalQuestCollectedRewardDrops);
+		Assert.Empty(save.eventQuestCollectedRewardDrops);
+	}
+
 	// J27: "recover account" only tries a Facebook sign-in, which the stand-in refuses; the player stays.
 	[Fact]
 	public void RecoverAccountOnlyTriesFacebook()

@@ -203,6 +203,38 @@ public class StartTests
 		Assert.Equal(-1, LocalSaveManager.Instance.GetPlayerId());
 	}
 
+	// J5: a creation the server refuses takes the loading window down under the error window; the next is sent with
+	// the device's UTC offset (a zone whose date differs from UTC's now: +14 from noon UTC, else -12).
+	[Fact]
+	public void RefusedCreationClosesLoadingThenPlayerGetsTheUtcOffset()
+	{
+		int offset = DateTime.UtcNow.Hour >= 12 ? 14 : -12;
+		string zone = Environment.GetEnvironmentVariable("TZ");
+		Environment.SetEnvironmentVariable("TZ", offset > 0 ? "Etc/GMT-14" : "Etc/GMT+12");
+		TimeZoneInfo.ClearCachedData();
+		try {
+			TestHost.Begin();
+			Assert.True(TestHost.RunUntilScene("Title"));
+			GameServer.Server.Mode = "player-refused";
+			EnterName("Hana");
+			TestHost.Click("pickWater");
+			TestHost.RunFor(1f);
+			TestHost.Click("confirmButton");
+			Assert.True(TestHost.RunUntil(() => TestHost.IsActive("okErrorWindow"), 10f));
+			Assert.False(TestHost.IsActive("loadingWindow"));
+
+			GameServer.Server.Mode = null;
+			TestHost.Click("okButton");
+			TestHost.Click("confirmButton");
+			Assert.True(TestHost.RunUntilScene("TutorialBattleExplaination"));
+			JSONObject player = JSONObject.Parse(TestHost.ServerGet("v1/players/" + LocalSaveManager.Instance.GetPlayerId()));
+			Assert.Equal(offset, (int)player["time_zone"].Number);
+		} finally {
+			Environment.SetEnvironmentVariable("TZ", zone);
+			TimeZoneInfo.ClearCachedData();
+		}
+	}
+
 	// J6: player data.
 	[Fact]
 	public void SavedPlayerIsLoadedThenMainOrTutorial()

@@ -1,6 +1,6 @@
 // Start command of the stand-in game server (see Server.cs): port from GAME_SERVER_PORT (default 5080), the static
 // tables file from the first argument (default src/Data/statics.json under the current directory), maintenance /
-// outdated / bundle-error mode from GAME_SERVER_MODE. Runs until stdin closes or Ctrl+C.
+// outdated / bundle-error / player-refused mode from GAME_SERVER_MODE. Runs until stdin closes or Ctrl+C.
 using System;
 using System.IO;
 using System.Threading;

@@ -3,7 +3,8 @@
 // authentication (the App-key / App-secret / Device-type headers are not checked), keeps players in memory while it
 // runs, and answers in the shapes the client reads (JOBS.md section 3, CONTEXT.md "The stand-in server <-> DBManager").
 // Errors are HTTP status codes. Mode "maintenance" answers 503 with START-AT/END-AT to every /v1 request; mode
-// "outdated" answers 401 to GET /v1/statics; mode "bundle-error" answers 500 to the first bundle of the content list.
+// "outdated" answers 401 to GET /v1/statics; mode "bundle-error" answers 500 to the first bundle of the content list;
+// mode "player-refused" answers a player creation with a body status 400 (HTTP 200) and creates no player.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -20,7 +21,8 @@ namespace GameServer
 {
 	public static partial class Server
 	{
-		// null, "maintenance", "outdated" or "bundle-error"; tests set it when running the server in-process.
+		// null, "maintenance", "outdated", "bundle-error" or "player-refused"; tests set it when running the server
+		// in-process.
 		public static string Mode = NullIfEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_MODE"));
 
 		const int StaminaCooldownSeconds = 180;	// Constants.staminaCooldown
@@ -158,7 +160,7 @@ namespace GameServer
 			if (s[1] == "events" && s.Length == 2 && get)	// test route (NetworkTest)
 				return (statics["events"] ?? new JsonArray()).ToJsonString();
 			if (s[1] == "players" && s.Length == 2 && post)
-				return CreatePlayer(ParseObject(body));
+				return Mode == "player-refused" ? ErrorBody(400, "Player not created") : CreatePlayer(ParseObject(body));
 			if (s[1] == "helpers" && s.Length == 3 && get)
 				return Helpers(Player(id), id);
 			if (s[1] == "helpers" && s.Length == 4 && s[3] == "rewards" && post)
