@@ -73,8 +73,10 @@ public class FriendInviteManager : MonoBehaviour {
 			Application.OpenURL(Constants.facebookWebPageUrl);
 		}
 		
-		if( facebookMagicStoneGO.activeSelf )
+		if( facebookMagicStoneGO.activeSelf ){
+			facebookMagicStoneGO.SetActive(false);
 			StartCoroutine(AddFacebookMagicStone());
+		}
 	}
 	
 	void UpdateRateUsSuccess(string playerData){
@@ -105,7 +107,9 @@ public class FriendInviteManager : MonoBehaviour {
 	public void OpenRateUsPage(){
 		Application.OpenURL(Constants.storeUrl);
 		
-		if( rateUsMagicStoneGO.activeSelf )
+		if( rateUsMagicStoneGO.activeSelf ){
+			rateUsMagicStoneGO.SetActive(false);
 			StartCoroutine(AddRateUsMagicStone());
+		}
 	}
 }

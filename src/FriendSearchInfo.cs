@@ -60,11 +60,13 @@ public class FriendSearchInfo : MonoBehaviour {
 		
 	public void ShowSucceedFriend(){
 		ShowSearchedPlayer ();
+		notFriendUi.SetActive (false);
 		friendUi.SetActive (true);
 	}
 
 	public void ShowSucceedNotFriend(){
 		ShowSearchedPlayer ();
+		friendUi.SetActive (false);
 		notFriendUi.SetActive (true);
 	}
 

@@ -42,9 +42,9 @@ public class MainButtonToggle : MonoBehaviour {
 	{
 		if (animation != null)
 		{
-			// Playing backwards from time zero reverses the tab animation when it is deselected.
+			// Playing backwards from the end reverses the tab animation when it is deselected.
 			animation["mainPanelTab"].speed = -1f;
-			animation["mainPanelTab"].time = 0;
+			animation["mainPanelTab"].time = animation["mainPanelTab"].length;
 			animation.Play();
 		}
 	}

@@ -235,8 +235,9 @@ public class MainController : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(delay);
 		
-		// Set flag so that MainButtonToggle does not transit scene
-		toggle.transform.parent.transform.parent.GetComponent<MainButtonToggle>().nextIsVisualOnly = isVisualOnly;
+		// Set flag so that MainButtonToggle does not transit scene; a tab already on is not enabled
+		// again, so it gets no flag
+		toggle.transform.parent.transform.parent.GetComponent<MainButtonToggle>().nextIsVisualOnly = isVisualOnly && !toggle.value;
 		toggle.value = true;
 	}
 	#endregion

@@ -45,12 +45,11 @@ public class MapInputHelper : MonoBehaviour
     public float LimitY { get { return limitY; } }
 
     /// <summary>
-    /// The bound is chosen by the sign of the raw value, not by the offset, so with a nonzero
-    /// offset a value near zero is not clamped to the far side.
+    /// The bound is chosen by the side of the offset the raw value lies on.
     /// </summary>
     public void CapX(ref float rawX)
     {
-        if(rawX < 0)
+        if(rawX < mapInitialOffset.x)
         {
             rawX = Mathf.Max(-limitX + mapInitialOffset.x, rawX);
         }
@@ -62,7 +61,7 @@ public class MapInputHelper : MonoBehaviour
 
     public void CapY(ref float rawY)
     { 
-        if(rawY < 0)
+        if(rawY < mapInitialOffset.y)
         {
             rawY = Mathf.Max(-limitY + mapInitialOffset.y, rawY);
         }

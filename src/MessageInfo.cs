@@ -33,6 +33,7 @@ public class MessageInfo : MonoBehaviour {
 		if(messageData.has_reward == false)
 		{
 			itemImage.spriteName = null;
+			monsterIconHelper.gameObject.SetActive(false);
 			return string.Empty;
 		}
 		else

@@ -236,8 +236,14 @@ public class MessageManager : MonoBehaviour {
 	{
 		Debug.Log("Evil MESSAGE");
 		HideMessage(false);
-		// Reopens the message pressed last, as CancelDelete does.
-		ShowMessageInfo(currMsgID);
+		// Reopens the message pressed last, as CancelDelete does, or the list after a delete-all,
+		// as CancelDeleteAll does.
+		if (messageInfo.gameObject.activeSelf) {
+			ShowMessageInfo(currMsgID);
+		}
+		else {
+			UpdateMessages();
+		}
 		currentMessageId = -1;
 		LoadingTransitionHandler.Instance.ShowOkErrorWindow();
 	}

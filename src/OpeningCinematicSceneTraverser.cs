@@ -52,7 +52,7 @@ public class OpeningCinematicSceneTraverser : MonoBehaviour {
 		// because it is indexed at __count equal to the clip count.
 		if (__count < this.animation.GetClipCount()) {
 			if (this.animation.isPlaying) {
-				this.animation.Stop(animations[__count]);				
+				this.animation.Stop();				
 			} else {
 				if (sceneAnimations[__count].IsPlaying()) {
 					sceneAnimations[__count].SkipToEnd();				

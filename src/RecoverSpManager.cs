@@ -34,6 +34,7 @@ public class RecoverSpManager : MonoBehaviour {
 	}
 	
 	void OnRestoreFailed(string error) {
+		LoadingTransitionHandler.Instance.ShowOkErrorWindow();
 	}
 
 	public void OnClickRestoreStamina() {

@@ -27,6 +27,10 @@ public class TouchParticle : MonoBehaviour
 		{
 			Debug.Log ("Current camera null");
 			currentCam = UICamera.currentCamera;
+			if (currentCam == null)
+			{
+				return;
+			}
 		}
 		
 

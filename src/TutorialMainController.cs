@@ -40,6 +40,15 @@ public class TutorialMainController : MainController {
 		SoundManager.Instance.Play (BGM.Main, true, true);
 		ScreenFader.Instance.FadeIn ();
 		InitiateUi ();
+		StartCoroutine(CheckTutorialStatusOnceLoaded());
+	}
+
+	// The TutorialManager scene that Awake adds comes in a frame later.
+	IEnumerator CheckTutorialStatusOnceLoaded()
+	{
+		while (TutorialManager.Instance == null) {
+			yield return null;
+		}
 		CheckTutorialStatus();
 	}
 

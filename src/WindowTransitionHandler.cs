@@ -13,6 +13,7 @@ public class WindowTransitionHandler : MonoBehaviour {
     private bool disableOnExit = true;
 
     public void TransitionIn() {
+        StopAllCoroutines();
         show(false);
         transition.StartTransition();
     }

@@ -97,6 +97,11 @@ public class MapTests
 		Press("questGrid/00");
 		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("windowInsufficientSP"), 5f));
 		Assert.False(TestHost.IsActive("helperSelect"));
+		// Closed and asked again at once, the window stays.
+		Press("spCloseButton");
+		Press("questGrid/00");
+		TestHost.RunFor(2f);
+		Assert.True(TestHost.IsActive("windowInsufficientSP"));
 
 		Press("spShopButton");
 		Press("recoverSpProceed");
@@ -176,7 +181,8 @@ public class MapTests
 		Assert.Equal(1, BattlePersistentData.Instance.questId);
 	}
 
-	// An event that has ended is not listed; the bonus of the next event still lands on that event's button.
+	// An event that has ended is not listed; the bonus of the next event still lands on that event's button. A bonus
+	// for no event (area -1) is passed over.
 	[Fact]
 	public void EventBonusStaysWithItsEventWhenAnEarlierEventHasEnded()
 	{
@@ -185,6 +191,7 @@ public class MapTests
 		ended["end_time"] = "20000101000000000";
 		statics["events"].AsArray().Insert(0, ended);
 		statics["description_bonuses"][0]["area_id"] = 1;
+		statics["description_bonuses"].AsArray().Add(JsonNode.Parse("{\"id\":3,\"type\":\"event\",\"area_id\":-1,\"description\":\"None\",\"is_activated\":true}"));
 		string path = Path.Combine(Path.GetTempPath(), "statics-" + Guid.NewGuid().ToString("N") + ".json");
 		File.WriteAllText(path, statics.ToJsonString());
 

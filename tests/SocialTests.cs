@@ -117,6 +117,15 @@ public class SocialTests
 		Assert.False(TestHost.IsActive("confirmDelete"));
 
 		TestHost.Click("messageBackButton");
+		// A delete-all that fails shows the list again with the error.
+		TestHost.Click("deleteAllMessagesButton");
+		EngineHost.ServerUrl = TestHost.DeadUrl();
+		TestHost.Click("confirmDeleteAllYesButton");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("okErrorWindow"), 10f));
+		Assert.False(TestHost.IsActive("messageInfo"));
+		Assert.True(TestHost.IsActive("00"));
+		EngineHost.ServerUrl = TestHost.ServerUrl;
+		TestHost.Click("okButton");
 		TestHost.Click("deleteAllMessagesButton");
 		TestHost.Click("confirmDeleteAllYesButton");
 		Assert.True(TestHost.RunUntil(() => ServerPlayer(id)["messages"].Array.Length == 1, 10f));
@@ -211,7 +220,8 @@ public class SocialTests
 		Assert.Equal(SocialScenes.InspectorPrice, Label("price"));
 	}
 
-	// J26: the like-us and rate-us offers each give one stone, once per install; invites open their apps.
+	// J26: the like-us and rate-us offers each give one stone, once per install, also when pressed twice before the
+	// server answers; invites open their apps.
 	[Fact]
 	public void LikeAndRateGiveOneStoneEachOnce()
 	{
@@ -222,11 +232,13 @@ public class SocialTests
 		Assert.True(TestHost.Logged("Application.OpenURL: mailto:"));
 
 		TestHost.Click("likeUsButton");
+		TestHost.Click("likeUsButton");
 		Assert.True(TestHost.Logged("Application.OpenURL: " + Constants.facebookAppPageUrl));
-		Assert.True(TestHost.RunUntil(() => !TestHost.IsActive("facebookMagicStone"), 10f));
+		Assert.True(TestHost.RunUntil(() => !TestHost.IsActive("facebookMagicStone") && DBManager.Instance.GetMagicStoneAmount() == 11, 10f));
 		TestHost.Click("likeUsButton");
 		TestHost.Click("rateUsButton");
-		Assert.True(TestHost.RunUntil(() => !TestHost.IsActive("rateUsMagicStone"), 10f));
+		TestHost.Click("rateUsButton");
+		Assert.True(TestHost.RunUntil(() => !TestHost.IsActive("rateUsMagicStone") && DBManager.Instance.GetMagicStoneAmount() == 12, 10f));
 		TestHost.RunFor(1f);
 		Assert.Equal(12, DBManager.Instance.GetMagicStoneAmount());
 		Assert.Equal(12, (int)ServerPlayer(id)["magic_stones"].Number);

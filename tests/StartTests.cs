@@ -163,6 +163,20 @@ public class StartTests
 		}
 		TestHost.Click("nextButton");
 		Assert.True(TestHost.RunUntilScene("TutorialMonsterSelect", 10f));
+
+		// With clips that last, a tap while one plays stops it.
+		EngineHost.LoadScene("OpeningCinematics");
+		Assert.True(TestHost.RunUntilScene("OpeningCinematics"));
+		Animation cinematic = GameObject.Find("cinematic").GetComponent<Animation>();
+		foreach (string clip in Scenes.OpeningClips) {
+			var lasting = new AnimationClip();
+			lasting.AddEvent(new AnimationEvent { functionName = "ClipEnded", time = 5f });
+			cinematic.AddClip(lasting, clip);
+		}
+		TestHost.Click("nextButton");
+		Assert.True(cinematic.isPlaying);
+		TestHost.Click("nextButton");
+		Assert.False(cinematic.isPlaying);
 	}
 
 	// J5: player creation.

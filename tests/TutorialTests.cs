@@ -231,6 +231,18 @@ public class TutorialTests
 		Assert.True(TestHost.RunUntilScene("Main", 10f));
 	}
 
+	// TutorialMain opened with no TutorialManager (as on a resume): the manager's scene, added in Awake, comes after
+	// Start, and the first open step is pointed at once it is there.
+	[Fact]
+	public void TutorialMainWithoutItsManagerWaitsForIt()
+	{
+		EnterTutorial(false, 0, 1);
+		Assert.True(TutorialManager.Instance == null);
+		LocalSaveManager.Instance.isFullTutorial = true;
+		EngineHost.LoadScene("TutorialMain");
+		Assert.True(TestHost.RunUntil(() => MainController.Instance is TutorialMainController main && main.partyCollider.enabled, 5f));
+	}
+
 	// ---- Helpers ----
 
 	// TutorialMainController's arrow shows.

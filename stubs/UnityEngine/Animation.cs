@@ -82,6 +82,11 @@ namespace UnityEngine
 				playing = null;
 		}
 
+		public void Stop()
+		{
+			playing = null;
+		}
+
 		public int GetClipCount()
 		{
 			return states.Count;
