@@ -70,7 +70,7 @@ public class ActiveSkillHandler : MonoBehaviour {
     }
 
     /// <summary>
-    /// Deactivating or using the skill hides currPe. Activate(true) must have created it first.
+    /// Deactivating or using the skill hides currPe, if Activate(true) created one.
     /// </summary>
     public void Activate(bool isActiveSkillActivated) {
         if(isActiveSkillActivated) {
@@ -78,13 +78,17 @@ public class ActiveSkillHandler : MonoBehaviour {
             SetPE(owner.pawnElement);
         } else {
             activeSkill.DeactivateSkill();
-            currPe.gameObject.SetActive(false);
+            if (currPe != null) {
+                currPe.gameObject.SetActive(false);
+            }
         }
     }
 
     public void UsedSkill() {
         activeSkill.UsedSkill();
-        currPe.gameObject.SetActive(false);
+        if (currPe != null) {
+            currPe.gameObject.SetActive(false);
+        }
     }
 
     public void InvalidateUi() {

@@ -27,6 +27,7 @@ public class BackgroundScroll : MonoBehaviour
 
     public void StopScroll()
     {
+        StopAllCoroutines();
         animation["TheySawMeScrollingAnim"].speed = 0.0f;
     }
 }

@@ -84,10 +84,15 @@ public class BattleHUDDamageManager : MonoBehaviour
         {
             int index = 0;
             GetUsableIndex(ref index);
+            // If every entry was active and index fell back to 0, an entry that is still showing
+            // is reused: it is hidden and its old Id removed first, as on its timeout.
+            if (pool[index].gameObject.activeSelf)
+            {
+                lookUp.Remove(pool[index].Id);
+                pool[index].gameObject.SetActive(false);
+            }
             pool[index].Id = Id;
             pool[index].DoDamage(Damage);
-            // If every entry was active and index fell back to 0, an entry that is still showing
-            // is reused. Add then throws if that Id is already in lookUp.
             lookUp.Add(Id, pool[index]);
 
             Camera hudCamera = UICamera.currentCamera;

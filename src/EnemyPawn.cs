@@ -148,9 +148,9 @@ public class EnemyPawn : BasePawn {
         // scale
         float scale = 1.0f;
         // size is optional and scale stays 1 without it. float.Parse throws on text that is not a
-        // number.
+        // number; the data writes a decimal point whatever the device's locale.
         if(monsterQuestData["size"] != null && monsterQuestData["size"].Str != null){
-            scale = float.Parse(monsterQuestData["size"].Str);
+            scale = float.Parse(monsterQuestData["size"].Str, System.Globalization.CultureInfo.InvariantCulture);
         }
         
         transform.localScale = new Vector3(scale, scale, 1);

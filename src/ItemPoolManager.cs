@@ -90,10 +90,7 @@ public class ItemPoolManager : MonoBehaviour {
             if(!gameObjectPool[key][i].activeSelf)
             {
                 gameObjectPool[key][i].transform.position = position;
-                // Rotate adds to whatever rotation the reused object was left with, so the result
-                // depends on its earlier uses, unlike the Quaternion overload, which sets it
-                // outright.
-                gameObjectPool[key][i].transform.Rotate(eulerAngle);
+                gameObjectPool[key][i].transform.eulerAngles = eulerAngle;
 
                 gameObjectPool[key][i].SetActive(true);
 
@@ -143,7 +140,7 @@ public class ItemPoolManager : MonoBehaviour {
         GetIndexToUse(key, ref indexToUse);
 
         gameObjectPool[key][indexToUse].transform.position = position;
-        gameObjectPool[key][indexToUse].transform.Rotate(eulerAngle);
+        gameObjectPool[key][indexToUse].transform.eulerAngles = eulerAngle;
         ProjectileBullet projectileBullet = gameObjectPool[key][indexToUse].GetComponent<ProjectileBullet>();
         // Properties are set before SetActive so that OnEnable logic on the bullet sees the new
         // values.
@@ -159,7 +156,7 @@ public class ItemPoolManager : MonoBehaviour {
         int indexToUse = 0;
         GetIndexToUse(key, ref indexToUse);
         gameObjectPool[key][indexToUse].transform.position = position;
-        gameObjectPool[key][indexToUse].transform.Rotate(eulerAngle);
+        gameObjectPool[key][indexToUse].transform.eulerAngles = eulerAngle;
         LaserBullet bullet = gameObjectPool[key][indexToUse].GetComponent<LaserBullet>();
         bullet.SetProperties(element, lifeTime, damage);
         bullet.gameObject.layer = layer;

@@ -138,6 +138,11 @@ public class PlayerColliderAttack : MonoBehaviour
                             ItemPoolManager.Instance.UseWallFlameHitEffect(_wall.Element, ((Vector2)c.contacts[0].point).GetVector3());
                             SoundManager.Instance.Play(SFX.BattleHitDamageWall);
                         }
+                        else
+                        {
+                            ItemPoolManager.Instance.UseWallCollisionEffect(((Vector2)c.contacts[0].point).GetVector3());
+                            SoundManager.Instance.Play(SFX.BattleHitWall);
+                        }
                     }
                     else
                     {

@@ -146,11 +146,12 @@ public class PlayerPawn : BasePawn {
 		// penetrate layer and the trigger attack set up in Shoot.
 		gameObject.layer = LayerMask.NameToLayer("Player");
 		attackCollider.canAttack = false;
+		attackTrigger.canAttack = false;
 		attackCollider.GetComponent<Collider>().enabled = true;
 		attackTrigger.GetComponent<Collider>().enabled = false;
 		// Clears every active skill flag and its helper objects, so nothing carries over into the
-		// next shot.
-		ActiveSkillDeactivationOnPawnStop();
+		// next shot; an active strike keeps its helper for its attack duration first.
+		StartCoroutine(HandleActiveSkillStateOnPawnStop());
 	}
 
 	private IEnumerator HandleActiveSkillStateOnPawnStop() {
@@ -723,9 +724,8 @@ public class PlayerPawn : BasePawn {
 	}
 
 	public void ChangeExternalDamageMitigationPercentage(float percentage, int turn) {
-		// The icon is shown only for values above 1, while mitigation is used as a fraction in
-		// ApplyDamage.
-		if (percentage > 1f) {
+		// Mitigation is a fraction, as in ApplyDamage; any above 0 shows the icon.
+		if (percentage > 0f) {
 			buffIconHelper.AddExternal(BattleBuffType.DefenseUp);
 		}
 		externalDamageMitigatedPercentage = percentage;

@@ -144,6 +144,10 @@ public class RewardDrop : MonoBehaviour {
 
 	public void Dropped(float angle) {
 		gameObject.SetActive(true);
+		canClaimed = false;
+		Color c = spriteRenderer.material.color;
+		c.a = 1f;
+		spriteRenderer.material.color = c;
 
 		if(rewardType == RewardType.Gold) {
 			// Angle 0 points up along +Y, and angles increase clockwise.

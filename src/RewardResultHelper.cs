@@ -113,11 +113,11 @@ public class RewardResultHelper : MonoBehaviour {
                 if (doPlayEXPBips) {
                     doPlayEXPBips = false;
                     // Runs the exp sound once, sized by the time left to fill the current level.
-                    SoundManager.Instance.PlayForDuration(SFX.RunningEXP, (1.0f - expSprite.fillAmount) * ((maxExpForCurrentLevel - currentExp)/addAmountPerSecond));
+                    SoundManager.Instance.PlayForDuration(SFX.RunningEXP, (maxExpForCurrentLevel - currentExp)/addAmountPerSecond);
                 }
 
                 if (currentExp > targetExp) {
-                    if (currentExp > maxExpForCurrentLevel) {
+                    if (targetExp > maxExpForCurrentLevel) {
                         currentExp = maxExpForCurrentLevel;
                     } else {
                         currentExp = targetExp;

@@ -16,7 +16,7 @@ public class ShotPrediction : MonoBehaviour {
 	private Vector3 originPosition;
 	private Vector3 currentDir;
 
-	private void Start() {
+	private void Awake() {
 		if (lineRenderer == null) {
 			lineRenderer = GetComponent<LineRenderer>();
 		}
@@ -46,9 +46,7 @@ public class ShotPrediction : MonoBehaviour {
 		currentDir = dir;
 
 		while (currentCastDistance > 0) {
-			// Every cast may reach the full predictionDistance even when less remains, so the last
-			// segment can run past the budget.
-			if (Physics.SphereCast(rendererVertexPos[rendererVertexPos.Count - 1], ballRadius, currentDir, out hit, predictionDistance, castLayerMask)) {
+			if (Physics.SphereCast(rendererVertexPos[rendererVertexPos.Count - 1], ballRadius, currentDir, out hit, currentCastDistance, castLayerMask)) {
 				Debug.Log(hit.normal);
 				// Each bounce vertex is offset from the hit along its normal by ballRadius, so the
 				// line follows the ball's centre.

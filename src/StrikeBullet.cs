@@ -31,6 +31,7 @@ public class StrikeBullet : BaseBullet {
         // The delay lets the strike effect play before damage lands; the target may be gone by
         // then.
         yield return new WaitForSeconds(strikeDelay);
+        if (target == null) yield break;
         
         DoDamage(target.collider);
         StartCoroutine(BattleManager.Instance.CameraShake(0.3f, 0.4f));

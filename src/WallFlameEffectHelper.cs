@@ -56,6 +56,7 @@ public class WallFlameEffectHelper : MonoBehaviour {
 	}
 
 	public void Grow(Elements element, Vector3 startPt, Vector3 endPt, float duration) {
+		StopAllCoroutines();
 		HideAll();
 		AssignWallOfElement(element);
 		StartCoroutine(DoGrowth(startPt, endPt, duration));
