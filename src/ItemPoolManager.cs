@@ -140,7 +140,7 @@ public class ItemPoolManager : MonoBehaviour {
         GetIndexToUse(key, ref indexToUse);
 
         gameObjectPool[key][indexToUse].transform.position = position;
-        gameObjectPool[key][indexToUse].transform.eulerAngles = eulerAngle;
+        gameObjectPool[key][indexToUse].transform.Rotate(eulerAngle);
         ProjectileBullet projectileBullet = gameObjectPool[key][indexToUse].GetComponent<ProjectileBullet>();
         // Properties are set before SetActive so that OnEnable logic on the bullet sees the new
         // values.
@@ -156,7 +156,7 @@ public class ItemPoolManager : MonoBehaviour {
         int indexToUse = 0;
         GetIndexToUse(key, ref indexToUse);
         gameObjectPool[key][indexToUse].transform.position = position;
-        gameObjectPool[key][indexToUse].transform.eulerAngles = eulerAngle;
+        gameObjectPool[key][indexToUse].transform.Rotate(eulerAngle);
         LaserBullet bullet = gameObjectPool[key][indexToUse].GetComponent<LaserBullet>();
         bullet.SetProperties(element, lifeTime, damage);
         bullet.gameObject.layer = layer;

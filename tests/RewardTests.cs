@@ -196,6 +196,26 @@ public class RewardTests
 		Assert.DoesNotContain(RewardType.Monster, rewards.rewardTypes);
 	}
 
+	// A long frame (3 s) while the exp counts up (150 + 50) takes the exp to its target below level 2's 300, with no
+	// level-up.
+	[Fact]
+	public void ALongFrameTakesTheExpToItsTargetWithoutALevelUp()
+	{
+		Begin();
+		EnterBattle(0, CreatePlayer("Kai"));
+		WinBattle();
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("rewardUI/chest1"), 3f));
+		TestHost.Click("Reward");
+		TestHost.Click("Reward");
+		Assert.True(TestHost.RunUntil(() => TestHost.IsActive("resultUI"), 2f));
+		for (int i = 0; i < 6; i++)
+			EngineHost.Step(3f);
+		RewardResultHelper result = RewardManager.Instance.resultHelper;
+		Assert.Equal(200f, result.currentExp);
+		Assert.Equal(300f, result.maxExpForCurrentLevel);
+		Assert.Equal("100", result.expToNextLevelLabel.text);
+	}
+
 	// ---- Helpers ----
 
 	static void Begin()
