@@ -90,10 +90,7 @@ public class ItemPoolManager : MonoBehaviour {
             if(!gameObjectPool[key][i].activeSelf)
             {
                 gameObjectPool[key][i].transform.position = position;
-                // Rotate adds to whatever rotation the reused object was left with, so the result
-                // depends on its earlier uses, unlike the Quaternion overload, which sets it
-                // outright.
-                gameObjectPool[key][i].transform.Rotate(eulerAngle);
+                gameObjectPool[key][i].transform.eulerAngles = eulerAngle;
 
                 gameObjectPool[key][i].SetActive(true);
 
