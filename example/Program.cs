@@ -257,9 +257,12 @@ public static class Program
 			+ PlayerHealth.Instance.playerHealth + " HP, the ally's speed " + flying.rigidbody.velocity.magnitude.ToString("0.0"));
 	}
 
-	// The flying ally touching another object: a bouncing ally's collider, a penetrating one's trigger.
+	// The flying ally touching another object: a bouncing ally's collider, a penetrating one's trigger. An enemy
+	// touched is inside the strike's helper too, a sphere a little wider than the ally, while that is out.
 	public static void Touch(PlayerPawn ally, GameObject other)
 	{
+		if (ally.strikeActiveSkillHelper.gameObject.activeSelf && other.GetComponent<EnemyPawn>() != null)
+			ally.strikeActiveSkillHelper.SendMessage("OnTriggerEnter", other.GetComponent<Collider>());
 		if (ally.IsPenetrate)
 			ally.attackTrigger.SendMessage("OnTriggerEnter", other.GetComponent<Collider>());
 		else

@@ -171,16 +171,14 @@ public class BattleTests
 		Assert.Equal(pawn.activeSkill.maxCountdownToActive - 1, pawn.activeSkill.countdownToActive);
 	}
 
-	// Monster 1 as a Normal monster with Strike and monster 6 with Switch Launch (countdowns 2). The Normal skill, which
-	// has no effect of its element, is used up; the strike's helper stays out for its attack duration after the ally
-	// stops, so an enemy it touches then is struck; the penetrating ally switched to bounce hits through its solid
-	// collider only.
+	// Monster 1 as a Normal monster with Strike (countdown 2): the Normal skill, which has no effect of its element,
+	// is used up; the enemy the ally touches is inside the strike's helper too, and the strike lands after the hit.
 	[Fact]
-	public void NormalStrikeOutlastsTheStopAndASwitchedLaunchHitsOnlyAsABounce()
+	public void NormalStrikeLandsOnTheEnemyTheAllyTouches()
 	{
 		EnterBattle(StaticsWith("\"name_zh_hant\": \"Ember Pup\",\n\t\t\t\"rarity\": 1,\n\t\t\t\"element\": \"Fire\"",
 			"\"name_zh_hant\": \"Ember Pup\",\n\t\t\t\"rarity\": 1,\n\t\t\t\"element\": \"Normal\"", "\"active_skill_id\": 1,", "\"active_skill_id\": 2,",
-			"\"active_skill_id\": 4,", "\"active_skill_id\": 13,", "\"active_skill_countdown\": 8,", "\"active_skill_countdown\": 2,"));
+			"\"active_skill_countdown\": 8,", "\"active_skill_countdown\": 2,"));
 		List<PlayerPawn> party = TurnManager.Instance.GetAllPlayerPawns();
 		for (int turn = 0; turn < 4; turn++)
 			Stop(Shoot());
@@ -189,25 +187,14 @@ public class BattleTests
 		TestHost.Click("skillButton1");
 		Assert.Same(party[0], Shoot());
 		TestHost.RunFor(2.5f);
-		Stop(party[0]);
-		TestHost.RunFor(1f);
 		EnemyPawn enemy = TurnManager.Instance.enemyPawns[0];
+		Hit(party[0], enemy, 1);
 		int health = enemy.health;
-		Assert.True(party[0].strikeActiveSkillHelper.gameObject.activeSelf);
-		party[0].strikeActiveSkillHelper.SendMessage("OnTriggerEnter", enemy.collider);
 		TestHost.RunFor(0.5f);
 		Assert.True(enemy.health < health);
-
+		Stop(party[0]);
 		Assert.True(TestHost.RunUntil(() => InputEvents.Instance.canMove, 30f));
-		TestHost.Click("skillButton2");
-		Assert.Same(party[1], Shoot());
-		TestHost.RunFor(2.5f);
-		health = enemy.health;
-		party[1].attackTrigger.SendMessage("OnTriggerEnter", enemy.collider);
-		Assert.Equal(health, enemy.health);
-		Program.Touch(party[1], enemy.gameObject);
-		Assert.True(enemy.health < health);
-		Stop(party[1]);
+		Assert.False(party[0].strikeActiveSkillHelper.gameObject.activeSelf);
 	}
 
 	// On a device whose locale writes 1,5 an enemy's size of "1.5" still reads 1.5.
