@@ -98,16 +98,11 @@ public class EvolutionManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Any successful server query triggers an evolution attempt; Evolve returns early with no
-    /// monster selected or while one is running.
+    /// Only the evolve button starts an evolution; a query that ends sends none.
     /// </summary>
     private void OnQueryEnded(bool isSuccessful)
     {
-        if (isSuccessful)
-        {
-            Evolve();
-        }
-        else
+        if (!isSuccessful)
         {
             Debug.Log("summon failed!");
         }
@@ -226,8 +221,8 @@ public class EvolutionManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Sets evoData as a side effect even when it returns false; a null result means the monster
-    /// cannot evolve.
+    /// Sets evoData as a side effect even when it returns false; a monster that cannot evolve
+    /// (null data) empties the slot, as the drop container does.
     /// </summary>
     public virtual bool CanUseMonsterForEvolution(int boxId)
     {
@@ -235,6 +230,7 @@ public class EvolutionManager : MonoBehaviour {
 
         if (evoData == null)
         {
+            Clear();
             return false;
         }
 

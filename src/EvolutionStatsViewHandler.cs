@@ -42,6 +42,8 @@ public class EvolutionStatsViewHandler : MonoBehaviour
 		
 		baseBarEXP.gameObject.SetActive(false);
 		baseTypeIconHandler.Hide();
+		resultBarEXP.gameObject.SetActive(false);
+		resultTypeIconHandler.Hide();
 		this.ClearFields();
 		
 		baseHolder_HP.gameObject.SetActive(false);

@@ -16,9 +16,8 @@ public class FusionDropManager : MonoBehaviour {
         bool isFilled = FusionManager.Instance.IsBaseFilled();
         int tmpBoxId = go.GetComponent<MonsterDataForContainer>().boxId;
 
-        //Needs to double check if the box id already used for fusion
+        //Needs to double check if the box id already used for fusion; the slot keeps what it holds
         if (!FusionManager.Instance.CanUseMonsterForFusion(tmpBoxId)) {
-            container.boxId = Constants.defaultId;
             return;
         }
 

@@ -126,14 +126,11 @@ public class FusionManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// A successful query triggers FuseMonster again; the _isFusionActive guard keeps that from
-    /// sending a duplicate request.
+    /// Only the fuse button (or the rare-material warning's proceed) starts a fusion; a query that
+    /// ends sends none.
     /// </summary>
     private void OnQueryEnded(bool isSuccessful) {
-        if(isSuccessful) {
-            FuseMonster();
-        }
-        else {
+        if(!isSuccessful) {
             Debug.Log("summon failed!");
         }
     }
@@ -432,10 +429,10 @@ public class FusionManager : MonoBehaviour {
         int gainedEXP = Mathf.FloorToInt(experienceToAdd * MonsterGrowthCalculator.getEXPMultiplerForFusionSuccess(successType));
 
         // Caps the gain at the exp still missing to the max level. With 5000 total needed, 4200
-        // current and 1500 to add, the gain is 800. Abs keeps the result positive even for a
-        // monster already past that total.
+        // current and 1500 to add, the gain is 800. A monster already past that total gains
+        // nothing.
         data.additionalEXP = Mathf.Min(
-            Mathf.Abs(MonsterGrowthCalculator.getTotalEXPToNextLevel(baseDictionaryData.maxLevel - 1, 
+            Mathf.Max(0, MonsterGrowthCalculator.getTotalEXPToNextLevel(baseDictionaryData.maxLevel - 1, 
                                                                      baseDictionaryData.rarity) - 
                       monsterVariableData.current_exp),
             gainedEXP);

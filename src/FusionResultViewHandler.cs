@@ -150,7 +150,7 @@ public class FusionResultViewHandler : MonoBehaviour {
             if(_iteration > 0) {
                 if(doPlayEXPBips) {
                     doPlayEXPBips = false;
-                    SoundManager.Instance.PlayForDuration(SFX.RunningEXP, (1.0f - progressBar.fillAmount) * fillRate);
+                    SoundManager.Instance.PlayForDuration(SFX.RunningEXP, (1.0f - progressBar.fillAmount) / fillRate);
                 }
 
                 progressBar.fillAmount = Mathf.Min(1.0f, progressBar.fillAmount + fillRate * Time.deltaTime);
@@ -166,7 +166,7 @@ public class FusionResultViewHandler : MonoBehaviour {
             else {
                 if (doPlayEXPBips) {
                     doPlayEXPBips = false;
-                    SoundManager.Instance.PlayForDuration(SFX.FusionRunningEXP, _tVal * fillRate);
+                    SoundManager.Instance.PlayForDuration(SFX.FusionRunningEXP, (_tVal - progressBar.fillAmount) / fillRate);
                 }
 
                 progressBar.fillAmount = Mathf.Min(_tVal, progressBar.fillAmount + fillRate * Time.deltaTime);
@@ -181,7 +181,7 @@ public class FusionResultViewHandler : MonoBehaviour {
     }
 
     private void OnFinish() {
-        if (_tLvl == _data.maxLevel) {
+        if (_tLvl == _data.maxLevel && _data.currentLevel < _data.maxLevel) {
             SoundManager.Instance.Play(SFX.FusionLevelUp);
         }
 

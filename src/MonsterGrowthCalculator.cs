@@ -142,7 +142,7 @@ public static class MonsterGrowthCalculator
 		GeneralMonsterData gmd = DBManager.Instance.GetDictionaryGeneralMonsterData(DBManager.Instance.GetMonsterIdFromBoxId(boxId));
         AllyBoxData monsterData = DBManager.Instance.GetMonsterVariableData(boxId);
 
-        if (monsterData.current_level == gmd.maxLevel)
+        if (gmd.maxLevel == 1)
         {
             return gmd.attack;
         }
@@ -182,7 +182,7 @@ public static class MonsterGrowthCalculator
     /// <param name="id">Identifier.</param>
     public static int getImprovedBaseHP(int id)
     {
-		GeneralMonsterData gmd = DBManager.Instance.GetDictionaryGeneralMonsterData(id);
+		GeneralMonsterData gmd = DBManager.Instance.GetDictionaryGeneralMonsterData(DBManager.Instance.GetMonsterIdFromBoxId(id));
         AllyBoxData monsterData = DBManager.Instance.GetMonsterVariableData(id);
 
         if (gmd.maxLevel == 1)
@@ -220,7 +220,7 @@ public static class MonsterGrowthCalculator
     public static float getImprovedBaseSPD(int id)
     {		
 		
-		GeneralMonsterData gmd = DBManager.Instance.GetDictionaryGeneralMonsterData(id);
+		GeneralMonsterData gmd = DBManager.Instance.GetDictionaryGeneralMonsterData(DBManager.Instance.GetMonsterIdFromBoxId(id));
         AllyBoxData monsterData = DBManager.Instance.GetMonsterVariableData(id);
 
         if (gmd.maxLevel == 1)
@@ -234,7 +234,7 @@ public static class MonsterGrowthCalculator
             calculatedLevel = (monsterData.current_level - 1) / (float)(gmd.maxLevel - 1);
         }
 
-        return gmd.hp + (gmd.maxHp - gmd.hp) * calculatedLevel;        
+        return gmd.speed + (gmd.maxSpeed - gmd.speed) * calculatedLevel;        
     }
 
 
