@@ -252,7 +252,7 @@ public class EvolutionManager : MonoBehaviour {
 
     public virtual void EvolutionEnded()
     {
-        SoundManager.Instance.UnSurpressBGM();
+        SoundManager.Instance.UnsuppressBGM();
         __isEvolutionActive = false;
         SceneManager.Instance.EnableAllInput();
     }
@@ -347,7 +347,7 @@ public class EvolutionManager : MonoBehaviour {
 
     private IEnumerator DelayedDoEvolutionAnimation()
     {
-        SoundManager.Instance.SurpressBGM();
+        SoundManager.Instance.SuppressBGM();
         // Input stays disabled and the background music suppressed until EvolutionEnded runs.
         SceneManager.Instance.DisableAllInput();
         ScreenFader.Instance.FadeOutIn(0f);

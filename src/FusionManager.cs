@@ -166,7 +166,7 @@ public class FusionManager : MonoBehaviour {
     }
 
     private IEnumerator DelayedDoFusionAnimation() {
-        SoundManager.Instance.SurpressBGM();
+        SoundManager.Instance.SuppressBGM();
         SceneManager.Instance.DisableAllInput();
         ScreenFader.Instance.FadeOutIn();
         // Waits one fade leg, taking fadeSpeed as fades per second, so the animation starts while
@@ -486,7 +486,7 @@ public class FusionManager : MonoBehaviour {
     }
 
     public virtual void FusionEnded() {
-        SoundManager.Instance.UnSurpressBGM();
+        SoundManager.Instance.UnsuppressBGM();
         SceneManager.Instance.EnableAllInput();
 
         UpdateBaseStats();

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-///  Partial class of the SoundManager, containts the core functionalities.
+///  Partial class of the SoundManager, contains the core functionalities.
 /// </summary>
 public partial class SoundManager {
 
@@ -96,17 +96,17 @@ public partial class SoundManager {
         clip.Stop();
     }
 
-    public void SurpressBGM() {
+    public void SuppressBGM() {
         // suppress the BGM during SFX playback
-        StartCoroutine(SurpressVolume(GetCurrentBGMChannel()));
+        StartCoroutine(SuppressVolume(GetCurrentBGMChannel()));
     }
 
-    public void UnSurpressBGM() {
+    public void UnsuppressBGM() {
         // restore the BGM after SFX playback
-        StartCoroutine(UnSurpressVolume(GetCurrentBGMChannel()));
+        StartCoroutine(UnsuppressVolume(GetCurrentBGMChannel()));
     }
 
-    private IEnumerator SurpressVolume(AudioSource clip) {
+    private IEnumerator SuppressVolume(AudioSource clip) {
         // Lowers until at or under SurpressedVolume; starting below it, nothing changes.
         while (clip.volume > SurpressedVolume) {
             VolumeDown(clip);
@@ -114,7 +114,7 @@ public partial class SoundManager {
         }
     }
 
-    private IEnumerator UnSurpressVolume(AudioSource clip) {
+    private IEnumerator UnsuppressVolume(AudioSource clip) {
         while (clip.volume < defaultBGMVolume) {
             VolumeUp(clip);
             yield return null;

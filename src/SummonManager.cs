@@ -206,7 +206,7 @@ public class SummonManager : MonoBehaviour
     {
         // BGM and input stay suppressed until SummonEnded is called, so the animation must end by
         // calling it.
-        SoundManager.Instance.SurpressBGM();
+        SoundManager.Instance.SuppressBGM();
         SceneManager.Instance.DisableAllInput();
 		
 		MonsterTextureBundle bundle = new MonsterTextureBundle();
@@ -231,7 +231,7 @@ public class SummonManager : MonoBehaviour
     /// </summary>
     public virtual void SummonEnded()
     {
-        SoundManager.Instance.UnSurpressBGM();
+        SoundManager.Instance.UnsuppressBGM();
         SceneManager.Instance.EnableAllInput();
         
         __isSummonActive = false;
