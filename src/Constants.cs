@@ -8,7 +8,7 @@ public static class Constants {
 	public const float RelativeScreenHeight = 2048f;
 	public const float defaultScreenWidth = 1080f;
 	public const float hdScreenRatio = 0.75f;
-	public const float sdScreenRation = 0.44f;
+	public const float sdScreenRatio = 0.44f;
 	/// <summary>
 	/// Derived value kept to five decimals; changing it changes every figure that uses it.
 	/// </summary>
