@@ -204,8 +204,8 @@ public class AssetBundleDownloader : MonoBehaviour
 		
 		while (count < remoteBundles.Count)
 		{		
-			float _t = Time.time;
-			float _progress = 0.0f;
+			float lastProgressTime = Time.time;
+			float lastProgress = 0.0f;
 			bool timedOut 	= false;
 		
 			// The bundle is recorded as active before the request starts, so an interrupted
@@ -221,18 +221,18 @@ public class AssetBundleDownloader : MonoBehaviour
 				{
 					// Progress at 1.0 is not counted, so a request stuck at full progress but
 					// never done still times out.
-					if (www.progress < 1.0f && www.progress > _progress)
+					if (www.progress < 1.0f && www.progress > lastProgress)
 					{
-						_progress = www.progress; 
+						lastProgress = www.progress; 
 						// The timeout measures time without progress, not total time. For example,
 						// with a 10 second timeout, a download that advances every 5 seconds never
 						// times out.
-						_t = Time.time; // progressed! update timeout check value
+						lastProgressTime = Time.time; // progressed! update timeout check value
 					}
 					
 					// Time.time is scaled game time, so pausing the timescale also pauses this
 					// timeout.
-					if (Time.time >= _t + timeoutDuration) 
+					if (Time.time >= lastProgressTime + timeoutDuration) 
 					{
 						timedOut = true;
 						break;
@@ -319,7 +319,7 @@ public class AssetBundleDownloader : MonoBehaviour
 		
 		InvokeEvent(AssetBundleDownloaderEvent.STATE_FETCHING_CONTENT_INFO_START, new AssetBundleDownloaderEvent());
 		
-		float _t = Time.time;
+		float startTime = Time.time;
 		
 		bool timedOut = false;
 		
@@ -333,7 +333,7 @@ public class AssetBundleDownloader : MonoBehaviour
 			{			
 				// This wait has no progress reset, so the whole content list must arrive within
 				// one timeout period.
-				if (Time.time >= _t + timeoutDuration) 
+				if (Time.time >= startTime + timeoutDuration) 
 				{
 					timedOut = true;
 					break;
