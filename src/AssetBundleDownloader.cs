@@ -327,7 +327,7 @@ public class AssetBundleDownloader : MonoBehaviour
 		
 		//	download the content update xml file using WWW
 		
-		using(WWW www = new WWW(remoteBundlesURL + "content-update.xml" + "?dl=1"))
+		using(WWW www = new WWW(remoteBundlesURL + AssetConstants.ContentUpdateFileName + "?dl=1"))
 		{
 			while(!www.isDone)
 			{			
@@ -375,7 +375,7 @@ public class AssetBundleDownloader : MonoBehaviour
 			// Every entry is added to remoteBundlesInfo with the "unity3d" extension. The list is
 			// never cleared, so running step 0 a second time adds duplicate entries.
 			remoteBundlesInfo.Add(
-			     new BundleInfo(string.Format("{0}.{1}", bundle.InnerText, "unity3d"), int.Parse(bundle.Attributes["version"].Value), uint.Parse(bundle.Attributes["crc"].Value))
+			     new BundleInfo(string.Format("{0}.{1}", bundle.InnerText, AssetConstants.BundleExtension), int.Parse(bundle.Attributes["version"].Value), uint.Parse(bundle.Attributes["crc"].Value))
 			);					
 		}
 		
@@ -386,7 +386,7 @@ public class AssetBundleDownloader : MonoBehaviour
 		foreach (XmlNode bundle in GUIBundles)
 		{
 			remoteBundlesInfo.Add(
-			     new BundleInfo(string.Format("{0}.{1}", bundle.InnerText, "unity3d"), int.Parse(bundle.Attributes["version"].Value), uint.Parse(bundle.Attributes["crc"].Value))
+			     new BundleInfo(string.Format("{0}.{1}", bundle.InnerText, AssetConstants.BundleExtension), int.Parse(bundle.Attributes["version"].Value), uint.Parse(bundle.Attributes["crc"].Value))
 			);					
 		}
 		
@@ -397,7 +397,7 @@ public class AssetBundleDownloader : MonoBehaviour
 		foreach (XmlNode bundle in BGBundles)
 		{
 			remoteBundlesInfo.Add(
-			     new BundleInfo(string.Format("{0}.{1}", bundle.InnerText, "unity3d"), int.Parse(bundle.Attributes["version"].Value), uint.Parse(bundle.Attributes["crc"].Value))
+			     new BundleInfo(string.Format("{0}.{1}", bundle.InnerText, AssetConstants.BundleExtension), int.Parse(bundle.Attributes["version"].Value), uint.Parse(bundle.Attributes["crc"].Value))
 			);					
 		}
 		
@@ -408,7 +408,7 @@ public class AssetBundleDownloader : MonoBehaviour
 		foreach (XmlNode bundle in promoBundles)
 		{
 			remoteBundlesInfo.Add(
-			     new BundleInfo(string.Format("{0}.{1}", bundle.InnerText, "unity3d"), int.Parse(bundle.Attributes["version"].Value), uint.Parse(bundle.Attributes["crc"].Value))
+			     new BundleInfo(string.Format("{0}.{1}", bundle.InnerText, AssetConstants.BundleExtension), int.Parse(bundle.Attributes["version"].Value), uint.Parse(bundle.Attributes["crc"].Value))
 			);					
 		}
 		

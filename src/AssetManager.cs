@@ -541,19 +541,19 @@ public class AssetBundleManager : MonoBehaviour
 	{
 		// Two background variants share one bundle. For example, variant 0 or 1 gives bundle 01,
 		// and variants 4 or 5 give bundle 03.
-		return string.Format("___BGTexture-bundle-{0}-{1:D2}___.{2}", element.ToLower(), (( variant / 2 ) + 1), "unity3d");
+		return string.Format(AssetConstants.BGBundleNameFormat, element.ToLower(), (( variant / AssetConstants.BGBundleSize ) + 1), AssetConstants.BundleExtension);
 	}
 		
 	private string GenerateGUIBundleName()
 	{
-		return string.Format("___{0}-GUITexture-bundle___.{1}", AssetConstants.ImageQuality, "unity3d");
+		return string.Format(AssetConstants.GUIBundleNameFormat, AssetConstants.ImageQuality, AssetConstants.BundleExtension);
 	}
 		
 	private string GenerateMonsterBundleName(int monsterId)
 	{
 		// Five monsters share one bundle. For example, id 1 to 5 gives bundle 01, id 6 gives
 		// bundle 02, and id 12 gives bundle 03.
-		return string.Format("___{0}-monsterTexture-bundle-{1:D2}___.{2}", AssetConstants.ImageQuality, ((monsterId - 1) / 5) + 1, "unity3d");
+		return string.Format(AssetConstants.MonsterBundleNameFormat, AssetConstants.ImageQuality, ((monsterId - 1) / AssetConstants.MonsterBundleSize) + 1, AssetConstants.BundleExtension);
 	}
 	
 	private string GenerateBGTextureName(int variant)
