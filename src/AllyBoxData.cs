@@ -8,7 +8,7 @@ using UnityEngine;
 public class AllyBoxData {
 	
 	public AllyBoxData() {
-		this.id = -1;
+		this.id = Constants.defaultId;
 		this.monster_id = 0;
 		this.current_level = 1;
 		this.extra_hp = 0;

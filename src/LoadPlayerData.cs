@@ -13,7 +13,7 @@ public class LoadPlayerData : MonoBehaviour {
 		playerId = LocalSaveManager.Instance.GetPlayerId ();
 
 		// An id of -1 skips the network request entirely and starts the tutorial.
-		if (playerId == -1)
+		if (playerId == Constants.defaultId)
 		{
 			SceneManager.Instance.LoadScene("TutorialMonsterSelect");
 		}

@@ -560,7 +560,7 @@ public class LocalSaveManager : MonoBehaviour {
 	/// </summary>
 	public int GetPlayerId() {
 		if(!ES2.Exists(SaveDataTags.saveFileName + SaveDataTags.playerId)) {
-			return -1;
+			return Constants.defaultId;
 		}
 
 		return ES2.Load<int>(SaveDataTags.saveFileName + SaveDataTags.playerId);
@@ -972,7 +972,7 @@ public class LocalSaveManager : MonoBehaviour {
 		_isMutedBGM = false;
 		_isMutedSFX = false;
 
-		SavePlayerId(-1);
+		SavePlayerId(Constants.defaultId);
 
 		messageTimeStamps.Clear();
 		messageRead.Clear();

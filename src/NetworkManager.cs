@@ -75,7 +75,7 @@ public class NetworkManager : MonoBehaviour
 	private Hashtable GetMonsterHashtable(int monsterId)
 	{
 		Hashtable monsterData = new Hashtable();
-		monsterData["id"] = -1;
+		monsterData["id"] = Constants.defaultId;
 		monsterData["monster_id"] = monsterId;
 		monsterData["extra_hp"] = 0;
 		monsterData["extra_attack"] = 0;
@@ -463,7 +463,7 @@ public class NetworkManager : MonoBehaviour
             {
                 monsterData.Add(new AllyBoxData());
                 monsterData[i].monster_id = monsterId[i];
-                monsterData[i].id = -1;
+                monsterData[i].id = Constants.defaultId;
             }
             
             data["ally_boxes"] = monsterData;
@@ -956,7 +956,7 @@ public class NetworkManager : MonoBehaviour
 		{
 			monsterData.Add(new AllyBoxData());
 			monsterData[i].monster_id = monsterIds[i];
-			monsterData[i].id = -1;
+			monsterData[i].id = Constants.defaultId;
 		}
 		
 		dataToUpdate["ally_boxes"] = monsterData;
@@ -1001,7 +1001,7 @@ public class NetworkManager : MonoBehaviour
 		List<AllyBoxData> monsterData = new List<AllyBoxData>();
 		monsterData.Add(new AllyBoxData());
 		monsterData[0].monster_id = monsterId;
-		monsterData[0].id = -1;
+		monsterData[0].id = Constants.defaultId;
 		
 		dataToUpdate["ally_boxes"] = monsterData;
 		

@@ -4,9 +4,9 @@ using UnityEngine;
 public class StagesCompleted 
 {
     /// <summary>
-    /// -1 appears to mean the record has no server id yet.
+    /// -1 until the server gives the record an id.
     /// </summary>
-    public int id = -1;
+    public int id = Constants.defaultId;
     public int level;
     public List<int> quest_completed = new List<int>();
     public int player_id;
