@@ -110,14 +110,14 @@ public class NetworkManager : MonoBehaviour
 	#region Error Detection
 	private bool CheckForErrorStatusCode(string data)
 	{
-		JSONObject tempData = JSONObject.Parse(data);
-		if (tempData.ContainsKey("status"))
+		JSONObject response = JSONObject.Parse(data);
+		if (response.ContainsKey("status"))
 		{
-			int tempInt = (int)tempData["status"].Number;
+			int statusCode = (int)response["status"].Number;
 			
-			Debug.Log(tempInt.ToString());
+			Debug.Log(statusCode.ToString());
 			
-			if (tempInt == 200)
+			if (statusCode == 200)
 			{
 				return false;
 			}
@@ -251,9 +251,9 @@ public class NetworkManager : MonoBehaviour
 		else
 		{
 			LogSuccess(dload.text);
-			JSONObject tempData = JSONObject.Parse(dload.text);
+			JSONObject response = JSONObject.Parse(dload.text);
 
-			if(tempData.ContainsKey("status"))
+			if(response.ContainsKey("status"))
 			{
 				yield return StartCoroutine(HideLoadingWindow(false));
 				failCallback(dload.text);
@@ -301,10 +301,10 @@ public class NetworkManager : MonoBehaviour
 		LoadingTransitionHandler.Instance.ShowLoadingWindow(false);
 		yield return loadingWindowAnimDelay;
 
-		int temp = (int)(DBManager.Instance.GetPlayerData()["magic_stones"].Number) + amount;
+		int magicStones = (int)(DBManager.Instance.GetPlayerData()["magic_stones"].Number) + amount;
 		
 		Hashtable data = new Hashtable();
-		data["magic_stones"] = temp;
+		data["magic_stones"] = magicStones;
 		
 		byte[] bytes = System.Text.Encoding.UTF8.GetBytes(JsonWriter.Serialize(data));
 		
@@ -339,7 +339,7 @@ public class NetworkManager : MonoBehaviour
 		yield return loadingWindowAnimDelay;
 		
 		List<int> friend_requests = new List<int>();
-		friend_requests.Add((int)DBManager.Instance.GetPlayerId());
+		friend_requests.Add(DBManager.Instance.GetPlayerId());
 
 		Hashtable data = new Hashtable();
 		data["friend_requests"] = friend_requests;
@@ -1281,9 +1281,9 @@ public class NetworkManager : MonoBehaviour
 
 		Hashtable dataToUpdate = new Hashtable();
 		
-		int temp = (int)(DBManager.Instance.GetPlayerData()["magic_stones"].Number) + amount;
+		int magicStones = (int)(DBManager.Instance.GetPlayerData()["magic_stones"].Number) + amount;
 		
-		dataToUpdate["magic_stones"] = temp;
+		dataToUpdate["magic_stones"] = magicStones;
 		
 		JSONObject tempMission = new JSONObject(DBManager.Instance.ClaimMission(missionId));
 		MissionNetworkData missionData = new MissionNetworkData();
