@@ -9,7 +9,7 @@ public class JsonFileReader : MonoBehaviour
 	/// under a Resources/Mockup folder.
 	/// </summary>
 	private List<string> resourceData = new List<string>{ "monsterData","activeSkillData", "passiveSkillData","attackData", "stageMonsterData"};
-	private List<JsonData> jd = new List<JsonData>();
+	private List<JsonData> parsedFiles = new List<JsonData>();
 	
 	private void Start()
 	{
@@ -18,21 +18,21 @@ public class JsonFileReader : MonoBehaviour
 			TextAsset file = Resources.Load("Mockup/" + resourceData[i]) as TextAsset;
 			// If a resource is missing, the as-cast yields null and file.text throws before
 			// anything is added.
-			jd.Add(JsonMapper.ToObject(file.text));
+			parsedFiles.Add(JsonMapper.ToObject(file.text));
 
 			// Index 4 is stageMonsterData, which is nested deeper than the other files and is
 			// probed level by level instead.
 			if(i != 4)
 			{
-				Debug.Log("id: " +jd[i][1]["name_" + Constants.Language].GetJsonType());
+				Debug.Log("id: " +parsedFiles[i][1]["name_" + Constants.Language].GetJsonType());
 			}
 			else
 			{
-				Debug.Log(jd[i][0].GetJsonType());
-				Debug.Log(jd[i][0][0].GetJsonType());
-				Debug.Log(jd[i][0][0]["battle"].GetJsonType());
-				Debug.Log(jd[i][0][0]["battle"][0].GetJsonType());
-				Debug.Log(jd[i][0][0]["battle"][0][0]["monster_hp"]);
+				Debug.Log(parsedFiles[i][0].GetJsonType());
+				Debug.Log(parsedFiles[i][0][0].GetJsonType());
+				Debug.Log(parsedFiles[i][0][0]["battle"].GetJsonType());
+				Debug.Log(parsedFiles[i][0][0]["battle"][0].GetJsonType());
+				Debug.Log(parsedFiles[i][0][0]["battle"][0][0]["monster_hp"]);
 			}
 		}
 	}
