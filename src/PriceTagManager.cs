@@ -28,11 +28,11 @@ public class PriceTagManager : MonoBehaviour {
         var productList = IAPHandler.Instance.GetProductList();
         if (productList == null) return;
 
-        string ID = string.Empty;
+        string productId = string.Empty;
         foreach (PurchaseOptionHolder option in purchaseOptions)
         {
-            ID = SKUData.getProductID(option.type);
-            var target = productList.FirstOrDefault(p => p.productId == ID);
+            productId = SKUData.getProductID(option.type);
+            var target = productList.FirstOrDefault(p => p.productId == productId);
             if (target != null)
             {
                 option.UpdatePrice(target.price);
