@@ -314,8 +314,7 @@ public class NetworkTest : MonoBehaviour {
 		Dictionary<string, string> loggedHeaders = new Dictionary<string, string>(headers);
 		loggedHeaders.Remove("App-key");
 		loggedHeaders.Remove("App-secret");
-		string test = JsonMapper.ToJson(loggedHeaders);
-		Debug.Log(test);
+		Debug.Log(JsonMapper.ToJson(loggedHeaders));
 
 		Debug.Log(dload.url);
 
@@ -413,8 +412,7 @@ public class NetworkTest : MonoBehaviour {
 		WWW dload = new WWW(baseUrl + postStageCompletedUrl, bytes, headers);
 		
 		
-		string test = JsonMapper.ToJson(headers);
-		Debug.Log(test);
+		Debug.Log(JsonMapper.ToJson(headers));
 		
 		Debug.Log(dload.url);
 		
@@ -445,8 +443,7 @@ public class NetworkTest : MonoBehaviour {
 		WWW dload = new WWW(baseUrl + postMissionUrl, bytes, headers);
 		
 		
-		string test = JsonMapper.ToJson(headers);
-		Debug.Log(test);
+		Debug.Log(JsonMapper.ToJson(headers));
 		
 		Debug.Log(dload.url);
 		
@@ -476,13 +473,13 @@ public class NetworkTest : MonoBehaviour {
 			Debug.Log(dload.text);
 
 
-			JsonData temp = LitJson.JsonMapper.ToObject(dload.text);
+			JsonData events = LitJson.JsonMapper.ToObject(dload.text);
 
 			// Assumes the response root is a JSON array or object; LitJson throws if the root is a
 			// plain value.
-			for (int i = 0; i < temp.Count; i++) {
+			for (int i = 0; i < events.Count; i++) {
 
-				string s = temp[i].ToJson();
+				string s = events[i].ToJson();
 				// Strips every backslash, including escapes inside string values, so the logged
 				// text is for reading only and may not be valid JSON.
 				s = s.Replace("\\", string.Empty);
@@ -510,11 +507,11 @@ public class NetworkTest : MonoBehaviour {
 			Debug.Log(dload.text);
 			
 			
-			JsonData temp = LitJson.JsonMapper.ToObject(dload.text);
+			JsonData staticData = LitJson.JsonMapper.ToObject(dload.text);
 			
-			for (int i = 0; i < temp.Count; i++) {
+			for (int i = 0; i < staticData.Count; i++) {
 				
-				string s = temp[i].ToJson();
+				string s = staticData[i].ToJson();
 				s = s.Replace("\\", string.Empty);
 				Debug.Log(s);
 				
