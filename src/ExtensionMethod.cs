@@ -19,11 +19,11 @@ public static class ExtensionMethod {
 	public static Vector2 GetVector2XYRelativeToScreen(this Vector3 v) {
 		// Scales screen pixels to a 1536 x 2048 reference. On a 768 x 1024 screen, (384, 512)
 		// becomes (768, 1024).
-		return new Vector2(v.x / Screen.width * 1536, v.y / Screen.height * 2048);
+		return new Vector2(v.x / Screen.width * Constants.RelativeScreenWidth, v.y / Screen.height * Constants.RelativeScreenHeight);
 	}
 
 	public static Vector2 GetVector2XYRelativeToScreen(this Vector2 v) {
-		return new Vector2(v.x / Screen.width * 1536, v.y / Screen.height * 2048);
+		return new Vector2(v.x / Screen.width * Constants.RelativeScreenWidth, v.y / Screen.height * Constants.RelativeScreenHeight);
 	}
 
 	public static Vector3 GetVector3(this Vector2 v) {
