@@ -109,14 +109,14 @@ public class LocalSaveManager : MonoBehaviour {
 		// Easy Save stores these entries as JSON text keyed by quest id.
 		// LoadNormalAndEventQuestCollectedReward parses them back, so both sides must keep the
 		// same shape.
-		Dictionary<int, string> temp = new Dictionary<int, string>();
+		Dictionary<int, string> dropsAsJson = new Dictionary<int, string>();
 
 		foreach (KeyValuePair<int, JSONObject> kvp in normalQuestCollectedRewardDrops)
 		{
-			temp.Add(kvp.Key, kvp.Value.ToString());
+			dropsAsJson.Add(kvp.Key, kvp.Value.ToString());
 		}
 
-		ES2.Save(temp, SaveDataTags.saveFileName + SaveDataTags.normalQuestCollectedRewardDrops);
+		ES2.Save(dropsAsJson, SaveDataTags.saveFileName + SaveDataTags.normalQuestCollectedRewardDrops);
 	}
 
 	/// <summary>
@@ -200,14 +200,14 @@ public class LocalSaveManager : MonoBehaviour {
 
 	private void SaveEventQuestCollectedReward() 
 	{
-		Dictionary<int, string> temp = new Dictionary<int, string>();
+		Dictionary<int, string> dropsAsJson = new Dictionary<int, string>();
 
 		foreach (KeyValuePair<int, JSONObject> kvp in eventQuestCollectedRewardDrops)
 		{
-			temp.Add(kvp.Key, kvp.Value.ToString());
+			dropsAsJson.Add(kvp.Key, kvp.Value.ToString());
 		}
 
-		ES2.Save(temp, SaveDataTags.saveFileName + SaveDataTags.eventQuestCollectedRewardDrops);
+		ES2.Save(dropsAsJson, SaveDataTags.saveFileName + SaveDataTags.eventQuestCollectedRewardDrops);
 	}
 
 	/// <summary>
@@ -333,14 +333,14 @@ public class LocalSaveManager : MonoBehaviour {
 	/// </summary>
 	private void LoadNormalAndEventQuestCollectedReward()
 	{
-		Dictionary<int, string> temp = new Dictionary<int, string>();
+		Dictionary<int, string> dropsAsJson = new Dictionary<int, string>();
 
 		if(ES2.Exists(SaveDataTags.saveFileName+SaveDataTags.normalQuestCollectedRewardDrops))
 		{
 			normalQuestCollectedRewardDrops = new Dictionary<int, JSONObject>();
-			temp = ES2.LoadDictionary<int, string>(SaveDataTags.saveFileName+SaveDataTags.normalQuestCollectedRewardDrops);
+			dropsAsJson = ES2.LoadDictionary<int, string>(SaveDataTags.saveFileName+SaveDataTags.normalQuestCollectedRewardDrops);
 
-			foreach(KeyValuePair<int, string> kvp in temp)
+			foreach(KeyValuePair<int, string> kvp in dropsAsJson)
 			{
 				normalQuestCollectedRewardDrops.Add(kvp.Key, JSONObject.Parse(kvp.Value));
 			}
@@ -349,9 +349,9 @@ public class LocalSaveManager : MonoBehaviour {
 		if(ES2.Exists(SaveDataTags.saveFileName+SaveDataTags.eventQuestCollectedRewardDrops))
 		{
 			eventQuestCollectedRewardDrops = new Dictionary<int, JSONObject>();
-			temp = ES2.LoadDictionary<int, string>(SaveDataTags.saveFileName+SaveDataTags.eventQuestCollectedRewardDrops);
+			dropsAsJson = ES2.LoadDictionary<int, string>(SaveDataTags.saveFileName+SaveDataTags.eventQuestCollectedRewardDrops);
 
-			foreach(KeyValuePair<int, string> kvp in temp)
+			foreach(KeyValuePair<int, string> kvp in dropsAsJson)
 			{
 				eventQuestCollectedRewardDrops.Add(kvp.Key, JSONObject.Parse(kvp.Value));
 			}
@@ -614,7 +614,7 @@ public class LocalSaveManager : MonoBehaviour {
 	public string GetMessageTimeStamp(int id) {
 		if(!messageTimeStamps.ContainsKey(id)) {
 			SaveMessageTimeStamp(id);
-			return DBManager.Instance.GetFormattedTimeStamp();;
+			return DBManager.Instance.GetFormattedTimeStamp();
 		}
 
 		return messageTimeStamps[id];
