@@ -56,7 +56,7 @@ public partial class SoundManager : MonoBehaviour {
         }
 
         // Exactly two BGM sources: one fading out while the other fades in.
-        for (int i = 0; i < (2); i++) {
+        for (int i = 0; i < 2; i++) {
             GameObject go = new GameObject("[BGM] Ch" + i.ToString("D2"));
             go.transform.parent = container_bgm.transform;
             __BGMChannels.Add(go.AddComponent<AudioSource>());
