@@ -32,9 +32,9 @@ public class ChestRewardDrop : RewardDrop
             // Monster chests show an item sprite picked by the monster's rarity, not the monster
             // itself.
             var rarity = DBManager.Instance.GetMonsterData(this.id)["rarity"].Number;
-            var img_name = DBManager.Instance.GetRarityItemSpriteName((int) rarity) + Constants.ImageQualitySuffix;
+            var spriteName = DBManager.Instance.GetRarityItemSpriteName((int) rarity) + Constants.ImageQualitySuffix;
 
-            Sprite sprite = Resources.Load<Sprite>("Items/" + img_name);
+            Sprite sprite = Resources.Load<Sprite>("Items/" + spriteName);
 
             spriteItem.sprite = sprite;
         }

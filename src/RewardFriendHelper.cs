@@ -57,7 +57,7 @@ public class RewardFriendHelper : MonoBehaviour
 	/// Once the retry error window is dismissed, the request button comes back so the player can
 	/// try again.
 	/// </summary>
-	private void ErrorOkCallback(GameObject temp)
+	private void ErrorOkCallback(GameObject go)
 	{
 		makeFriend.SetActive(true);
 	}

@@ -56,21 +56,21 @@ public class RewardResultHelper : MonoBehaviour {
     }
 
     protected void GetRewards() {
-		GameObjectGenerator generatorD = gridItems.GetComponent<GameObjectGenerator>();
-        generatorD.totalNumber = BattlePersistentData.Instance.evoDroppedIds.Count;
-        List<RewardItemViewHelper> iconHelpersD = generatorD.GenerateAndRetrieveListAsComponent<RewardItemViewHelper>(new Vector3(0.8f, 0.8f, 1f));
+		GameObjectGenerator itemGenerator = gridItems.GetComponent<GameObjectGenerator>();
+        itemGenerator.totalNumber = BattlePersistentData.Instance.evoDroppedIds.Count;
+        List<RewardItemViewHelper> itemViews = itemGenerator.GenerateAndRetrieveListAsComponent<RewardItemViewHelper>(new Vector3(0.8f, 0.8f, 1f));
         
-        GameObjectGenerator generatorM = gridMonsters.GetComponent<GameObjectGenerator>();
-        generatorM.totalNumber = BattlePersistentData.Instance.eggDroppedIds.Count;
-        List<IconHelper> iconHelpersM = generatorM.GenerateAndRetrieveListAsComponent<IconHelper>();
+        GameObjectGenerator monsterGenerator = gridMonsters.GetComponent<GameObjectGenerator>();
+        monsterGenerator.totalNumber = BattlePersistentData.Instance.eggDroppedIds.Count;
+        List<IconHelper> monsterIcons = monsterGenerator.GenerateAndRetrieveListAsComponent<IconHelper>();
 
-        for (int i = 0; i < iconHelpersD.Count; i++) {
-            iconHelpersD[i].UpdateUI(BattlePersistentData.Instance.evoDroppedIds[i], BattlePersistentData.Instance.evoDroppedAmount[i]);
+        for (int i = 0; i < itemViews.Count; i++) {
+            itemViews[i].UpdateUI(BattlePersistentData.Instance.evoDroppedIds[i], BattlePersistentData.Instance.evoDroppedAmount[i]);
         }
 
-        for (int i = 0; i < iconHelpersM.Count; i++) {
-            iconHelpersM[i].SetClickable(false);
-            iconHelpersM[i].SetUiGeneric(BattlePersistentData.Instance.eggDroppedIds[i]);
+        for (int i = 0; i < monsterIcons.Count; i++) {
+            monsterIcons[i].SetClickable(false);
+            monsterIcons[i].SetUiGeneric(BattlePersistentData.Instance.eggDroppedIds[i]);
         }
         
 		gridItems.Reposition();

@@ -20,7 +20,7 @@ public class RewardViewHelper : MonoBehaviour {
 		
 		int counter = 0;
 		
-		IconHelper temp;
+		IconHelper monsterIcon;
 
 		int i;
 		List<int> evoItems;
@@ -46,21 +46,21 @@ public class RewardViewHelper : MonoBehaviour {
 				Constants.rewardDropMapViewMonsterChancesThreshold) || isEvent
 			)
 			{				
-				temp = ((GameObject)Instantiate(questSelectMonsterIconPrefab)).GetComponent<IconHelper>();				
+				monsterIcon = ((GameObject)Instantiate(questSelectMonsterIconPrefab)).GetComponent<IconHelper>();				
 				if(monsterIDs.Contains(id))
 				{
-					temp.SetUiGeneric(id);
+					monsterIcon.SetUiGeneric(id);
 				}
 				else
 				{
-					temp.SetEmpty();
+					monsterIcon.SetEmpty();
 				}
 				// The counter is shared by both loops, so names run "00", "01" and so on across
 				// monsters and items.
-				temp.gameObject.name = counter.ToString("D2");
-				temp.transform.parent = grid.transform;
-				temp.transform.localScale = Vector3.one;
-				temp.gameObject.SetActive(true);
+				monsterIcon.gameObject.name = counter.ToString("D2");
+				monsterIcon.transform.parent = grid.transform;
+				monsterIcon.transform.localScale = Vector3.one;
+				monsterIcon.gameObject.SetActive(true);
 				counter++;
 				if(counter == maxRewardViewLimit)
 				{
