@@ -11,7 +11,7 @@ public class ChestRewardDrop : RewardDrop
 
     [SerializeField]
     float timeout = 2f;
-    float _t = 0f;
+    float elapsed = 0f;
 
     protected override void Claim()
     {
@@ -72,10 +72,10 @@ public class ChestRewardDrop : RewardDrop
     IEnumerator PlayAnimAndHide()
     {
         animation.Play();
-        _t = 0f;
-        while(_t < timeout)
+        elapsed = 0f;
+        while(elapsed < timeout)
         {
-            _t += Time.deltaTime;
+            elapsed += Time.deltaTime;
             yield return null;   
         }
 

@@ -18,17 +18,16 @@ public class EndOfBattleRewardState {
 	/// <summary>
 	/// Maps enum names to values for reading back the strings written by SerializeData.
 	/// </summary>
-	Dictionary<string, RewardType> __rewardTypeLookUp;
+	Dictionary<string, RewardType> rewardTypeLookUp;
 
 	public EndOfBattleRewardState() {
 		treasureList = new List<TreasureDrop>();
-		var temp = new Dictionary<string, RewardType>();
-		temp.Add(RewardType.Gold.ToString(), RewardType.Gold);
-		temp.Add(RewardType.Evolution.ToString(), RewardType.Evolution);
-		temp.Add(RewardType.MagicStone.ToString(), RewardType.MagicStone);
-		temp.Add(RewardType.Monster.ToString(), RewardType.Monster);
-		temp.Add(RewardType.None.ToString(), RewardType.None);
-		__rewardTypeLookUp = temp;
+		rewardTypeLookUp = new Dictionary<string, RewardType>();
+		rewardTypeLookUp.Add(RewardType.Gold.ToString(), RewardType.Gold);
+		rewardTypeLookUp.Add(RewardType.Evolution.ToString(), RewardType.Evolution);
+		rewardTypeLookUp.Add(RewardType.MagicStone.ToString(), RewardType.MagicStone);
+		rewardTypeLookUp.Add(RewardType.Monster.ToString(), RewardType.Monster);
+		rewardTypeLookUp.Add(RewardType.None.ToString(), RewardType.None);
 	}
 	public void ExtractData(EndOfBattleRewards data) {
 		totalCoinDrop = data.totalCoinDrop;
@@ -59,7 +58,7 @@ public class EndOfBattleRewardState {
 		for (int i = 0; i < count; ++i) {
 			// An unknown type name throws KeyNotFoundException; only the five added in the
 			// constructor read back.
-			var type = __rewardTypeLookUp[reader.Read<string>()];
+			var type = rewardTypeLookUp[reader.Read<string>()];
 			var id = reader.Read<int>();
 			// Appends to the existing list, so a state that already holds items keeps them after a
 			// second read.

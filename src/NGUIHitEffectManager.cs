@@ -20,7 +20,7 @@ public class NGUIHitEffectManager : MonoBehaviour {
 
     Camera uiCamera;
 
-    WaitForSeconds wfs;
+    WaitForSeconds hideDelay;
 
 	void Awake ()
     {
@@ -31,7 +31,7 @@ public class NGUIHitEffectManager : MonoBehaviour {
     {
         // Each pop-up is switched off 2.5 seconds after it is shown. Calls before Start runs would
         // yield a null wait, which lasts one frame.
-        wfs = new WaitForSeconds(2.5f);
+        hideDelay = new WaitForSeconds(2.5f);
     }
 
     Vector3 GetUiPositionFromWorldPosition(Vector3 pos)
@@ -57,7 +57,7 @@ public class NGUIHitEffectManager : MonoBehaviour {
 
     IEnumerator DisableBounceEffect(int index)
     {
-        yield return wfs;
+        yield return hideDelay;
 
         bounceEffects[index].SetActive(false);
     }
@@ -81,7 +81,7 @@ public class NGUIHitEffectManager : MonoBehaviour {
 
     IEnumerator DisablePierceEffect(int index)
     {
-        yield return wfs;
+        yield return hideDelay;
 
         pierceEffects[index].SetActive(false);
     }
@@ -104,7 +104,7 @@ public class NGUIHitEffectManager : MonoBehaviour {
 
     IEnumerator DisableCriticalEffect(int index)
     {
-        yield return wfs;
+        yield return hideDelay;
 
         criticalEffects[index].SetActive(false);
     }

@@ -8,8 +8,8 @@ public class RewardDrop : MonoBehaviour {
 	public SpriteRenderer spriteRenderer;
 	public float blinkingSpeed = 1.0f;	// the higher it is the faster it blinks
 
-	private bool canClaimed = false;
-	private float canClaimedTime = 0.7f;
+	private bool canClaim = false;
+	private float claimDelay = 0.7f;
 
 	public bool isClaimed = false;
 
@@ -17,8 +17,8 @@ public class RewardDrop : MonoBehaviour {
 	public float coinMaxVelocity = 0.5f;
 
 	private void Update() {
-		// Taps are ignored until StartCountdownTimer has run for canClaimedTime seconds.
-		if (!canClaimed) return;
+		// Taps are ignored until StartCountdownTimer has run for claimDelay seconds.
+		if (!canClaim) return;
 
 		// With no touch, this far-off point keeps the distance check from passing.
 		Vector2 touchPos = new Vector2(1000, 1000);
@@ -61,11 +61,11 @@ public class RewardDrop : MonoBehaviour {
 	/// rewardDisappearTime - 2 seconds after it becomes claimable.
 	/// </summary>
 	private IEnumerator StartCountdownTimer() {
-		float timer = canClaimedTime;
+		float timer = claimDelay;
 		while (true) {
 			timer -= Time.deltaTime;
 			if (timer <= 0f) {
-				canClaimed = true;
+				canClaim = true;
 				break;
 			}
 			yield return null;
@@ -144,7 +144,7 @@ public class RewardDrop : MonoBehaviour {
 
 	public void Dropped(float angle) {
 		gameObject.SetActive(true);
-		canClaimed = false;
+		canClaim = false;
 		Color c = spriteRenderer.material.color;
 		c.a = 1f;
 		spriteRenderer.material.color = c;

@@ -18,7 +18,7 @@ public class UIActiveSkillHelper : MonoBehaviour {
 	private float descriptionTimer = 0f;
 	private bool isShowingActiveSkillDescription = false;
 	
-	private bool isCoroutine = false;
+	private bool isDescriptionTimerRunning = false;
 	
 	public void SetUiTexture(int monsterId) {
 		uiTexture.mainTexture = AssetBundleManager.Instance.GetMonsterIcon(monsterId);
@@ -88,18 +88,18 @@ public class UIActiveSkillHelper : MonoBehaviour {
 		
 		{
 			print("ON PRESSED!!");
-			if (!isCoroutine)
+			if (!isDescriptionTimerRunning)
 			{
 				// The flag keeps repeated press events from starting a second timer while one is
 				// pending.
-				isCoroutine = true;
+				isDescriptionTimerRunning = true;
 				StartCoroutine(StartShowSkillTimer());
 			}
 		}
 		else 
 		{
 			print("ON RELEASED");
-			isCoroutine = false;
+			isDescriptionTimerRunning = false;
 			// This stops every coroutine on this component, not only the description timer.
 			StopAllCoroutines();
 			pawn.HideSkillDescription();
@@ -114,7 +114,7 @@ public class UIActiveSkillHelper : MonoBehaviour {
 		yield return new WaitForSeconds(descriptionTime);
 		pawn.ShowSkillDescription();
 		StopAllCoroutines();
-		isCoroutine = false;
+		isDescriptionTimerRunning = false;
 	
 		Debug.Log ("END COROUTINE");
 	}
