@@ -32,9 +32,9 @@ public class TutorialBattleManager : BattleManager
 		
 		// Spawns one pawn per monster in this battle, placed by each entry's "position" value on
 		// the enemy grid.
-		for(int battleCount = 0; battleCount < totalMonsterInBattle[currentBattle]; battleCount++)
+		for(int monsterIndex = 0; monsterIndex < totalMonsterInBattle[currentBattle]; monsterIndex++)
 		{
-			itemPoolManager.UseEnemyPawn(stageData["battle_list"].Array[currentBattle].Obj["battles"].Array[battleCount].Obj, enemyGrid.GetPosition((int) stageData["battle_list"].Array[currentBattle].Obj["battles"].Array[battleCount].Obj["position"].Number));
+			itemPoolManager.UseEnemyPawn(stageData["battle_list"].Array[currentBattle].Obj["battles"].Array[monsterIndex].Obj, enemyGrid.GetPosition((int) stageData["battle_list"].Array[currentBattle].Obj["battles"].Array[monsterIndex].Obj["position"].Number));
 		}
 
 
