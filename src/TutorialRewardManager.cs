@@ -10,7 +10,7 @@ public class TutorialRewardManager : RewardManager
 {
     public TutorialDialogHelper dialogHelper;
 
-    // make it idempotent
+    // Set once the scene change has begun, so later calls do nothing.
     private bool _tutorialCompleted;
     
     /// <summary>
