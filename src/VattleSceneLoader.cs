@@ -5,10 +5,10 @@ public class VattleSceneLoader : MonoBehaviour
 {
 	private void Start()
 	{
-		StartCoroutine(GoToVattle());
+		StartCoroutine(GoToBattle());
 	}
 	
-	private IEnumerator GoToVattle()
+	private IEnumerator GoToBattle()
 	{
 		// Waits five seconds, then loads the scene named "Battle" by name.
 		yield return new WaitForSeconds(5);
