@@ -11,7 +11,7 @@ public class ChestRewardDrop : RewardDrop
 
     [SerializeField]
     float timeout = 2f;
-    float _t = 0f;
+    float elapsed = 0f;
 
     protected override void Claim()
     {
@@ -32,9 +32,9 @@ public class ChestRewardDrop : RewardDrop
             // Monster chests show an item sprite picked by the monster's rarity, not the monster
             // itself.
             var rarity = DBManager.Instance.GetMonsterData(this.id)["rarity"].Number;
-            var img_name = DBManager.Instance.GetRarityItemSpriteName((int) rarity) + Constants.ImageQualitySuffix;
+            var spriteName = DBManager.Instance.GetRarityItemSpriteName((int) rarity) + Constants.ImageQualitySuffix;
 
-            Sprite sprite = Resources.Load<Sprite>("Items/" + img_name);
+            Sprite sprite = Resources.Load<Sprite>("Items/" + spriteName);
 
             spriteItem.sprite = sprite;
         }
@@ -72,10 +72,10 @@ public class ChestRewardDrop : RewardDrop
     IEnumerator PlayAnimAndHide()
     {
         animation.Play();
-        _t = 0f;
-        while(_t < timeout)
+        elapsed = 0f;
+        while(elapsed < timeout)
         {
-            _t += Time.deltaTime;
+            elapsed += Time.deltaTime;
             yield return null;   
         }
 
