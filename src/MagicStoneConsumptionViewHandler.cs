@@ -10,7 +10,7 @@ public class MagicStoneConsumptionViewHandler : MonoBehaviour {
     [SerializeField]
     private UILabel textInsufficient;
 
-    protected bool __isSufficient;
+    protected bool isSufficient;
 
     private void OnEnable() {
         StartCoroutine(Invalidate(0f));
@@ -36,13 +36,13 @@ public class MagicStoneConsumptionViewHandler : MonoBehaviour {
         {
             textSufficient.gameObject.SetActive(true);
             textInsufficient.gameObject.SetActive(false);
-            __isSufficient = true;
+            isSufficient = true;
         }
         else
         {
             textSufficient.gameObject.SetActive(false);
             textInsufficient.gameObject.SetActive(true);
-            __isSufficient = false;
+            isSufficient = false;
         }
     }
 

@@ -5,7 +5,7 @@ public class StaminaRecViewHandler : MagicStoneConsumptionViewHandler {
     public override void OnClickProceed()
     {
 
-        if (__isSufficient)
+        if (isSufficient)
         {
             RecoverSpManager.Instance.OnClickRestoreStamina();
         }
