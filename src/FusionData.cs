@@ -20,7 +20,7 @@ public class FusionData {
     public int additionalATK;
     public int additionalLUCK;
     public float additionalSPD;
-    public int additonalHP;
+    public int additionalHP;
 
     /// <summary>
     /// Holds Constants.defaultId until set from the base monster.

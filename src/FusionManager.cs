@@ -426,7 +426,7 @@ public class FusionManager : MonoBehaviour {
         data.successType = successType;
         // The gain is floored after the multiplier: with 300 exp and a 1.5 multiplier it is 450.
         // The running total itself stays as it is.
-        int gainedEXP = Mathf.FloorToInt(experienceToAdd * MonsterGrowthCalculator.getEXPMultiplerForFusionSuccess(successType));
+        int gainedEXP = Mathf.FloorToInt(experienceToAdd * MonsterGrowthCalculator.getEXPMultiplierForFusionSuccess(successType));
 
         // Caps the gain at the exp still missing to the max level. With 5000 total needed, 4200
         // current and 1500 to add, the gain is 800. A monster already past that total gains
@@ -450,7 +450,7 @@ public class FusionManager : MonoBehaviour {
         data.maxSPD = baseDictionaryData.maxSpeed;
 
         data.additionalATK = extraAttackToAdd;
-        data.additonalHP = extraHpToAdd;
+        data.additionalHP = extraHpToAdd;
         data.additionalSPD = (float)extraSpeedToAdd;
         // Luck is shown as a total bonus, so the base's existing extra luck is added; the server
         // request gets only the new luck.

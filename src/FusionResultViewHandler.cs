@@ -124,7 +124,7 @@ public class FusionResultViewHandler : MonoBehaviour {
         labelLUCK.text = (data.baseLUCK + data.additionalLUCK).ToString();
 
         labelOldHP.text = _oHP.ToString(); labelNewHP.text = _oHP.ToString();
-        labelAdditionalHP.text = string.Format("+{0}", data.additonalHP);
+        labelAdditionalHP.text = string.Format("+{0}", data.additionalHP);
 
         labelOldATK.text = _oATK.ToString(); labelNewATK.text = _oATK.ToString();
         labelAdditionalATK.text = string.Format("+{0}", data.additionalATK);

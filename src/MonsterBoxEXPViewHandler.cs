@@ -23,7 +23,7 @@ public class MonsterBoxEXPViewHandler : MonoBehaviour {
     /// </summary>
     public void UpdateFields( int currentEXP, int currentLevel, int maxLevel, int rarity ) {
         // Level 1 starts at the total for level 0, which is 0.
-        int previousLevelTotalExpexp = MonsterGrowthCalculator.getTotalEXPToNextLevel( currentLevel - 1, rarity );
+        int previousLevelTotalExp = MonsterGrowthCalculator.getTotalEXPToNextLevel( currentLevel - 1, rarity );
         // At max level the previous level's total is used so the lookup stays in range.
         int nextLevelTotalExp = MonsterGrowthCalculator.getTotalEXPToNextLevel( currentLevel == maxLevel ? maxLevel - 1 : currentLevel, rarity);
 
@@ -34,7 +34,7 @@ public class MonsterBoxEXPViewHandler : MonoBehaviour {
             this.labelNextEXP.text = string.Empty;
         }
 
-        this.progressBar.fillAmount = ( currentLevel == maxLevel ? 1.0f : ( (float)currentEXP - (float)previousLevelTotalExpexp ) / ( (float)nextLevelTotalExp - (float)previousLevelTotalExpexp ) );
+        this.progressBar.fillAmount = ( currentLevel == maxLevel ? 1.0f : ( (float)currentEXP - (float)previousLevelTotalExp ) / ( (float)nextLevelTotalExp - (float)previousLevelTotalExp ) );
 
     }
 	

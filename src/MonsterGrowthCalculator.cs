@@ -17,27 +17,27 @@ public static class MonsterGrowthCalculator
         // Growth rows are indexed by rarity - 1, so rarity must start at 1 and stay within the
         // table.
         JSONObject growthData = DBManager.Instance.GetGrowthData()[rarity - 1].Obj;
-        int maxHeighestEXP = (int)growthData["max_exp"].Number;
+        int maxEXP = (int)growthData["max_exp"].Number;
         int maxLevel = (int)growthData["max_level"].Number;
         // Curve: max_exp * (level / (max_level - 1))^2.60127. For example, with max_exp 10000 and
         // max_level 100, level 50 needs about 1690 EXP and level 99 needs the full 10000.
-        return Mathf.RoundToInt(maxHeighestEXP * Mathf.Pow((currentLevel / (float)(maxLevel - 1)), 2.60127f));
+        return Mathf.RoundToInt(maxEXP * Mathf.Pow((currentLevel / (float)(maxLevel - 1)), 2.60127f));
     }
 
     public static float getUntrimmedLevelFromTotalEXP(int totalEXP, int rarity)
     {
         JSONObject growthData = DBManager.Instance.GetGrowthData()[rarity - 1].Obj;
-        int maxHeighestEXP = (int)growthData["max_exp"].Number;
+        int maxEXP = (int)growthData["max_exp"].Number;
         int maxLevel = (int)growthData["max_level"].Number;
 
         // An exact match returns max_level - 1 directly, the top of the curve's range, without
         // going through the float inverse.
-        if (totalEXP == maxHeighestEXP)
+        if (totalEXP == maxEXP)
         {
             return maxLevel - 1;
         }
 
-        float percentage = (totalEXP / (float)maxHeighestEXP);
+        float percentage = (totalEXP / (float)maxEXP);
         float newLevel = (float)(maxLevel - 1);
         float x = 2.60127f;
 
@@ -57,18 +57,18 @@ public static class MonsterGrowthCalculator
     public static int getLevelFromTotalEXP(int totalEXP,int rarity)
     {
         JSONObject growthData = DBManager.Instance.GetGrowthData()[rarity - 1].Obj;
-        int maxHeighestEXP = (int)growthData["max_exp"].Number;
+        int maxEXP = (int)growthData["max_exp"].Number;
         int maxLevel = (int)growthData["max_level"].Number;
 
         // The top case is handled here so float error in the inverse cannot land just below
         // max_level - 1.
-        if (totalEXP == maxHeighestEXP)
+        if (totalEXP == maxEXP)
         {
             return maxLevel - 1;
         }
         
         // With 0 EXP the log becomes -Infinity and the power gives 0, so the level is 0.
-        float percentage = (totalEXP / (float)maxHeighestEXP);
+        float percentage = (totalEXP / (float)maxEXP);
         float newLevel = (float)(maxLevel - 1);
         float x = 2.60127f;
 
@@ -80,9 +80,9 @@ public static class MonsterGrowthCalculator
     /// <summary>
     /// This will multiply efforts from fedMonster
     /// </summary>
-    /// <returns>The exp multipler for fusion success.</returns>
+    /// <returns>The exp multiplier for fusion success.</returns>
     /// <param name="type">Type.</param>
-    public static float getEXPMultiplerForFusionSuccess(FusionSuccessType type)
+    public static float getEXPMultiplierForFusionSuccess(FusionSuccessType type)
     {
         float result = 1f;
         switch (type)

@@ -75,7 +75,7 @@ public class TeamUpManager : MonoBehaviour
         {
             MainController.Instance.HideTopUiPart();
         }
-		InitializedTeamData();
+		InitializeTeamData();
         UpdatePartyLabels();
         // Confirm starts disabled until a change marks the team dirty.
         confirmButton.collider.enabled = false;
@@ -143,7 +143,7 @@ public class TeamUpManager : MonoBehaviour
         UIMonsterSelector.Instance.UpdateGroup();
     }
 
-    void InitializedTeamData()
+    void InitializeTeamData()
     {
         JSONObject playerData = DBManager.Instance.GetPlayerData();
         List<string> texturePaths = new List<string>();
