@@ -23,10 +23,10 @@ public class FusionResultViewHandler : MonoBehaviour {
     [SerializeField] private float fillRate = 0.1f;
 
     /// <summary>
-    /// o means the start value and t the target value: bar fill, level and stats.
+    /// Start and target values of the bar fill, level and stats.
     /// </summary>
-    private float _oVal, _tVal; private int _cLvl, _tLvl;
-    private int _oHP, _tHP, _oATK, _tATK; private float _oSPD, _tSPD;
+    private float _startFill, _targetFill; private int _currentLevel, _targetLevel;
+    private int _startHP, _targetHP, _startATK, _targetATK; private float _startSPD, _targetSPD;
     /// <summary>
     /// Number of full bars still to fill before the final partial one.
     /// </summary>
@@ -50,7 +50,7 @@ public class FusionResultViewHandler : MonoBehaviour {
     /// gain.
     /// </summary>
     public void SkipToEnd() {
-        if(_cLvl != _tLvl) {
+        if(_currentLevel != _targetLevel) {
             SoundManager.Instance.Play(SFX.FusionLevelUp);
         }
         OnFinish();
@@ -77,59 +77,59 @@ public class FusionResultViewHandler : MonoBehaviour {
 
         // An already maxed monster shows a full bar and skips the animation.
         if (data.currentLevel == data.maxLevel) {
-            _oVal = 1.0f; _tVal = 1.0f;
+            _startFill = 1.0f; _targetFill = 1.0f;
         }
         else {
             var previousEXP = MonsterGrowthCalculator
                 .getTotalEXPToNextLevel(data.currentLevel - 1, data.rarity);
             // Progress inside the current level. Starting at 150 exp with levels spanning 100 to
             // 300 gives 0.25.
-            _oVal = ((float)data.currentEXP - previousEXP)/
+            _startFill = ((float)data.currentEXP - previousEXP)/
                 (MonsterGrowthCalculator.getTotalEXPToNextLevel(data.currentLevel, data.rarity) - previousEXP);
 
-            _tVal = finalLevel - Mathf.FloorToInt(finalLevel);
+            _targetFill = finalLevel - Mathf.FloorToInt(finalLevel);
             if (finalLevel >= data.maxLevel) {
-                _tVal = 1.0f;
+                _targetFill = 1.0f;
             }
         }
 
-        _cLvl = data.currentLevel;
-        _tLvl = Mathf.FloorToInt(finalLevel);
+        _currentLevel = data.currentLevel;
+        _targetLevel = Mathf.FloorToInt(finalLevel);
 
-        _oHP = MonsterGrowthCalculator.getImprovedBaseHP(data.baseHP, data.maxHP, 
-                                                         _cLvl, data.maxLevel);
-        _tHP = MonsterGrowthCalculator.getImprovedBaseHP(data.baseHP, data.maxHP,
-                                                         _tLvl, data.maxLevel);
-        _oATK = MonsterGrowthCalculator.getImprovedBaseATK(data.baseATK, data.maxATK,
-                                                           _cLvl, data.maxLevel);
-        _tATK = MonsterGrowthCalculator.getImprovedBaseATK(data.baseATK, data.maxATK,
-                                                           _tLvl, data.maxLevel);
-        _oSPD = MonsterGrowthCalculator.getImprovedBaseSPD(data.baseSPD, data.maxSPD,
-                                                           _cLvl, data.maxLevel);
-        _tSPD = MonsterGrowthCalculator.getImprovedBaseSPD(data.baseSPD, data.maxSPD,
-                                                           _tLvl, data.maxLevel);
+        _startHP = MonsterGrowthCalculator.getImprovedBaseHP(data.baseHP, data.maxHP, 
+                                                         _currentLevel, data.maxLevel);
+        _targetHP = MonsterGrowthCalculator.getImprovedBaseHP(data.baseHP, data.maxHP,
+                                                         _targetLevel, data.maxLevel);
+        _startATK = MonsterGrowthCalculator.getImprovedBaseATK(data.baseATK, data.maxATK,
+                                                           _currentLevel, data.maxLevel);
+        _targetATK = MonsterGrowthCalculator.getImprovedBaseATK(data.baseATK, data.maxATK,
+                                                           _targetLevel, data.maxLevel);
+        _startSPD = MonsterGrowthCalculator.getImprovedBaseSPD(data.baseSPD, data.maxSPD,
+                                                           _currentLevel, data.maxLevel);
+        _targetSPD = MonsterGrowthCalculator.getImprovedBaseSPD(data.baseSPD, data.maxSPD,
+                                                           _targetLevel, data.maxLevel);
         
 
-        progressBar.fillAmount = _oVal;
+        progressBar.fillAmount = _startFill;
         _stepSize = getQuantitativeStepSize();
 
         // At max level, the requirement of the previous level is shown, since no next level
         // exists.
-        labelNextLevelEXP.text = MonsterGrowthCalculator.getTotalEXPToNextLevel(data.currentLevel == data.maxLevel ? _cLvl - 1 : _cLvl, 
+        labelNextLevelEXP.text = MonsterGrowthCalculator.getTotalEXPToNextLevel(data.currentLevel == data.maxLevel ? _currentLevel - 1 : _currentLevel, 
                                                                                 data.rarity)
                                                          .ToString();
         labelCurrentEXP.text = data.currentEXP.ToString();
-        labelOldLevel.text = _cLvl.ToString(); labelNewLevel.text = _cLvl.ToString();
+        labelOldLevel.text = _currentLevel.ToString(); labelNewLevel.text = _currentLevel.ToString();
 
         labelLUCK.text = (data.baseLUCK + data.additionalLUCK).ToString();
 
-        labelOldHP.text = _oHP.ToString(); labelNewHP.text = _oHP.ToString();
+        labelOldHP.text = _startHP.ToString(); labelNewHP.text = _startHP.ToString();
         labelAdditionalHP.text = string.Format("+{0}", data.additionalHP);
 
-        labelOldATK.text = _oATK.ToString(); labelNewATK.text = _oATK.ToString();
+        labelOldATK.text = _startATK.ToString(); labelNewATK.text = _startATK.ToString();
         labelAdditionalATK.text = string.Format("+{0}", data.additionalATK);
 
-        labelOldSPD.text = _oSPD.ToString("0.00"); labelNewSPD.text = _oSPD.ToString("0.00");
+        labelOldSPD.text = _startSPD.ToString("0.00"); labelNewSPD.text = _startSPD.ToString("0.00");
         labelAdditionalSPD.text = string.Format("+{0:0.00}", data.additionalSPD);
 
         HideAfterEffects();
@@ -158,7 +158,7 @@ public class FusionResultViewHandler : MonoBehaviour {
                     // Each full bar raises the level by one and starts the bar again from empty.
                     progressBar.fillAmount = 0f;
                     --_iteration;
-                    ++_cLvl;
+                    ++_currentLevel;
                     doPlayEXPBips = true;
                     OnIterationEnd(data);
                 }
@@ -166,11 +166,11 @@ public class FusionResultViewHandler : MonoBehaviour {
             else {
                 if (doPlayEXPBips) {
                     doPlayEXPBips = false;
-                    SoundManager.Instance.PlayForDuration(SFX.FusionRunningEXP, (_tVal - progressBar.fillAmount) / fillRate);
+                    SoundManager.Instance.PlayForDuration(SFX.FusionRunningEXP, (_targetFill - progressBar.fillAmount) / fillRate);
                 }
 
-                progressBar.fillAmount = Mathf.Min(_tVal, progressBar.fillAmount + fillRate * Time.deltaTime);
-                if (progressBar.fillAmount >= _tVal) {
+                progressBar.fillAmount = Mathf.Min(_targetFill, progressBar.fillAmount + fillRate * Time.deltaTime);
+                if (progressBar.fillAmount >= _targetFill) {
                     OnFinish();
                     yield break;
                 } 
@@ -181,21 +181,21 @@ public class FusionResultViewHandler : MonoBehaviour {
     }
 
     private void OnFinish() {
-        if (_tLvl == _data.maxLevel && _data.currentLevel < _data.maxLevel) {
+        if (_targetLevel == _data.maxLevel && _data.currentLevel < _data.maxLevel) {
             SoundManager.Instance.Play(SFX.FusionLevelUp);
         }
 
         StopFill();
         IsComplete = true;
-        // At max level, _tVal can be below 1, so the bar is forced full.
-        progressBar.fillAmount = _tLvl == _data.maxLevel ? 1 : _tVal;
+        // At max level, _targetFill can be below 1, so the bar is forced full.
+        progressBar.fillAmount = _targetLevel == _data.maxLevel ? 1 : _targetFill;
         labelCurrentEXP.text = _finalEXP.ToString();
-        labelNextLevelEXP.text = MonsterGrowthCalculator.getTotalEXPToNextLevel(_tLvl == _data.maxLevel ? _tLvl - 1 : _tLvl,
+        labelNextLevelEXP.text = MonsterGrowthCalculator.getTotalEXPToNextLevel(_targetLevel == _data.maxLevel ? _targetLevel - 1 : _targetLevel,
                                                                                 _data.rarity).ToString();
-        labelNewLevel.text = _tLvl.ToString();
-        labelNewHP.text = _tHP.ToString(); 
-        labelNewATK.text = _tATK.ToString(); 
-        labelNewSPD.text = _tSPD.ToString("0.00");
+        labelNewLevel.text = _targetLevel.ToString();
+        labelNewHP.text = _targetHP.ToString(); 
+        labelNewATK.text = _targetATK.ToString(); 
+        labelNewSPD.text = _targetSPD.ToString("0.00");
         ShowAfterEffects();
         
     }
@@ -208,8 +208,8 @@ public class FusionResultViewHandler : MonoBehaviour {
         UpdateRunningATK(data);
         UpdateRunningSPD(data);
 
-        if (_cLvl < data.maxLevel) {
-            labelNextLevelEXP.text = MonsterGrowthCalculator.getTotalEXPToNextLevel(_cLvl, data.rarity).ToString();
+        if (_currentLevel < data.maxLevel) {
+            labelNextLevelEXP.text = MonsterGrowthCalculator.getTotalEXPToNextLevel(_currentLevel, data.rarity).ToString();
         }
         _stepSize = getQuantitativeStepSize();
     }
@@ -227,30 +227,30 @@ public class FusionResultViewHandler : MonoBehaviour {
     }
 
     private void UpdateRunningEXP() {
-        _runningEXP = Mathf.Min(MonsterGrowthCalculator.getTotalEXPToNextLevel(_cLvl, _data.rarity), 
+        _runningEXP = Mathf.Min(MonsterGrowthCalculator.getTotalEXPToNextLevel(_currentLevel, _data.rarity), 
                                 _runningEXP + _stepSize*Time.deltaTime);
         labelCurrentEXP.text = Mathf.RoundToInt(_runningEXP).ToString();
     }
 
     private void UpdateRunningLevel() {
-        labelNewLevel.text = _cLvl.ToString();
+        labelNewLevel.text = _currentLevel.ToString();
     }
 
     private void UpdateRunningHP(FusionData data) {
         labelNewHP.text = MonsterGrowthCalculator.getImprovedBaseHP(data.baseHP, data.maxHP,
-                                                                    _cLvl, data.maxLevel)
+                                                                    _currentLevel, data.maxLevel)
                                                  .ToString();
     }
 
     private void UpdateRunningATK(FusionData data) {
         labelNewATK.text = MonsterGrowthCalculator.getImprovedBaseATK(data.baseATK, data.maxATK,
-                                                                      _cLvl, data.maxLevel)
+                                                                      _currentLevel, data.maxLevel)
                                                   .ToString();
     }
 
     private void UpdateRunningSPD(FusionData data) {
         labelNewSPD.text = MonsterGrowthCalculator.getImprovedBaseSPD(data.baseSPD, data.maxSPD,
-                                                                      _cLvl, data.maxLevel)
+                                                                      _currentLevel, data.maxLevel)
                                                   .ToString("0.00");
     }
 
@@ -259,7 +259,7 @@ public class FusionResultViewHandler : MonoBehaviour {
     /// times fillRate.
     /// </summary>
     private float getQuantitativeStepSize() {
-        return (MonsterGrowthCalculator.getTotalEXPToNextLevel(_cLvl, _data.rarity) -
-                MonsterGrowthCalculator.getTotalEXPToNextLevel(_cLvl - 1, _data.rarity))*fillRate;
+        return (MonsterGrowthCalculator.getTotalEXPToNextLevel(_currentLevel, _data.rarity) -
+                MonsterGrowthCalculator.getTotalEXPToNextLevel(_currentLevel - 1, _data.rarity))*fillRate;
     }
 }
