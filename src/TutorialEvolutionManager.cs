@@ -12,7 +12,7 @@ public class TutorialEvolutionManager : EvolutionManager
 	public BoxCollider backButtonCollider;
 
 	//indirect reference to MainController
-	private TutorialMainController tmc;
+	private TutorialMainController tutorialMainController;
 	private bool hasFinishedEvolution = false;
 
 	protected override void Start()
@@ -20,7 +20,7 @@ public class TutorialEvolutionManager : EvolutionManager
         GA.API.Design.NewEvent(CustomDesignEvent.GenerateNavigationEvent(NavigationType.Evolution));
 		
 		// The cast throws if the main controller is not the tutorial one.
-		tmc = (TutorialMainController)MainController.Instance;
+		tutorialMainController = (TutorialMainController)MainController.Instance;
 
 		dialogHelper.gameObject.SetActive(true);
 
@@ -31,7 +31,7 @@ public class TutorialEvolutionManager : EvolutionManager
 		// Back stays disabled until ShowBackButton so the player cannot leave mid-script.
 		backButtonCollider.enabled = false;
 
-		tmc.HideTopUiPart();
+		tutorialMainController.HideTopUiPart();
         currentGoldLabel.text = DBManager.Instance.GetPlayerGold().ToString();
 		SetConfirmButton(false);
 		
@@ -78,7 +78,7 @@ public class TutorialEvolutionManager : EvolutionManager
     public override void TransitionOut()
 	{
         arrowDropMonsterIntoSlot.SetActive(false);
-		tmc.DisableArrow();
+		tutorialMainController.DisableArrow();
         base.TransitionOut();
     }
 
@@ -122,8 +122,8 @@ public class TutorialEvolutionManager : EvolutionManager
 	private void ShowEvoItemsNeeded()
 	{
 		// Points the arrow at the evolve button from a fixed offset.
-		tmc.SetArrow(evolveButton.transform.position, new Vector3(320f, 210f, 0f), 0f);
-		tmc.EnableArrow();
+		tutorialMainController.SetArrow(evolveButton.transform.position, new Vector3(320f, 210f, 0f), 0f);
+		tutorialMainController.EnableArrow();
 
 		dialogHelper.gameObject.SetActive(true);
 		
@@ -135,15 +135,15 @@ public class TutorialEvolutionManager : EvolutionManager
 		dialogHelper.gameObject.SetActive(false);
 		// Turns the arrow 90 degrees and moves it 480 units along local x beside the evolve
 		// button.
-		tmc.arrowTransform.eulerAngles = new Vector3(0f, 0f, 90f);
-		tmc.arrowTransform.position =  evolveButton.transform.position;
-		tmc.arrowTransform.AddLocalPositionX(480f);
-		tmc.EnableArrow();
+		tutorialMainController.arrowTransform.eulerAngles = new Vector3(0f, 0f, 90f);
+		tutorialMainController.arrowTransform.position =  evolveButton.transform.position;
+		tutorialMainController.arrowTransform.AddLocalPositionX(480f);
+		tutorialMainController.EnableArrow();
 	}
 	
 	public void EvolveButtonPressed()
 	{
-		tmc.DisableArrow();
+		tutorialMainController.DisableArrow();
 	}
 	
 	private IEnumerator ConfirmEvolved()
@@ -173,14 +173,14 @@ public class TutorialEvolutionManager : EvolutionManager
 	{
 		dialogHelper.gameObject.SetActive(false);
 		backButtonCollider.enabled = true;
-		tmc.SetArrow(backButtonCollider.transform.position, new Vector3(0f, -230f));
-		tmc.EnableArrow();
+		tutorialMainController.SetArrow(backButtonCollider.transform.position, new Vector3(0f, -230f));
+		tutorialMainController.EnableArrow();
 		backButtonCollider.enabled = true;
 	}
 	
 	public void BackButtonPressed()
 	{
-		tmc.arrowTransform.gameObject.SetActive(false);
+		tutorialMainController.arrowTransform.gameObject.SetActive(false);
 		TutorialPartyManager.Instance.CheckTutorial();
 	}
 	
@@ -192,8 +192,8 @@ public class TutorialEvolutionManager : EvolutionManager
             return false;
         }
 
-		// Set to -1 so the match cannot pass a second time.
-		monsterToEvolveBoxId = -1;
+		// Cleared so the match cannot pass a second time.
+		monsterToEvolveBoxId = Constants.defaultId;
 		MonsterSlottedCallback();
 
         evoData = DBManager.Instance.GetMonsterEvolutionData(boxId);

@@ -2,11 +2,11 @@ using UnityEngine;
 
 public class TutorialFusionDropManager : FusionDropManager 
 {
-	private TutorialFusionManager tfm;
+	private TutorialFusionManager tutorialFusionManager;
 	
 	private void Start() 
 	{
-		tfm = (TutorialFusionManager)FusionManager.Instance;
+		tutorialFusionManager = (TutorialFusionManager)FusionManager.Instance;
 	}
 
 	/// <summary>
@@ -15,10 +15,10 @@ public class TutorialFusionDropManager : FusionDropManager
 	/// </summary>
 	public override void OnDrop(FusionDropContainer container, GameObject go) 
 	{
-		bool baseFilled = tfm.IsBaseFilled();
+		bool baseFilled = tutorialFusionManager.IsBaseFilled();
 		int boxId = go.GetComponent<MonsterDataForContainer>().boxId;
 
-		if(!tfm.CanUseMonsterForFusion(boxId))
+		if(!tutorialFusionManager.CanUseMonsterForFusion(boxId))
 		{
 			container.boxId = Constants.defaultId;
 			return;
@@ -33,10 +33,10 @@ public class TutorialFusionDropManager : FusionDropManager
 			Debug.Log("material!");
 			if(!baseFilled)
 			{
-				if(tfm.tutorialBaseBoxId == boxId)
+				if(tutorialFusionManager.tutorialBaseBoxId == boxId)
 				{
 					UpdateBox(go, baseContainer);
-					tfm.TutorialBaseAdded();
+					tutorialFusionManager.TutorialBaseAdded();
 				}
 				else
 				{
@@ -45,10 +45,10 @@ public class TutorialFusionDropManager : FusionDropManager
 			}
 			else
 			{
-				if(tfm.tutorialMaterialBoxId == boxId)
+				if(tutorialFusionManager.tutorialMaterialBoxId == boxId)
 				{
 					UpdateBox(go, container);
-					tfm.TutorialMaterialAdded();
+					tutorialFusionManager.TutorialMaterialAdded();
 				}
 				else
 				{
@@ -61,10 +61,10 @@ public class TutorialFusionDropManager : FusionDropManager
 			Debug.Log("base!");
 			if(!baseFilled)
 			{
-				if(tfm.tutorialBaseBoxId == boxId)
+				if(tutorialFusionManager.tutorialBaseBoxId == boxId)
 				{
 					UpdateBox(go, baseContainer);
-					tfm.TutorialBaseAdded();
+					tutorialFusionManager.TutorialBaseAdded();
 				}
 				else
 				{

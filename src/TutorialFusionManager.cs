@@ -13,7 +13,7 @@ public class TutorialFusionManager : FusionManager
 	public GameObject arrowToBase;
 	public GameObject arrowToMaterial;
 
-	TutorialMainController tmc;
+	TutorialMainController tutorialMainController;
 
 	public BoxCollider backButtonCollider;
 
@@ -30,12 +30,12 @@ public class TutorialFusionManager : FusionManager
 		dialogHelper.ShowTutorialDialog(2, ShowArrowToBase);
 
 		// The cast throws if the scene's main controller is not a TutorialMainController.
-		tmc = (TutorialMainController)MainController.Instance;
+		tutorialMainController = (TutorialMainController)MainController.Instance;
 		InitFields();
 
 		// Back stays disabled until fusion has finished, so the player cannot leave mid-step.
 		backButtonCollider.enabled = false;
-		tmc.HideTopUiPart();
+		tutorialMainController.HideTopUiPart();
 		SetConfirmButton(false);
 		AddListeners();
 
@@ -107,28 +107,28 @@ public class TutorialFusionManager : FusionManager
 	void ShowArrowToConfirmButton()
 	{
 		dialogHelper.gameObject.SetActive(false);
-		tmc.arrowTransform.eulerAngles = new Vector3(0f, 0f, 90f);
-		tmc.arrowTransform.position = confirmButton.transform.position;
+		tutorialMainController.arrowTransform.eulerAngles = new Vector3(0f, 0f, 90f);
+		tutorialMainController.arrowTransform.position = confirmButton.transform.position;
 		// Offset of 480 to the side of the confirm button, arrow rotated 90 degrees to point at
 		// it.
-		tmc.arrowTransform.AddLocalPositionX(480f);
-		tmc.arrowTransform.gameObject.SetActive(true);
+		tutorialMainController.arrowTransform.AddLocalPositionX(480f);
+		tutorialMainController.arrowTransform.gameObject.SetActive(true);
 	}
 
 	void ShowBackButton()
 	{
 		dialogHelper.gameObject.SetActive(false);
 		backButtonCollider.enabled = true;
-		tmc.arrowTransform.eulerAngles = new Vector3(0f, 0f, 0f);
-		tmc.arrowTransform.position = backButtonCollider.transform.position;
+		tutorialMainController.arrowTransform.eulerAngles = new Vector3(0f, 0f, 0f);
+		tutorialMainController.arrowTransform.position = backButtonCollider.transform.position;
 		// Arrow sits 230 below the back button, unrotated.
-		tmc.arrowTransform.AddLocalPositionY(-230f);
-		tmc.arrowTransform.gameObject.SetActive(true);
+		tutorialMainController.arrowTransform.AddLocalPositionY(-230f);
+		tutorialMainController.arrowTransform.gameObject.SetActive(true);
 	}
 
 	public void BackButtonPressed()
 	{
-		tmc.arrowTransform.gameObject.SetActive(false);
+		tutorialMainController.arrowTransform.gameObject.SetActive(false);
 		// Returning re-runs the party checks, which move on to evolution once step 3 is saved.
 		TutorialPartyManager.Instance.CheckTutorial();
 	}
@@ -141,10 +141,10 @@ public class TutorialFusionManager : FusionManager
 
 	IEnumerator ConfirmFused()
 	{
-		tmc.arrowTransform.gameObject.SetActive(false);
-		// Both box ids become -1 once fusion is attempted.
-		tutorialBaseBoxId = -1;
-		tutorialMaterialBoxId = -1;
+		tutorialMainController.arrowTransform.gameObject.SetActive(false);
+		// Both box ids are cleared once fusion is attempted.
+		tutorialBaseBoxId = Constants.defaultId;
+		tutorialMaterialBoxId = Constants.defaultId;
 
 		yield return null;
 	}
@@ -206,7 +206,7 @@ public class TutorialFusionManager : FusionManager
 	{
 		arrowToBase.SetActive(false);
 		arrowToMaterial.SetActive(false);
-		tmc.DisableArrow();
+		tutorialMainController.DisableArrow();
 		base.TransitionOut();
 	}
 
