@@ -14,10 +14,10 @@ public class FusionDropManager : MonoBehaviour {
 
     public virtual void OnDrop (FusionDropContainer container, GameObject go) {
         bool isFilled = FusionManager.Instance.IsBaseFilled();
-        int tmpBoxId = go.GetComponent<MonsterDataForContainer>().boxId;
+        int droppedBoxId = go.GetComponent<MonsterDataForContainer>().boxId;
 
         //Needs to double check if the box id already used for fusion; the slot keeps what it holds
-        if (!FusionManager.Instance.CanUseMonsterForFusion(tmpBoxId)) {
+        if (!FusionManager.Instance.CanUseMonsterForFusion(droppedBoxId)) {
             return;
         }
 

@@ -72,7 +72,7 @@ public class FusionManager : MonoBehaviour {
     private bool _isFusionActive = false;
 
     private FusionData data;
-    private JSONValue tempData;
+    private JSONValue fusedMonsterData;
 
     void Awake() {
         Instance = this;
@@ -456,13 +456,13 @@ public class FusionManager : MonoBehaviour {
         // request gets only the new luck.
         data.additionalLUCK = monsterVariableData.extra_luck + extraLuckToAdd;
 
-        tempData = DBManager.Instance.GetFusionedMonsterData(fusionBaseMonsterBoxId, 
+        fusedMonsterData = DBManager.Instance.GetFusionedMonsterData(fusionBaseMonsterBoxId, 
                                                              data.additionalEXP, 
                                                              extraHpToAdd, 
                                                              extraAttackToAdd, 
                                                              extraSpeedToAdd, 
                                                              extraLuckToAdd);
-        StartCoroutine(NetworkManager.Instance.UpdatePlayerDataForFusion(tempData, 
+        StartCoroutine(NetworkManager.Instance.UpdatePlayerDataForFusion(fusedMonsterData, 
                                                                          fusionMaterialMonsterBoxIds, 
                                                                          priceToPay, 
                                                                          FuseSuccessCallback, 

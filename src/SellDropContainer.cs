@@ -10,7 +10,7 @@ public class SellDropContainer : MonoBehaviour {
     public UITexture monsterUiTexture;
 
     public int boxId = Constants.defaultId;
-    private int _boxId;
+    private int droppedBoxId;
     private float downPressTimeStamp;
 
     void Start() {
@@ -44,15 +44,15 @@ public class SellDropContainer : MonoBehaviour {
             return;
         }
 
-        _boxId = go.GetComponent<MonsterDataForContainer>().boxId;
+        droppedBoxId = go.GetComponent<MonsterDataForContainer>().boxId;
 
         // A monster already queued is refused and the slot keeps its monster; an accepted one
         // replaces and unqueues the slot's earlier monster.
-        if (sellManager.CanSellMonster(_boxId)) {
+        if (sellManager.CanSellMonster(droppedBoxId)) {
             if (boxId != Constants.defaultId) {
                 sellManager.RemoveSellMonster(boxId);
             }
-            boxId = _boxId;
+            boxId = droppedBoxId;
             monsterUiTexture.mainTexture = AssetBundleManager.Instance.GetMonsterIcon(DBManager.Instance.GetMonsterIdFromBoxId(boxId));
         }
 

@@ -9,7 +9,7 @@ public class TeamUpDropContainer : MonoBehaviour
 	public TeamUpSlotsManager slotsManager;
 	public UITexture monsterIcon;
     public int health;
-	private int _boxId;
+	private int droppedBoxId;
 	public int boxId = Constants.defaultId;
 	
 
@@ -27,11 +27,11 @@ public class TeamUpDropContainer : MonoBehaviour
     {
 		// Checks the candidate first so a monster already in this party is rejected without
 		// changing the slot.
-		_boxId = go.GetComponent<MonsterDataForContainer>().boxId;
-		if (slotsManager.CanAddToTeam(_boxId))
+		droppedBoxId = go.GetComponent<MonsterDataForContainer>().boxId;
+		if (slotsManager.CanAddToTeam(droppedBoxId))
 		{
         	monsterIcon.mainTexture = go.GetComponent<UITexture>().mainTexture;
-			boxId = _boxId;
+			boxId = droppedBoxId;
 			health = DBManager.Instance.GetHealthFromBoxId(boxId);
 			slotsManager.UpdateTeamUpFormation();
 		}
