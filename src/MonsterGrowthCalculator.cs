@@ -38,12 +38,12 @@ public static class MonsterGrowthCalculator
         }
 
         float percentage = (totalEXP / (float)maxEXP);
-        float newLevel = (float)(maxLevel - 1);
+        float topLevel = (float)(maxLevel - 1);
         float x = 2.60127f;
 
         // Inverts the EXP curve: x^y works out to percentage^(1/x) * (max_level - 1). Using the
         // example above, 1690 EXP gives about 50.0.
-        float y = Mathf.Log(percentage * Mathf.Pow(newLevel, x), x) / x;
+        float y = Mathf.Log(percentage * Mathf.Pow(topLevel, x), x) / x;
 
         // Returned without rounding so callers can read the progress between levels.
         return Mathf.Pow(x, y);
@@ -69,10 +69,10 @@ public static class MonsterGrowthCalculator
         
         // With 0 EXP the log becomes -Infinity and the power gives 0, so the level is 0.
         float percentage = (totalEXP / (float)maxEXP);
-        float newLevel = (float)(maxLevel - 1);
+        float topLevel = (float)(maxLevel - 1);
         float x = 2.60127f;
 
-        float y = Mathf.Log(percentage * Mathf.Pow(newLevel, x), x) / x;
+        float y = Mathf.Log(percentage * Mathf.Pow(topLevel, x), x) / x;
         // Floors, so a monster stays on a level until it has all of the next level's EXP.
         return Mathf.FloorToInt(Mathf.Pow(x, y));
     }
@@ -139,16 +139,16 @@ public static class MonsterGrowthCalculator
 		
 		// The static data is looked up by monster id derived from the box, and the level comes
 		// from the box entry.
-		GeneralMonsterData gmd = DBManager.Instance.GetDictionaryGeneralMonsterData(DBManager.Instance.GetMonsterIdFromBoxId(boxId));
+		GeneralMonsterData generalMonsterData = DBManager.Instance.GetDictionaryGeneralMonsterData(DBManager.Instance.GetMonsterIdFromBoxId(boxId));
         AllyBoxData monsterData = DBManager.Instance.GetMonsterVariableData(boxId);
 
-        if (gmd.maxLevel == 1)
+        if (generalMonsterData.maxLevel == 1)
         {
-            return gmd.attack;
+            return generalMonsterData.attack;
         }
 
-        float calculatedLevel = (monsterData.current_level - 1) / (float)(gmd.maxLevel - 1);
-        return gmd.attack + (int)((gmd.maxAttack - gmd.attack) * calculatedLevel);                
+        float calculatedLevel = (monsterData.current_level - 1) / (float)(generalMonsterData.maxLevel - 1);
+        return generalMonsterData.attack + (int)((generalMonsterData.maxAttack - generalMonsterData.attack) * calculatedLevel);                
     }
 
     /// <summary>
@@ -182,20 +182,20 @@ public static class MonsterGrowthCalculator
     /// <param name="id">Identifier.</param>
     public static int getImprovedBaseHP(int id)
     {
-		GeneralMonsterData gmd = DBManager.Instance.GetDictionaryGeneralMonsterData(DBManager.Instance.GetMonsterIdFromBoxId(id));
+		GeneralMonsterData generalMonsterData = DBManager.Instance.GetDictionaryGeneralMonsterData(DBManager.Instance.GetMonsterIdFromBoxId(id));
         AllyBoxData monsterData = DBManager.Instance.GetMonsterVariableData(id);
 
-        if (gmd.maxLevel == 1)
+        if (generalMonsterData.maxLevel == 1)
         {
-            return gmd.hp;
+            return generalMonsterData.hp;
         }
         float calculatedLevel = 0;
-        if (gmd.maxLevel > 1)
+        if (generalMonsterData.maxLevel > 1)
         {
-            calculatedLevel = (monsterData.current_level - 1) / (float)(gmd.maxLevel - 1);
+            calculatedLevel = (monsterData.current_level - 1) / (float)(generalMonsterData.maxLevel - 1);
         }
 
-        return gmd.hp + (int)((gmd.maxHp - gmd.hp) * calculatedLevel);        
+        return generalMonsterData.hp + (int)((generalMonsterData.maxHp - generalMonsterData.hp) * calculatedLevel);        
     }
 
     /// <summary>
@@ -220,21 +220,21 @@ public static class MonsterGrowthCalculator
     public static float getImprovedBaseSPD(int id)
     {		
 		
-		GeneralMonsterData gmd = DBManager.Instance.GetDictionaryGeneralMonsterData(DBManager.Instance.GetMonsterIdFromBoxId(id));
+		GeneralMonsterData generalMonsterData = DBManager.Instance.GetDictionaryGeneralMonsterData(DBManager.Instance.GetMonsterIdFromBoxId(id));
         AllyBoxData monsterData = DBManager.Instance.GetMonsterVariableData(id);
 
-        if (gmd.maxLevel == 1)
+        if (generalMonsterData.maxLevel == 1)
         {
-            return gmd.speed;
+            return generalMonsterData.speed;
         }
 
         float calculatedLevel = 0;
-        if (gmd.maxLevel > 1)
+        if (generalMonsterData.maxLevel > 1)
         {
-            calculatedLevel = (monsterData.current_level - 1) / (float)(gmd.maxLevel - 1);
+            calculatedLevel = (monsterData.current_level - 1) / (float)(generalMonsterData.maxLevel - 1);
         }
 
-        return gmd.speed + (gmd.maxSpeed - gmd.speed) * calculatedLevel;        
+        return generalMonsterData.speed + (generalMonsterData.maxSpeed - generalMonsterData.speed) * calculatedLevel;        
     }
 
 
