@@ -52,7 +52,7 @@ public class UIMonsterInfoHelper : MonoBehaviour {
 
     // other widgets
     [SerializeField] MonsterBoxEXPViewHandler expViewHandler;
-    GeneralMonsterData gmData; // used for base
+    GeneralMonsterData generalMonsterData; // used for base
 
     [SerializeField] private WindowTransitionHandler transitionHandler;
 
@@ -87,45 +87,45 @@ public class UIMonsterInfoHelper : MonoBehaviour {
 
     void DoUpdate() {
         // Basic Stats
-        name.text = gmData.monsterName;
+        name.text = generalMonsterData.monsterName;
         // Box ids are translated so the shown number is always the monster number, padded to three
         // digits.
         idLabel.text = "No." + (isDictionary ? id : DBManager.Instance.GetMonsterIdFromBoxId(id)).ToString("D3");
 
         if (isDictionary) {
             // g stats
-            hpLabel.UpdateFields(MonsterGrowthCalculator.getImprovedBaseHP(gmData.hp, gmData.maxHp, gmData.level, gmData.maxLevel));
-            attackLabel.UpdateFields(MonsterGrowthCalculator.getImprovedBaseATK(gmData.attack, gmData.maxAttack, gmData.level, gmData.maxLevel));
-            speedLabel.UpdateFields(MonsterGrowthCalculator.getImprovedBaseSPD(gmData.speed, gmData.maxSpeed, gmData.level, gmData.maxLevel));
+            hpLabel.UpdateFields(MonsterGrowthCalculator.getImprovedBaseHP(generalMonsterData.hp, generalMonsterData.maxHp, generalMonsterData.level, generalMonsterData.maxLevel));
+            attackLabel.UpdateFields(MonsterGrowthCalculator.getImprovedBaseATK(generalMonsterData.attack, generalMonsterData.maxAttack, generalMonsterData.level, generalMonsterData.maxLevel));
+            speedLabel.UpdateFields(MonsterGrowthCalculator.getImprovedBaseSPD(generalMonsterData.speed, generalMonsterData.maxSpeed, generalMonsterData.level, generalMonsterData.maxLevel));
         } else {
             // Box monsters add per-instance extra stats on top of the grown base values.
-            AllyBoxData abData = DBManager.Instance.GetMonsterVariableData(id);
+            AllyBoxData allyBoxData = DBManager.Instance.GetMonsterVariableData(id);
 
-            hpLabel.UpdateFields(MonsterGrowthCalculator.getImprovedBaseHP(gmData.hp, gmData.maxHp, gmData.level, gmData.maxLevel), abData.extra_hp);
-            attackLabel.UpdateFields(MonsterGrowthCalculator.getImprovedBaseATK(gmData.attack, gmData.maxAttack, gmData.level, gmData.maxLevel), abData.extra_attack);
-            speedLabel.UpdateFields(MonsterGrowthCalculator.getImprovedBaseSPD(gmData.speed, gmData.maxSpeed, gmData.level, gmData.maxLevel), abData.extra_speed);
+            hpLabel.UpdateFields(MonsterGrowthCalculator.getImprovedBaseHP(generalMonsterData.hp, generalMonsterData.maxHp, generalMonsterData.level, generalMonsterData.maxLevel), allyBoxData.extra_hp);
+            attackLabel.UpdateFields(MonsterGrowthCalculator.getImprovedBaseATK(generalMonsterData.attack, generalMonsterData.maxAttack, generalMonsterData.level, generalMonsterData.maxLevel), allyBoxData.extra_attack);
+            speedLabel.UpdateFields(MonsterGrowthCalculator.getImprovedBaseSPD(generalMonsterData.speed, generalMonsterData.maxSpeed, generalMonsterData.level, generalMonsterData.maxLevel), allyBoxData.extra_speed);
         }
 
         // monster info
-        typeLabel.text = gmData.type;
-        raceLabel.text = gmData.race;
+        typeLabel.text = generalMonsterData.type;
+        raceLabel.text = generalMonsterData.race;
         // Base luck; box mode overwrites this below with the extra luck added.
-        luckLabel.text = gmData.luck.ToString();
+        luckLabel.text = generalMonsterData.luck.ToString();
 
         // monster rarity
-        raritySprite.spriteName = DBManager.Instance.GetRarityClassSpriteName(gmData.rarity);
+        raritySprite.spriteName = DBManager.Instance.GetRarityClassSpriteName(generalMonsterData.rarity);
 
-        passiveSkillNameLabel.text = gmData.passiveSkillName;
+        passiveSkillNameLabel.text = generalMonsterData.passiveSkillName;
 
-        activeSkillNameLabel.text = gmData.activeSkillName;
-        activeSkillDescriptionLabel.Init(gmData.activeSkillDescription);
-        activeSkillCountdownLabel.text = gmData.activeSkillCountdown.ToString();
+        activeSkillNameLabel.text = generalMonsterData.activeSkillName;
+        activeSkillDescriptionLabel.Init(generalMonsterData.activeSkillDescription);
+        activeSkillCountdownLabel.text = generalMonsterData.activeSkillCountdown.ToString();
 
-        reactiveSkillNameLabel.text = gmData.reactiveSkillName;
-        reactiveSkillDescriptionLabel.Init(gmData.reactiveSkillDescription);
-        reactiveSkillDamageLabel.text = gmData.reactiveSkillDamage.ToString();
+        reactiveSkillNameLabel.text = generalMonsterData.reactiveSkillName;
+        reactiveSkillDescriptionLabel.Init(generalMonsterData.reactiveSkillDescription);
+        reactiveSkillDamageLabel.text = generalMonsterData.reactiveSkillDamage.ToString();
 
-        shotTypeSprite.spriteName = DBManager.Instance.GetShotTypeSpriteName(gmData.shotType);
+        shotTypeSprite.spriteName = DBManager.Instance.GetShotTypeSpriteName(generalMonsterData.shotType);
 
         reactiveIconSprite.spriteName = DBManager.Instance.GetReactiveSpriteNameFromMonsterId(
             isDictionary ? id : DBManager.Instance.GetMonsterIdFromBoxId(id));
@@ -136,7 +136,7 @@ public class UIMonsterInfoHelper : MonoBehaviour {
             portraitId = id;
 
             // level information (Dictionary Render)
-            currentLevelLabel.text = gmData.level.ToString();
+            currentLevelLabel.text = generalMonsterData.level.ToString();
             // Dictionary view has no max level, lock button or experience bar.
             separatorLevel.SetActive(false);
             maxLevelLabel.text = string.Empty;
@@ -149,9 +149,9 @@ public class UIMonsterInfoHelper : MonoBehaviour {
             portraitId = DBManager.Instance.GetMonsterIdFromBoxId(id);
 
             // level information (ABOX Render)
-            currentLevelLabel.text = gmData.level.ToString();
+            currentLevelLabel.text = generalMonsterData.level.ToString();
             separatorLevel.SetActive(true);
-            maxLevelLabel.text = gmData.maxLevel.ToString();
+            maxLevelLabel.text = generalMonsterData.maxLevel.ToString();
 
             // update monster lock interface
             btnLock.gameObject.SetActive(true);
@@ -177,9 +177,9 @@ public class UIMonsterInfoHelper : MonoBehaviour {
             // to lock.
             btnLock.value = !LocalSaveManager.Instance.IsAllyBoxLocked(id);
             // set exp
-            expViewHandler.UpdateFields((int)monsterFusionBaseData["current_exp"], (int)monsterFusionBaseData["current_level"], gmData.maxLevel, gmData.rarity);
+            expViewHandler.UpdateFields((int)monsterFusionBaseData["current_exp"], (int)monsterFusionBaseData["current_level"], generalMonsterData.maxLevel, generalMonsterData.rarity);
             // update luck for allybox
-            luckLabel.text = (gmData.luck + (int)monsterFusionBaseData["extra_luck"]).ToString();
+            luckLabel.text = (generalMonsterData.luck + (int)monsterFusionBaseData["extra_luck"]).ToString();
         }
     }
     #endregion
@@ -190,9 +190,9 @@ public class UIMonsterInfoHelper : MonoBehaviour {
         this.isDictionary = isDictionary;
 
         if (isDictionary) {
-            gmData = DBManager.Instance.GetDictionaryGeneralMonsterData(id);
+            generalMonsterData = DBManager.Instance.GetDictionaryGeneralMonsterData(id);
         } else {
-            gmData = DBManager.Instance.GetBoxGeneralMonsterData(id);
+            generalMonsterData = DBManager.Instance.GetBoxGeneralMonsterData(id);
             // Viewing a box monster marks it as seen.
             LocalSaveManager.Instance.SaveSeenMonsterId(id);
         }
@@ -207,9 +207,9 @@ public class UIMonsterInfoHelper : MonoBehaviour {
         this.isDictionary = isDictionary;
 
         if (isDictionary) {
-            gmData = DBManager.Instance.GetDictionaryGeneralMonsterData(id);
+            generalMonsterData = DBManager.Instance.GetDictionaryGeneralMonsterData(id);
         } else {
-            gmData = DBManager.Instance.GetBoxGeneralMonsterData(id);
+            generalMonsterData = DBManager.Instance.GetBoxGeneralMonsterData(id);
             LocalSaveManager.Instance.SaveSeenMonsterId(id);
         }
 
@@ -221,10 +221,10 @@ public class UIMonsterInfoHelper : MonoBehaviour {
         // Helpers show in dictionary mode, with the given level overriding the base level.
         isDictionary = true;
 
-        gmData = DBManager.Instance.GetDictionaryGeneralMonsterData(id);
+        generalMonsterData = DBManager.Instance.GetDictionaryGeneralMonsterData(id);
         // Changes the object returned by the lookup; whether that alters shared data depends on
         // DBManager.
-        gmData.level = helperMonsterLevel;
+        generalMonsterData.level = helperMonsterLevel;
 
         StartCoroutine(FetchUpdateAndShow(isDictionary ? id : DBManager.Instance.GetMonsterIdFromBoxId(id)));
     }
