@@ -173,7 +173,7 @@ public class EvolutionManager : MonoBehaviour {
         SetConfirmButton(canEvolve);
 
         // i carries on from the item loop, so only slots beyond the items in use are hidden.
-        for (i = i; i < evoSetupMaterialUi.Count; i++)
+        for (; i < evoSetupMaterialUi.Count; i++)
         {
             evoSetupMaterialUi[i].gameObject.SetActive(false);
         }

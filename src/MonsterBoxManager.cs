@@ -190,8 +190,8 @@ public class MonsterBoxManager : SceneOverlayManager
             {
                 if(!isDictionary)
                 {
-                    monsterIcons[i].AssignBoxId((int)(idSortData[startingIndex +i].id));
-                    monsterIcons[i].SetUiForAllyBox((int)(idSortData[startingIndex +i].monsterId));
+                    monsterIcons[i].AssignBoxId(idSortData[startingIndex +i].id);
+                    monsterIcons[i].SetUiForAllyBox(idSortData[startingIndex +i].monsterId);
                 }
                 else
                 {
