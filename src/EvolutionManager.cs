@@ -98,7 +98,7 @@ public class EvolutionManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only the evolve button starts an evolution; a query that ends sends none.
+    /// Logs a failed query; an evolution is started only by the evolve button.
     /// </summary>
     private void OnQueryEnded(bool isSuccessful)
     {

@@ -16,7 +16,7 @@ public class FusionDropManager : MonoBehaviour {
         bool isFilled = FusionManager.Instance.IsBaseFilled();
         int droppedBoxId = go.GetComponent<MonsterDataForContainer>().boxId;
 
-        //Needs to double check if the box id already used for fusion; the slot keeps what it holds
+        //Needs to double check if the box id already used for fusion
         if (!FusionManager.Instance.CanUseMonsterForFusion(droppedBoxId)) {
             return;
         }

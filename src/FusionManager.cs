@@ -126,8 +126,8 @@ public class FusionManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only the fuse button (or the rare-material warning's proceed) starts a fusion; a query that
-    /// ends sends none.
+    /// Logs a failed query; a fusion is started only by the fuse button or the rare-material
+    /// warning's proceed.
     /// </summary>
     private void OnQueryEnded(bool isSuccessful) {
         if(!isSuccessful) {
@@ -425,7 +425,6 @@ public class FusionManager : MonoBehaviour {
         var successType = DBManager.Instance.getFusionSuccessType();
         data.successType = successType;
         // The gain is floored after the multiplier: with 300 exp and a 1.5 multiplier it is 450.
-        // The running total itself stays as it is.
         int gainedEXP = Mathf.FloorToInt(experienceToAdd * MonsterGrowthCalculator.getEXPMultiplierForFusionSuccess(successType));
 
         // Caps the gain at the exp still missing to the max level. With 5000 total needed, 4200
