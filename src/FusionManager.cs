@@ -533,7 +533,7 @@ public class FusionManager : MonoBehaviour {
     /// </summary>
     public void RemoveMaterialsFromPlayerBox() {
         List<int> monsterBoxIds = new List<int>();
-        int minus = 0;
+        int removedBelowBase = 0;
 
         for (int i = 0; i < fusionMaterialMonsterBoxIds.Count; i++) {
             if (fusionMaterialMonsterBoxIds[i] == Constants.defaultId) {
@@ -544,10 +544,10 @@ public class FusionManager : MonoBehaviour {
             monsterBoxIds.Add(fusionMaterialMonsterBoxIds[i]);
             
             if (fusionMaterialMonsterBoxIds[i] < fusionBaseMonsterBoxId) {
-                minus++;
+                removedBelowBase++;
             }
         }
-        fusionBaseMonsterBoxId -= minus;
+        fusionBaseMonsterBoxId -= removedBelowBase;
     }
 
     private void UpdateBaseStats() {

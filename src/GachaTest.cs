@@ -114,9 +114,9 @@ public class GachaTest : MonoBehaviour {
 				}
 				counter[outerValue.Value[i]]++;
 			}
-			foreach(KeyValuePair<int, int> _value in counter) {
+			foreach(KeyValuePair<int, int> entry in counter) {
 				// Each percentage is the share within its own group, e.g. 3 of 12 draws is 25%.
-				result += string.Format("{0} x {1} (id: {2}) ({3}%)\n", _value.Value, GetMonsterName(_value.Key), _value.Key, ((float)_value.Value / (float)outerValue.Value.Count) * 100);
+				result += string.Format("{0} x {1} (id: {2}) ({3}%)\n", entry.Value, GetMonsterName(entry.Key), entry.Key, ((float)entry.Value / (float)outerValue.Value.Count) * 100);
 			}
 		}
 	}

@@ -179,14 +179,14 @@ public class MonsterBoxManager : SceneOverlayManager
             startingIndex++;
         }
 
-        int computedValue = 0;
+        int monsterIndex = 0;
         string unit = string.Empty;
         for(int i= 0; i < maxMonsterPerGroup; i++)
         {
-            computedValue = startingIndex + i;
+            monsterIndex = startingIndex + i;
             unit = string.Empty;
             // Icons past the end of the data are hidden, so the last page may be partly empty.
-            if(computedValue < (isDictionary ? monsterBoxData.Length+1 : idSortData.Count) )
+            if(monsterIndex < (isDictionary ? monsterBoxData.Length+1 : idSortData.Count) )
             {
                 if(!isDictionary)
                 {

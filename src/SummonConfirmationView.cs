@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class SummonConfirmationView : MonoBehaviour
 {
-	#region Insepector variables
+	#region Inspector variables
 
     [SerializeField]
 	private GameObject shopButtonGO;
@@ -25,7 +25,7 @@ public class SummonConfirmationView : MonoBehaviour
     private string palPointLocalizeText;
     private SummonPaymentType paymentType;
     private int summonPrice;
-    private Vector3 originalCancelButtonTransform;
+    private Vector3 originalCancelButtonPosition;
 	#endregion
 
 	#region MonoBehaviour functions
@@ -39,7 +39,7 @@ public class SummonConfirmationView : MonoBehaviour
 
         // Cached once so each refresh can restore the cancel button after the friend-point
         // shortfall case moves it to the centre.
-        originalCancelButtonTransform = cancelButtonGO.transform.localPosition;
+        originalCancelButtonPosition = cancelButtonGO.transform.localPosition;
     }
 
     private void OnEnable()
@@ -64,7 +64,7 @@ public class SummonConfirmationView : MonoBehaviour
         {
             // Magic stone always keeps the cancel button at its original place because the summon
             // or shop button fills the other side.
-            cancelButtonGO.transform.localPosition = originalCancelButtonTransform;
+            cancelButtonGO.transform.localPosition = originalCancelButtonPosition;
             currentAsset = DBManager.Instance.GetMagicStoneAmount();
             // A balance exactly equal to the price counts as enough; 50 stones against a price of
             // 50 enables the summon button.
@@ -88,7 +88,7 @@ public class SummonConfirmationView : MonoBehaviour
             currentAsset = DBManager.Instance.GetFriendPointAmount();
             if (currentAsset >= summonPrice)
             {
-                cancelButtonGO.transform.localPosition = originalCancelButtonTransform;
+                cancelButtonGO.transform.localPosition = originalCancelButtonPosition;
                 summonButtonGO.SetActive(true);              
                 summonInfoLabel.text = string.Format(summonConfirmationInfoLocalizationText, summonPrice, palPointLocalizeText);
             }
@@ -100,7 +100,7 @@ public class SummonConfirmationView : MonoBehaviour
                     + Localization.Get("SUMMON_NORMAL_INFO_1");                
                 // With no other button shown, the cancel button is centred horizontally while
                 // keeping its original height.
-                cancelButtonGO.transform.localPosition = new Vector3(0, originalCancelButtonTransform.y);
+                cancelButtonGO.transform.localPosition = new Vector3(0, originalCancelButtonPosition.y);
                 summonButtonGO.SetActive(false);
             }
             assetRemainingLabel.text = string.Format(assetRemainingLocalizeText, palPointLocalizeText, currentAsset.ToString());
