@@ -97,17 +97,17 @@ public class FusionResultViewHandler : MonoBehaviour {
         _targetLevel = Mathf.FloorToInt(finalLevel);
 
         _startHP = MonsterGrowthCalculator.getImprovedBaseHP(data.baseHP, data.maxHP, 
-                                                         _currentLevel, data.maxLevel);
+                                                             _currentLevel, data.maxLevel);
         _targetHP = MonsterGrowthCalculator.getImprovedBaseHP(data.baseHP, data.maxHP,
-                                                         _targetLevel, data.maxLevel);
+                                                              _targetLevel, data.maxLevel);
         _startATK = MonsterGrowthCalculator.getImprovedBaseATK(data.baseATK, data.maxATK,
-                                                           _currentLevel, data.maxLevel);
+                                                               _currentLevel, data.maxLevel);
         _targetATK = MonsterGrowthCalculator.getImprovedBaseATK(data.baseATK, data.maxATK,
-                                                           _targetLevel, data.maxLevel);
+                                                                _targetLevel, data.maxLevel);
         _startSPD = MonsterGrowthCalculator.getImprovedBaseSPD(data.baseSPD, data.maxSPD,
-                                                           _currentLevel, data.maxLevel);
+                                                               _currentLevel, data.maxLevel);
         _targetSPD = MonsterGrowthCalculator.getImprovedBaseSPD(data.baseSPD, data.maxSPD,
-                                                           _targetLevel, data.maxLevel);
+                                                                _targetLevel, data.maxLevel);
         
 
         progressBar.fillAmount = _startFill;
