@@ -456,11 +456,11 @@ public class FusionManager : MonoBehaviour {
         data.additionalLUCK = monsterVariableData.extra_luck + extraLuckToAdd;
 
         fusedMonsterData = DBManager.Instance.GetFusionedMonsterData(fusionBaseMonsterBoxId, 
-                                                             data.additionalEXP, 
-                                                             extraHpToAdd, 
-                                                             extraAttackToAdd, 
-                                                             extraSpeedToAdd, 
-                                                             extraLuckToAdd);
+                                                                     data.additionalEXP, 
+                                                                     extraHpToAdd, 
+                                                                     extraAttackToAdd, 
+                                                                     extraSpeedToAdd, 
+                                                                     extraLuckToAdd);
         StartCoroutine(NetworkManager.Instance.UpdatePlayerDataForFusion(fusedMonsterData, 
                                                                          fusionMaterialMonsterBoxIds, 
                                                                          priceToPay, 
