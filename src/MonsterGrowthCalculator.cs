@@ -21,7 +21,7 @@ public static class MonsterGrowthCalculator
         int maxLevel = (int)growthData["max_level"].Number;
         // Curve: max_exp * (level / (max_level - 1))^2.60127. For example, with max_exp 10000 and
         // max_level 100, level 50 needs about 1690 EXP and level 99 needs the full 10000.
-        return Mathf.RoundToInt(maxEXP * Mathf.Pow((currentLevel / (float)(maxLevel - 1)), 2.60127f));
+        return Mathf.RoundToInt(maxEXP * Mathf.Pow((currentLevel / (float)(maxLevel - 1)), Constants.growthRate));
     }
 
     public static float getUntrimmedLevelFromTotalEXP(int totalEXP, int rarity)
@@ -39,7 +39,7 @@ public static class MonsterGrowthCalculator
 
         float percentage = (totalEXP / (float)maxEXP);
         float topLevel = (float)(maxLevel - 1);
-        float x = 2.60127f;
+        float x = Constants.growthRate;
 
         // Inverts the EXP curve: x^y works out to percentage^(1/x) * (max_level - 1). Using the
         // example above, 1690 EXP gives about 50.0.
@@ -70,7 +70,7 @@ public static class MonsterGrowthCalculator
         // With 0 EXP the log becomes -Infinity and the power gives 0, so the level is 0.
         float percentage = (totalEXP / (float)maxEXP);
         float topLevel = (float)(maxLevel - 1);
-        float x = 2.60127f;
+        float x = Constants.growthRate;
 
         float y = Mathf.Log(percentage * Mathf.Pow(topLevel, x), x) / x;
         // Floors, so a monster stays on a level until it has all of the next level's EXP.
