@@ -35,7 +35,7 @@ public class EvolutionManager : MonoBehaviour {
     private EvolutionStatsViewHandler statsViewHandler;
 
     private bool canEvolve = false;
-    protected bool __isEvolutionActive = false;
+    protected bool isEvolutionActive = false;
 	[SerializeField]
 	protected MultiWindowTransitionHandler mainTransitionHandler;
 
@@ -98,7 +98,7 @@ public class EvolutionManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only the evolve button starts an evolution; a query that ends sends none.
+    /// Logs a failed query; an evolution is started only by the evolve button.
     /// </summary>
     private void OnQueryEnded(bool isSuccessful)
     {
@@ -173,7 +173,7 @@ public class EvolutionManager : MonoBehaviour {
         SetConfirmButton(canEvolve);
 
         // i carries on from the item loop, so only slots beyond the items in use are hidden.
-        for (i = i; i < evoSetupMaterialUi.Count; i++)
+        for (; i < evoSetupMaterialUi.Count; i++)
         {
             evoSetupMaterialUi[i].gameObject.SetActive(false);
         }
@@ -193,7 +193,7 @@ public class EvolutionManager : MonoBehaviour {
 	private void EvolveMonsterFailed(string error)
 	{
         // On failure the flag is reset so the player can try again.
-        __isEvolutionActive = false;
+        isEvolutionActive = false;
 		LoadingTransitionHandler.Instance.ShowOkErrorWindow();
 	}
 
@@ -269,10 +269,10 @@ public class EvolutionManager : MonoBehaviour {
 
         // Guards against a second request while one is running; the flag is reset in
         // EvolutionEnded or on failure.
-        if (__isEvolutionActive)
+        if (isEvolutionActive)
             return;
         
-        __isEvolutionActive = true;
+        isEvolutionActive = true;
 
         // The evolved data is computed locally and sent to the server together with the items and
         // gold spent.

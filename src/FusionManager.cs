@@ -72,7 +72,7 @@ public class FusionManager : MonoBehaviour {
     private bool _isFusionActive = false;
 
     private FusionData data;
-    private JSONValue tempData;
+    private JSONValue fusedMonsterData;
 
     void Awake() {
         Instance = this;
@@ -126,8 +126,8 @@ public class FusionManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only the fuse button (or the rare-material warning's proceed) starts a fusion; a query that
-    /// ends sends none.
+    /// Logs a failed query; a fusion is started only by the fuse button or the rare-material
+    /// warning's proceed.
     /// </summary>
     private void OnQueryEnded(bool isSuccessful) {
         if(!isSuccessful) {
@@ -425,8 +425,7 @@ public class FusionManager : MonoBehaviour {
         var successType = DBManager.Instance.getFusionSuccessType();
         data.successType = successType;
         // The gain is floored after the multiplier: with 300 exp and a 1.5 multiplier it is 450.
-        // The running total itself stays as it is.
-        int gainedEXP = Mathf.FloorToInt(experienceToAdd * MonsterGrowthCalculator.getEXPMultiplerForFusionSuccess(successType));
+        int gainedEXP = Mathf.FloorToInt(experienceToAdd * MonsterGrowthCalculator.getEXPMultiplierForFusionSuccess(successType));
 
         // Caps the gain at the exp still missing to the max level. With 5000 total needed, 4200
         // current and 1500 to add, the gain is 800. A monster already past that total gains
@@ -450,19 +449,19 @@ public class FusionManager : MonoBehaviour {
         data.maxSPD = baseDictionaryData.maxSpeed;
 
         data.additionalATK = extraAttackToAdd;
-        data.additonalHP = extraHpToAdd;
+        data.additionalHP = extraHpToAdd;
         data.additionalSPD = (float)extraSpeedToAdd;
         // Luck is shown as a total bonus, so the base's existing extra luck is added; the server
         // request gets only the new luck.
         data.additionalLUCK = monsterVariableData.extra_luck + extraLuckToAdd;
 
-        tempData = DBManager.Instance.GetFusionedMonsterData(fusionBaseMonsterBoxId, 
-                                                             data.additionalEXP, 
-                                                             extraHpToAdd, 
-                                                             extraAttackToAdd, 
-                                                             extraSpeedToAdd, 
-                                                             extraLuckToAdd);
-        StartCoroutine(NetworkManager.Instance.UpdatePlayerDataForFusion(tempData, 
+        fusedMonsterData = DBManager.Instance.GetFusionedMonsterData(fusionBaseMonsterBoxId, 
+                                                                     data.additionalEXP, 
+                                                                     extraHpToAdd, 
+                                                                     extraAttackToAdd, 
+                                                                     extraSpeedToAdd, 
+                                                                     extraLuckToAdd);
+        StartCoroutine(NetworkManager.Instance.UpdatePlayerDataForFusion(fusedMonsterData, 
                                                                          fusionMaterialMonsterBoxIds, 
                                                                          priceToPay, 
                                                                          FuseSuccessCallback, 
@@ -534,7 +533,7 @@ public class FusionManager : MonoBehaviour {
     /// </summary>
     public void RemoveMaterialsFromPlayerBox() {
         List<int> monsterBoxIds = new List<int>();
-        int minus = 0;
+        int removedBelowBase = 0;
 
         for (int i = 0; i < fusionMaterialMonsterBoxIds.Count; i++) {
             if (fusionMaterialMonsterBoxIds[i] == Constants.defaultId) {
@@ -545,10 +544,10 @@ public class FusionManager : MonoBehaviour {
             monsterBoxIds.Add(fusionMaterialMonsterBoxIds[i]);
             
             if (fusionMaterialMonsterBoxIds[i] < fusionBaseMonsterBoxId) {
-                minus++;
+                removedBelowBase++;
             }
         }
-        fusionBaseMonsterBoxId -= minus;
+        fusionBaseMonsterBoxId -= removedBelowBase;
     }
 
     private void UpdateBaseStats() {

@@ -17,33 +17,33 @@ public static class MonsterGrowthCalculator
         // Growth rows are indexed by rarity - 1, so rarity must start at 1 and stay within the
         // table.
         JSONObject growthData = DBManager.Instance.GetGrowthData()[rarity - 1].Obj;
-        int maxHeighestEXP = (int)growthData["max_exp"].Number;
+        int maxEXP = (int)growthData["max_exp"].Number;
         int maxLevel = (int)growthData["max_level"].Number;
         // Curve: max_exp * (level / (max_level - 1))^2.60127. For example, with max_exp 10000 and
         // max_level 100, level 50 needs about 1690 EXP and level 99 needs the full 10000.
-        return Mathf.RoundToInt(maxHeighestEXP * Mathf.Pow((currentLevel / (float)(maxLevel - 1)), 2.60127f));
+        return Mathf.RoundToInt(maxEXP * Mathf.Pow((currentLevel / (float)(maxLevel - 1)), Constants.growthRate));
     }
 
     public static float getUntrimmedLevelFromTotalEXP(int totalEXP, int rarity)
     {
         JSONObject growthData = DBManager.Instance.GetGrowthData()[rarity - 1].Obj;
-        int maxHeighestEXP = (int)growthData["max_exp"].Number;
+        int maxEXP = (int)growthData["max_exp"].Number;
         int maxLevel = (int)growthData["max_level"].Number;
 
         // An exact match returns max_level - 1 directly, the top of the curve's range, without
         // going through the float inverse.
-        if (totalEXP == maxHeighestEXP)
+        if (totalEXP == maxEXP)
         {
             return maxLevel - 1;
         }
 
-        float percentage = (totalEXP / (float)maxHeighestEXP);
-        float newLevel = (float)(maxLevel - 1);
-        float x = 2.60127f;
+        float percentage = (totalEXP / (float)maxEXP);
+        float topLevel = (float)(maxLevel - 1);
+        float x = Constants.growthRate;
 
         // Inverts the EXP curve: x^y works out to percentage^(1/x) * (max_level - 1). Using the
         // example above, 1690 EXP gives about 50.0.
-        float y = Mathf.Log(percentage * Mathf.Pow(newLevel, x), x) / x;
+        float y = Mathf.Log(percentage * Mathf.Pow(topLevel, x), x) / x;
 
         // Returned without rounding so callers can read the progress between levels.
         return Mathf.Pow(x, y);
@@ -57,22 +57,22 @@ public static class MonsterGrowthCalculator
     public static int getLevelFromTotalEXP(int totalEXP,int rarity)
     {
         JSONObject growthData = DBManager.Instance.GetGrowthData()[rarity - 1].Obj;
-        int maxHeighestEXP = (int)growthData["max_exp"].Number;
+        int maxEXP = (int)growthData["max_exp"].Number;
         int maxLevel = (int)growthData["max_level"].Number;
 
         // The top case is handled here so float error in the inverse cannot land just below
         // max_level - 1.
-        if (totalEXP == maxHeighestEXP)
+        if (totalEXP == maxEXP)
         {
             return maxLevel - 1;
         }
         
         // With 0 EXP the log becomes -Infinity and the power gives 0, so the level is 0.
-        float percentage = (totalEXP / (float)maxHeighestEXP);
-        float newLevel = (float)(maxLevel - 1);
-        float x = 2.60127f;
+        float percentage = (totalEXP / (float)maxEXP);
+        float topLevel = (float)(maxLevel - 1);
+        float x = Constants.growthRate;
 
-        float y = Mathf.Log(percentage * Mathf.Pow(newLevel, x), x) / x;
+        float y = Mathf.Log(percentage * Mathf.Pow(topLevel, x), x) / x;
         // Floors, so a monster stays on a level until it has all of the next level's EXP.
         return Mathf.FloorToInt(Mathf.Pow(x, y));
     }
@@ -80,9 +80,9 @@ public static class MonsterGrowthCalculator
     /// <summary>
     /// This will multiply efforts from fedMonster
     /// </summary>
-    /// <returns>The exp multipler for fusion success.</returns>
+    /// <returns>The exp multiplier for fusion success.</returns>
     /// <param name="type">Type.</param>
-    public static float getEXPMultiplerForFusionSuccess(FusionSuccessType type)
+    public static float getEXPMultiplierForFusionSuccess(FusionSuccessType type)
     {
         float result = 1f;
         switch (type)
@@ -139,16 +139,16 @@ public static class MonsterGrowthCalculator
 		
 		// The static data is looked up by monster id derived from the box, and the level comes
 		// from the box entry.
-		GeneralMonsterData gmd = DBManager.Instance.GetDictionaryGeneralMonsterData(DBManager.Instance.GetMonsterIdFromBoxId(boxId));
+		GeneralMonsterData generalMonsterData = DBManager.Instance.GetDictionaryGeneralMonsterData(DBManager.Instance.GetMonsterIdFromBoxId(boxId));
         AllyBoxData monsterData = DBManager.Instance.GetMonsterVariableData(boxId);
 
-        if (gmd.maxLevel == 1)
+        if (generalMonsterData.maxLevel == 1)
         {
-            return gmd.attack;
+            return generalMonsterData.attack;
         }
 
-        float calculatedLevel = (monsterData.current_level - 1) / (float)(gmd.maxLevel - 1);
-        return gmd.attack + (int)((gmd.maxAttack - gmd.attack) * calculatedLevel);                
+        float calculatedLevel = (monsterData.current_level - 1) / (float)(generalMonsterData.maxLevel - 1);
+        return generalMonsterData.attack + (int)((generalMonsterData.maxAttack - generalMonsterData.attack) * calculatedLevel);                
     }
 
     /// <summary>
@@ -182,20 +182,20 @@ public static class MonsterGrowthCalculator
     /// <param name="id">Identifier.</param>
     public static int getImprovedBaseHP(int id)
     {
-		GeneralMonsterData gmd = DBManager.Instance.GetDictionaryGeneralMonsterData(DBManager.Instance.GetMonsterIdFromBoxId(id));
+		GeneralMonsterData generalMonsterData = DBManager.Instance.GetDictionaryGeneralMonsterData(DBManager.Instance.GetMonsterIdFromBoxId(id));
         AllyBoxData monsterData = DBManager.Instance.GetMonsterVariableData(id);
 
-        if (gmd.maxLevel == 1)
+        if (generalMonsterData.maxLevel == 1)
         {
-            return gmd.hp;
+            return generalMonsterData.hp;
         }
         float calculatedLevel = 0;
-        if (gmd.maxLevel > 1)
+        if (generalMonsterData.maxLevel > 1)
         {
-            calculatedLevel = (monsterData.current_level - 1) / (float)(gmd.maxLevel - 1);
+            calculatedLevel = (monsterData.current_level - 1) / (float)(generalMonsterData.maxLevel - 1);
         }
 
-        return gmd.hp + (int)((gmd.maxHp - gmd.hp) * calculatedLevel);        
+        return generalMonsterData.hp + (int)((generalMonsterData.maxHp - generalMonsterData.hp) * calculatedLevel);        
     }
 
     /// <summary>
@@ -220,21 +220,21 @@ public static class MonsterGrowthCalculator
     public static float getImprovedBaseSPD(int id)
     {		
 		
-		GeneralMonsterData gmd = DBManager.Instance.GetDictionaryGeneralMonsterData(DBManager.Instance.GetMonsterIdFromBoxId(id));
+		GeneralMonsterData generalMonsterData = DBManager.Instance.GetDictionaryGeneralMonsterData(DBManager.Instance.GetMonsterIdFromBoxId(id));
         AllyBoxData monsterData = DBManager.Instance.GetMonsterVariableData(id);
 
-        if (gmd.maxLevel == 1)
+        if (generalMonsterData.maxLevel == 1)
         {
-            return gmd.speed;
+            return generalMonsterData.speed;
         }
 
         float calculatedLevel = 0;
-        if (gmd.maxLevel > 1)
+        if (generalMonsterData.maxLevel > 1)
         {
-            calculatedLevel = (monsterData.current_level - 1) / (float)(gmd.maxLevel - 1);
+            calculatedLevel = (monsterData.current_level - 1) / (float)(generalMonsterData.maxLevel - 1);
         }
 
-        return gmd.speed + (gmd.maxSpeed - gmd.speed) * calculatedLevel;        
+        return generalMonsterData.speed + (generalMonsterData.maxSpeed - generalMonsterData.speed) * calculatedLevel;        
     }
 
 
