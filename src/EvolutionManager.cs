@@ -35,7 +35,7 @@ public class EvolutionManager : MonoBehaviour {
     private EvolutionStatsViewHandler statsViewHandler;
 
     private bool canEvolve = false;
-    protected bool isEvolutionActive = false;
+    protected bool __isEvolutionActive = false;
 	[SerializeField]
 	protected MultiWindowTransitionHandler mainTransitionHandler;
 
@@ -193,7 +193,7 @@ public class EvolutionManager : MonoBehaviour {
 	private void EvolveMonsterFailed(string error)
 	{
         // On failure the flag is reset so the player can try again.
-        isEvolutionActive = false;
+        __isEvolutionActive = false;
 		LoadingTransitionHandler.Instance.ShowOkErrorWindow();
 	}
 
@@ -269,10 +269,10 @@ public class EvolutionManager : MonoBehaviour {
 
         // Guards against a second request while one is running; the flag is reset in
         // EvolutionEnded or on failure.
-        if (isEvolutionActive)
+        if (__isEvolutionActive)
             return;
         
-        isEvolutionActive = true;
+        __isEvolutionActive = true;
 
         // The evolved data is computed locally and sent to the server together with the items and
         // gold spent.

@@ -5,7 +5,7 @@ public class ExpandCapacityViewHandler : MagicStoneConsumptionViewHandler {
     /// With enough currency the expand runs; otherwise the player is sent toward buying more.
     /// </summary>
     public override void OnClickProceed() {
-        if (isSufficient) {
+        if (__isSufficient) {
             ExpandPartyManager.Instance.OnClickExpand();
         } else {
             ExpandPartyManager.Instance.OnClickGoToMagicStone();

@@ -10,7 +10,7 @@ public class MagicStoneConsumptionViewHandler : MonoBehaviour {
     [SerializeField]
     private UILabel textInsufficient;
 
-    protected bool isSufficient;
+    protected bool __isSufficient;
 
     private void OnEnable() {
         StartCoroutine(Invalidate(0f));
@@ -36,13 +36,13 @@ public class MagicStoneConsumptionViewHandler : MonoBehaviour {
         {
             textSufficient.gameObject.SetActive(true);
             textInsufficient.gameObject.SetActive(false);
-            isSufficient = true;
+            __isSufficient = true;
         }
         else
         {
             textSufficient.gameObject.SetActive(false);
             textInsufficient.gameObject.SetActive(true);
-            isSufficient = false;
+            __isSufficient = false;
         }
     }
 

@@ -21,7 +21,7 @@ public class SellManager : SceneOverlayManager {
 	
 	public int goldEarned;
 
-	private bool isAttemptingSell;
+	private bool __isAttemptingSell;
 	
 	[SerializeField] private MultiWindowTransitionHandler mainTransitionHandler;
 
@@ -87,14 +87,14 @@ public class SellManager : SceneOverlayManager {
 	}
 	
 	void SellMonsterSuccess(string data) {
-		isAttemptingSell = false;
+		__isAttemptingSell = false;
 		SoundManager.Instance.Play(SFX.SellMonsters);
 		DBManager.Instance.UpdatePlayerData(data);
 		ClearContainers();
 	}
 	
 	void SellMonsterFailed(string error) {
-		isAttemptingSell = false;
+		__isAttemptingSell = false;
 		LoadingTransitionHandler.Instance.ShowOkErrorWindow();
 	}
 	
@@ -167,10 +167,10 @@ public class SellManager : SceneOverlayManager {
 	/// Ignores taps while a sale request is pending; both callbacks clear the flag.
 	/// </summary>
 	public void SellMonsters() {
-		if (isAttemptingSell) {
+		if (__isAttemptingSell) {
 			return;
 		}
-		isAttemptingSell = true;
+		__isAttemptingSell = true;
 
 		StartCoroutine(NetworkManager.Instance.UpdatePlayerDataForSellMonsters(boxIds, goldEarned, SellMonsterSuccess, SellMonsterFailed));
 	}

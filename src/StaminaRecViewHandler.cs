@@ -5,7 +5,7 @@ public class StaminaRecViewHandler : MagicStoneConsumptionViewHandler {
     public override void OnClickProceed()
     {
 
-        if (isSufficient)
+        if (__isSufficient)
         {
             RecoverSpManager.Instance.OnClickRestoreStamina();
         }

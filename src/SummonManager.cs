@@ -29,9 +29,9 @@ public class SummonManager : MonoBehaviour
     /// Guards against sending a second summon request while one is in flight; cleared on failure or
     /// when the animation ends.
     /// </summary>
-    private bool isSummonActive = false;
+    private bool __isSummonActive = false;
     private bool _isFirstTimeEnabled = true;
-    private SummonType summonType;
+    private SummonType __summonType;
     private JSONObject summonedMonster;
 	#endregion
 	#region Inspector fields
@@ -176,7 +176,7 @@ public class SummonManager : MonoBehaviour
 
     private void SummonFailed(string error)
     {
-        isSummonActive = false;
+        __isSummonActive = false;
         LoadingTransitionHandler.Instance.ShowOkErrorWindow();
     }
 
@@ -184,9 +184,9 @@ public class SummonManager : MonoBehaviour
     private void DoNetworkSummon(int friendPointUsed, int magicStoneUsed)
     {
         // Drops repeat taps while a request is pending.
-        if (isSummonActive)
+        if (__isSummonActive)
             return;
-        isSummonActive = true;
+        __isSummonActive = true;
         // The locally picked monster id is sent with the cost; exactly one of the two currency
         // amounts is non-zero in the callers shown.
         StartCoroutine(NetworkManager.Instance.UpdatePlayerDataForSummon((int)summonedMonster["id"].Number,friendPointUsed, magicStoneUsed, SummonSuccess, SummonFailed));      
@@ -234,14 +234,14 @@ public class SummonManager : MonoBehaviour
         SoundManager.Instance.UnsuppressBGM();
         SceneManager.Instance.EnableAllInput();
         
-        isSummonActive = false;
+        __isSummonActive = false;
         CheckCapacity();
     }
     #endregion
 	
 	public void OnProceedRareSummon()
     {
-        summonType = SummonType.Rare;
+        __summonType = SummonType.Rare;
         OnClickGoToMain();
         //Change sprite to diamond
         for (int i = 0; i < crystalSprites.Count; i++)
@@ -257,7 +257,7 @@ public class SummonManager : MonoBehaviour
 
     public void OnProceedNormalSummon()
     {
-        summonType = SummonType.Normal;
+        __summonType = SummonType.Normal;
         OnClickGoToMain();
         //Change sprite to Friend Point
         for (int i = 0; i < crystalSprites.Count; i++)
