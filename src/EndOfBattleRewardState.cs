@@ -18,16 +18,16 @@ public class EndOfBattleRewardState {
 	/// <summary>
 	/// Maps enum names to values for reading back the strings written by SerializeData.
 	/// </summary>
-	Dictionary<string, RewardType> rewardTypeLookUp;
+	Dictionary<string, RewardType> __rewardTypeLookUp;
 
 	public EndOfBattleRewardState() {
 		treasureList = new List<TreasureDrop>();
-		rewardTypeLookUp = new Dictionary<string, RewardType>();
-		rewardTypeLookUp.Add(RewardType.Gold.ToString(), RewardType.Gold);
-		rewardTypeLookUp.Add(RewardType.Evolution.ToString(), RewardType.Evolution);
-		rewardTypeLookUp.Add(RewardType.MagicStone.ToString(), RewardType.MagicStone);
-		rewardTypeLookUp.Add(RewardType.Monster.ToString(), RewardType.Monster);
-		rewardTypeLookUp.Add(RewardType.None.ToString(), RewardType.None);
+		__rewardTypeLookUp = new Dictionary<string, RewardType>();
+		__rewardTypeLookUp.Add(RewardType.Gold.ToString(), RewardType.Gold);
+		__rewardTypeLookUp.Add(RewardType.Evolution.ToString(), RewardType.Evolution);
+		__rewardTypeLookUp.Add(RewardType.MagicStone.ToString(), RewardType.MagicStone);
+		__rewardTypeLookUp.Add(RewardType.Monster.ToString(), RewardType.Monster);
+		__rewardTypeLookUp.Add(RewardType.None.ToString(), RewardType.None);
 	}
 	public void ExtractData(EndOfBattleRewards data) {
 		totalCoinDrop = data.totalCoinDrop;
@@ -58,7 +58,7 @@ public class EndOfBattleRewardState {
 		for (int i = 0; i < count; ++i) {
 			// An unknown type name throws KeyNotFoundException; only the five added in the
 			// constructor read back.
-			var type = rewardTypeLookUp[reader.Read<string>()];
+			var type = __rewardTypeLookUp[reader.Read<string>()];
 			var id = reader.Read<int>();
 			// Appends to the existing list, so a state that already holds items keeps them after a
 			// second read.
