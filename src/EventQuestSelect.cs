@@ -10,8 +10,8 @@ public class EventQuestSelect : MonoBehaviour
 	public UIScrollView scrollView;
 	public EventQuestButton completedQuestTemplate;
 	public EventQuestButton normalQuestTemplate;
-	public UILabel mUILabel;
-	EventQuestButton temp;
+	public UILabel titleLabel;
+	EventQuestButton questButton;
 	
 	private bool isGoToHelper = false;
 	
@@ -29,7 +29,7 @@ public class EventQuestSelect : MonoBehaviour
 		// Titles are read from the key for the current language, so each event needs a name for
 		// every supported language.
 		string title = eventData[MapManager.Instance.eventId].Obj["name_" + Constants.Language].Str;
-		mUILabel.text = title;
+		titleLabel.text = title;
 	}
 	
 	private void OnDisable()
@@ -98,32 +98,32 @@ public class EventQuestSelect : MonoBehaviour
 	
 	public void AddCompletedQuestButton(int questIndex, int spNeeded, string title, JSONObject rewardData)
 	{
-		temp = Instantiate (completedQuestTemplate) as EventQuestButton;
-		buttons.Add(temp);
-		temp.SetupUi(questIndex, title, spNeeded, rewardData);
+		questButton = Instantiate (completedQuestTemplate) as EventQuestButton;
+		buttons.Add(questButton);
+		questButton.SetupUi(questIndex, title, spNeeded, rewardData);
 		
 		// Naming by D2 index keeps the grid's name sort in list order and gives EventQuestButton
 		// its parse source.
-		temp.gameObject.name = questIndex.ToString("D2");
+		questButton.gameObject.name = questIndex.ToString("D2");
 		
-		temp.transform.parent = grid.transform;
+		questButton.transform.parent = grid.transform;
 		
 		// Reparenting can change the scale, so it is reset to one.
-		temp.transform.localScale = Vector3.one;
-		temp.gameObject.SetActive(true);
+		questButton.transform.localScale = Vector3.one;
+		questButton.gameObject.SetActive(true);
 	}
 	
 	public void AddNormalQuestButton(int questIndex, int spNeeded, string title, JSONObject rewardData) 
 	{
-		temp = Instantiate (normalQuestTemplate) as EventQuestButton;
-		buttons.Add(temp);
-		temp.SetupUi(questIndex, title, spNeeded, rewardData);
+		questButton = Instantiate (normalQuestTemplate) as EventQuestButton;
+		buttons.Add(questButton);
+		questButton.SetupUi(questIndex, title, spNeeded, rewardData);
 		
-		temp.gameObject.name = questIndex.ToString("D2");
-		temp.transform.parent = grid.transform;
+		questButton.gameObject.name = questIndex.ToString("D2");
+		questButton.transform.parent = grid.transform;
 		
-		temp.transform.localScale = Vector3.one;
-		temp.gameObject.SetActive(true);
+		questButton.transform.localScale = Vector3.one;
+		questButton.gameObject.SetActive(true);
 	}
 	
 	public void EventQuestSelected(int eventQuestId)

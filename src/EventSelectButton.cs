@@ -19,37 +19,37 @@ public class EventSelectButton : MonoBehaviour
 
         System.TimeSpan eventTime = DBManager.Instance.GetTimeDifferenceToNow(timeText);
 		
-		int sample = 0;
+		int count = 0;
 
         if (Mathf.Abs(eventTime.Days) > 0)
         {
-            sample = Mathf.Abs(eventTime.Days);
-            if (sample > 1)
+            count = Mathf.Abs(eventTime.Days);
+            if (count > 1)
             {
-                timeLabel.text = sample.ToString() + Localization.Get("EVENT_TIME_LEFT_DAYS"); 
+                timeLabel.text = count.ToString() + Localization.Get("EVENT_TIME_LEFT_DAYS"); 
             }
             else
             {
-                timeLabel.text = sample.ToString() + Localization.Get("EVENT_TIME_LEFT_DAY"); 
+                timeLabel.text = count.ToString() + Localization.Get("EVENT_TIME_LEFT_DAY"); 
             }
         }
 		else if (Mathf.Abs(eventTime.Hours) > 0)
         {
-            sample = Mathf.Abs(eventTime.Hours);
-            if (sample > 1)
+            count = Mathf.Abs(eventTime.Hours);
+            if (count > 1)
             {
-                timeLabel.text = sample.ToString() + Localization.Get("EVENT_TIME_LEFT_HOURS"); 
+                timeLabel.text = count.ToString() + Localization.Get("EVENT_TIME_LEFT_HOURS"); 
             }
             else
             {
-                timeLabel.text = sample.ToString() + Localization.Get("EVENT_TIME_LEFT_HOUR"); 
+                timeLabel.text = count.ToString() + Localization.Get("EVENT_TIME_LEFT_HOUR"); 
             }
         }
 		else 
         {
             // Minutes always use the plural key, including 0 and 1.
-            sample = Mathf.Abs(eventTime.Minutes);
-            timeLabel.text = sample.ToString() + Localization.Get("EVENT_TIME_LEFT_MINUTES");
+            count = Mathf.Abs(eventTime.Minutes);
+            timeLabel.text = count.ToString() + Localization.Get("EVENT_TIME_LEFT_MINUTES");
         }
 	} 
 

@@ -5,14 +5,14 @@ using System.Collections.Generic;
 public class FriendHelperSelect : MonoBehaviour 
 {
 	public FriendButton button;
-	private FriendButton temp;
+	private FriendButton helperButton;
 	
 	public UIGrid grid;
     public UIScrollView scrollView;
     
     public GameObject backgroundGO;
     
-    private bool isGoToConfimation;
+    private bool isGoToConfirmation;
     
     public GameObject monsterInfoBackgroundGO;
     
@@ -44,20 +44,20 @@ public class FriendHelperSelect : MonoBehaviour
             // The entry is copied into a new object before monster_id is rewritten, so a 0 id is
             // shown as monster 1 without changing the source array.
             json = new Boomlagoon.JSON.JSONObject(jsonArrayResult[i].Obj);
-            temp = Instantiate(button) as FriendButton;
+            helperButton = Instantiate(button) as FriendButton;
 
             if ((int)json["monster_id"].Number == 0)
             {
                 json["monster_id"] = new Boomlagoon.JSON.JSONValue(1d);
             }
 
-            temp.SetFriend(json["player_name"].Str, (int)json["current_level"].Number, json["is_friend"].Boolean, (int)json["monster_id"].Number, (int)json["monster_level"].Number);   
-            temp.transform.parent = grid.transform;
+            helperButton.SetFriend(json["player_name"].Str, (int)json["current_level"].Number, json["is_friend"].Boolean, (int)json["monster_id"].Number, (int)json["monster_level"].Number);   
+            helperButton.transform.parent = grid.transform;
             // The name is the zero-padded helper index that FriendButton parses on selection.
-            temp.name = i.ToString("D2");
-            temp.transform.parent = grid.transform;
-            temp.transform.localScale = Vector3.one;
-            temp.gameObject.SetActive(true);
+            helperButton.name = i.ToString("D2");
+            helperButton.transform.parent = grid.transform;
+            helperButton.transform.localScale = Vector3.one;
+            helperButton.gameObject.SetActive(true);
         }
 		grid.Reposition();
 	}
@@ -69,14 +69,14 @@ public class FriendHelperSelect : MonoBehaviour
     /// </summary>
     IEnumerator DelayDeactivate()
     { 
-        if(isGoToConfimation)
+        if(isGoToConfirmation)
         {
             Debug.Log("S1b");
             MoveToConfirmation();
         }
         
         yield return new WaitForSeconds(0.5f); 
-        isGoToConfimation = false;
+        isGoToConfirmation = false;
         gameObject.SetActive(false);
         SceneManager.Instance.EnableAllInput(); 
     }
@@ -100,8 +100,8 @@ public class FriendHelperSelect : MonoBehaviour
 	public void HelperSelected(int helperIndex)
     {
 		MapManager.Instance.FriendHelperSelected(helperIndex);
-        isGoToConfimation = true;
-        Debug.Log("CONFIRMATION: " + isGoToConfimation.ToString()); 
+        isGoToConfirmation = true;
+        Debug.Log("CONFIRMATION: " + isGoToConfirmation.ToString()); 
         
 		Deactivate();
 	}
@@ -125,8 +125,8 @@ public class FriendHelperSelect : MonoBehaviour
 
         backgroundGO.SetActive(false);
 
-        Debug.Log("CONFIRMATION: " + isGoToConfimation.ToString()); 
-        if(isGoToConfimation)
+        Debug.Log("CONFIRMATION: " + isGoToConfirmation.ToString()); 
+        if(isGoToConfirmation)
         {
             return;
         } 

@@ -71,28 +71,28 @@ public class MapInputHelper : MonoBehaviour
         }
     }
 
-    public void OnDrag(Vector2 dt)
+    public void OnDrag(Vector2 delta)
     {          
         Vector3 position = navigationHandle.transform.localPosition;
         
-        if(dt.x > 0)
+        if(delta.x > 0)
         {
             // Dragging moves the map the opposite way at dragSpeed times the delta; only the bound
             // in the direction of travel is applied.
-            position.x = Mathf.Max(-limitX + mapInitialOffset.x, position.x + dt.x * -1 * dragSpeed);
+            position.x = Mathf.Max(-limitX + mapInitialOffset.x, position.x + delta.x * -1 * dragSpeed);
         }
         else
         {
-            position.x = Mathf.Min(limitX + mapInitialOffset.x, position.x + dt.x * -1 * dragSpeed);
+            position.x = Mathf.Min(limitX + mapInitialOffset.x, position.x + delta.x * -1 * dragSpeed);
         }
         
-        if(dt.y > 0)
+        if(delta.y > 0)
         {
-            position.y = Mathf.Max(-limitY + mapInitialOffset.y, position.y + dt.y * -1 * dragSpeed);
+            position.y = Mathf.Max(-limitY + mapInitialOffset.y, position.y + delta.y * -1 * dragSpeed);
         }
         else
         {
-            position.y = Mathf.Min(limitY + mapInitialOffset.y, position.y + dt.y * -1 * dragSpeed);
+            position.y = Mathf.Min(limitY + mapInitialOffset.y, position.y + delta.y * -1 * dragSpeed);
         }
         
         navigationHandle.transform.localPosition = position;

@@ -68,34 +68,34 @@ public class MapVisualManager : MonoBehaviour {
 
         // One sprite is shared by every renderer in each list, with a centred pivot and 100 pixels
         // per unit.
-        Sprite buffer = Sprite.Create(bundle.background,
+        Sprite sprite = Sprite.Create(bundle.background,
                                             new Rect(0, 0, bundle.background.width, bundle.background.height),
                                             new Vector2(0.5f, 0.5f),
                                             100f);
 
         for (i = 0; i < backgrounds.Count; i++)
         {
-            backgrounds[i].sprite = buffer;
+            backgrounds[i].sprite = sprite;
         }
 
-        buffer = Sprite.Create(bundle.wall_vert, 
+        sprite = Sprite.Create(bundle.wall_vert, 
                                 new Rect(0, 0, bundle.wall_vert.width, bundle.wall_vert.height),
                                 new Vector2(0.5f, 0.5f),
                                 100f);
 
         for(i = 0; i < verticalWalls.Count; i++)
         {
-            verticalWalls[i].sprite = buffer;
+            verticalWalls[i].sprite = sprite;
         }
 
-        buffer = Sprite.Create(bundle.wall_hor,
+        sprite = Sprite.Create(bundle.wall_hor,
                                 new Rect(0f, 0f, bundle.wall_hor.width, bundle.wall_hor.height),
                                 new Vector2(0.5f, 0.5f),
                                 100f);
 
         for(i = 0; i < horizontalWalls.Count; i++)
         {
-            horizontalWalls[i].sprite = buffer;
+            horizontalWalls[i].sprite = sprite;
         }
     }
 

@@ -23,7 +23,7 @@ public class MessageManager : MonoBehaviour {
 	public static MessageManager Instance;
 	public GameObject messageList;
 	
-	private MessageButton temp;
+	private MessageButton messageButton;
 	public MessageButton unreadButton;
 	public MessageButton readButton;
 	public UIGrid grid;
@@ -144,28 +144,28 @@ public class MessageManager : MonoBehaviour {
 
 	private void AddUnreadMessage(int buttonId, int id, string title, string timeStamp) {
 
-		temp = Instantiate(unreadButton) as MessageButton;
-		buttons.Add(temp.gameObject);
+		messageButton = Instantiate(unreadButton) as MessageButton;
+		buttons.Add(messageButton.gameObject);
 
-		temp.SetupButton(buttonId,title, timeStamp);
-		temp.transform.parent = grid.transform;
-		temp.transform.localScale = Vector3.one;
+		messageButton.SetupButton(buttonId,title, timeStamp);
+		messageButton.transform.parent = grid.transform;
+		messageButton.transform.localScale = Vector3.one;
 		
-		temp.gameObject.name = buttonId.ToString("D2");
-		temp.gameObject.SetActive(true);
+		messageButton.gameObject.name = buttonId.ToString("D2");
+		messageButton.gameObject.SetActive(true);
 		
 	}
 
 	private void AddReadMessage(int buttonId, int id, string title, string timeStamp) {
 		
-		temp = Instantiate(readButton) as MessageButton;
-		buttons.Add(temp.gameObject);
+		messageButton = Instantiate(readButton) as MessageButton;
+		buttons.Add(messageButton.gameObject);
 
-		temp.SetupButton(buttonId,title, timeStamp, LocalSaveManager.Instance.IsMessageLocked(id));
-		temp.transform.parent = grid.transform;
-		temp.transform.localScale = Vector3.one;
+		messageButton.SetupButton(buttonId,title, timeStamp, LocalSaveManager.Instance.IsMessageLocked(id));
+		messageButton.transform.parent = grid.transform;
+		messageButton.transform.localScale = Vector3.one;
 		
-		temp.gameObject.SetActive(true);
+		messageButton.gameObject.SetActive(true);
 		
 	}
 	

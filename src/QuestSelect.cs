@@ -17,7 +17,7 @@ public class QuestSelect : MonoBehaviour {
 	List<GameObject> buttons = new List<GameObject>();
 	public GameObject backgroundGO;
 
-	private QuestButton temp;	
+	private QuestButton questButton;	
 	WaitForSeconds wfs;
 	
 	bool isGoToHelper;
@@ -37,8 +37,8 @@ public class QuestSelect : MonoBehaviour {
 		
 		int areaId = MapManager.Instance.areaId;
 
-		JSONObject js = DBManager.Instance.GetAreaData(areaId);
-		string areaName = js["name_" + Constants.Language].Str;
+		JSONObject areaData = DBManager.Instance.GetAreaData(areaId);
+		string areaName = areaData["name_" + Constants.Language].Str;
 
 		AreaNameLabel.text = areaName;
 	}
@@ -99,28 +99,28 @@ public class QuestSelect : MonoBehaviour {
 	}
 	
 	public void AddNewQuestScrollItem(int questId, string questName, int spNeeded, JSONObject rewardData) {				
-		temp = Instantiate(newQuestButton) as QuestButton;
-		buttons.Add(temp.gameObject);
-		temp.questSelect = this;
-		temp.SetupUi(questId,questName,spNeeded, rewardData);		
+		questButton = Instantiate(newQuestButton) as QuestButton;
+		buttons.Add(questButton.gameObject);
+		questButton.questSelect = this;
+		questButton.SetupUi(questId,questName,spNeeded, rewardData);		
 		// Names are zero-padded, e.g. "07", so name-sorted grids order them correctly; grid.sorted
 		// is off, so for now creation order decides.
-		temp.gameObject.name = questId.ToString("D2");
-		temp.transform.parent = grid.transform;
-		temp.transform.localScale = Vector3.one;
+		questButton.gameObject.name = questId.ToString("D2");
+		questButton.transform.parent = grid.transform;
+		questButton.transform.localScale = Vector3.one;
 				
-		temp.gameObject.SetActive(true);		
+		questButton.gameObject.SetActive(true);		
 	}
 	
 	public void AddCompletedQuestScrollItem(int questId, string questName, int spNeeded, JSONObject rewardData) {		
-		temp = Instantiate(completedQuestButton) as QuestButton;
-		buttons.Add(temp.gameObject);
-		temp.transform.parent = grid.transform;
-		temp.questSelect = this;
-		temp.SetupUi(questId,questName,spNeeded, rewardData);		
-		temp.gameObject.name = questId.ToString("D2");
-		temp.transform.localScale = Vector3.one;		
-		temp.gameObject.SetActive(true);				
+		questButton = Instantiate(completedQuestButton) as QuestButton;
+		buttons.Add(questButton.gameObject);
+		questButton.transform.parent = grid.transform;
+		questButton.questSelect = this;
+		questButton.SetupUi(questId,questName,spNeeded, rewardData);		
+		questButton.gameObject.name = questId.ToString("D2");
+		questButton.transform.localScale = Vector3.one;		
+		questButton.gameObject.SetActive(true);				
 	}
 	
 	public void QuestSelected(int questId)
