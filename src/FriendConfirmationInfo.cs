@@ -19,7 +19,7 @@ public class FriendConfirmationInfo : MonoBehaviour {
 		this.listId = listId;
 		this.monsterId = monsterId;
 		this.monsterLevel = monsterLevel;
-		monsterIcon.mainTexture = (Texture)AssetBundleManager.Instance.GetMonsterIcon(monsterId);
+		monsterIcon.mainTexture = AssetBundleManager.Instance.GetMonsterIcon(monsterId);
 		nameLabel.text = name;
 		levelLabel.text = "Lv" + level.ToString();
 	}

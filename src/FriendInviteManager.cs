@@ -66,10 +66,10 @@ public class FriendInviteManager : MonoBehaviour {
 	
 	
 	public void OpenFacebookPage(){
-		float temp_time = Time.time;
+		float openTime = Time.time;
 		Application.OpenURL(Constants.facebookAppPageUrl);
 		
-		if( Time.timeSinceLevelLoad - temp_time <= 1.0f ){
+		if( Time.timeSinceLevelLoad - openTime <= 1.0f ){
 			Application.OpenURL(Constants.facebookWebPageUrl);
 		}
 		

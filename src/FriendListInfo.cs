@@ -20,27 +20,27 @@ public class FriendListInfo : MonoBehaviour {
 	public void SetupUi (int monsterId, int monsterLevel, string name, int level, string loginTime){
 		this.monsterId = monsterId;
 		this.monsterLevel = monsterLevel;
-		monsterTexture.mainTexture = (Texture)AssetBundleManager.Instance.GetMonsterIcon(monsterId);
+		monsterTexture.mainTexture = AssetBundleManager.Instance.GetMonsterIcon(monsterId);
 		nameLabel.text = name;
 		levelLabel.text = Localization.Get("LEVEL_ABBREVIATE") + " " +level.ToString();
 		
 		var timeSpan = DBManager.Instance.GetTimeDifferenceToNow(loginTime);
-		var tempNumber = 0;
+		var count = 0;
 		if( Mathf.Abs(timeSpan.Days) > 0 ){
-			tempNumber = Mathf.Abs(timeSpan.Days);
-			if( tempNumber > 1 )
-				loginTimeLabel.text = string.Format(Localization.Get("LAST_LOGIN_DAYS"), tempNumber.ToString());
+			count = Mathf.Abs(timeSpan.Days);
+			if( count > 1 )
+				loginTimeLabel.text = string.Format(Localization.Get("LAST_LOGIN_DAYS"), count.ToString());
 			else
-				loginTimeLabel.text = string.Format(Localization.Get("LAST_LOGIN_DAY"), tempNumber.ToString());
+				loginTimeLabel.text = string.Format(Localization.Get("LAST_LOGIN_DAY"), count.ToString());
 		}else if( Mathf.Abs(timeSpan.Hours) > 0  ){
-			tempNumber = Mathf.Abs(timeSpan.Hours);
-			if( tempNumber > 1 )
-				loginTimeLabel.text = string.Format(Localization.Get("LAST_LOGIN_HOURS"), tempNumber.ToString());
+			count = Mathf.Abs(timeSpan.Hours);
+			if( count > 1 )
+				loginTimeLabel.text = string.Format(Localization.Get("LAST_LOGIN_HOURS"), count.ToString());
 			else
-				loginTimeLabel.text = string.Format(Localization.Get("LAST_LOGIN_HOUR"), tempNumber.ToString());
+				loginTimeLabel.text = string.Format(Localization.Get("LAST_LOGIN_HOUR"), count.ToString());
 		}else{
-			tempNumber = Mathf.Abs(timeSpan.Minutes);
-			loginTimeLabel.text = string.Format(Localization.Get("LAST_LOGIN_MINUTES"), tempNumber.ToString());
+			count = Mathf.Abs(timeSpan.Minutes);
+			loginTimeLabel.text = string.Format(Localization.Get("LAST_LOGIN_MINUTES"), count.ToString());
 		}
 	}
 	

@@ -111,8 +111,8 @@ public class FriendListManager : MonoBehaviour {
 			GetFriendListData();
 
 		selectedID = id;
-		var fd = friendListData[id];
-		confirmPanelInfo.SetupDeleteRequest(fd.monsterId, fd.monsterLevel, fd.name, fd.level, fd.lastLoginTime);
+		var friendData = friendListData[id];
+		confirmPanelInfo.SetupDeleteRequest(friendData.monsterId, friendData.monsterLevel, friendData.name, friendData.level, friendData.lastLoginTime);
 		confirmPanelInfo.gameObject.SetActive(true);
 	}
 	

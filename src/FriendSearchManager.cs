@@ -61,18 +61,18 @@ public class FriendSearchManager : MonoBehaviour {
 		searchInfoUI.ShowError ();
 	}
 	
-	private void SucceedToFindId(FriendData fData) {
+	private void SucceedToFindId(FriendData friendData) {
 		Debug.Log ("Succeed to find id");
 		System.DateTime tmpTime = new System.DateTime();
 		// The timestamp must be exactly yyyyMMddHHmmssfff; any other value is replaced with the
 		// current formatted time, so the label shows minutes rather than failing.
-		if (!System.DateTime.TryParseExact(fData.lastLoginTime, "yyyyMMddHHmmssfff", null,
+		if (!System.DateTime.TryParseExact(friendData.lastLoginTime, "yyyyMMddHHmmssfff", null,
 		                                   System.Globalization.DateTimeStyles.None, out tmpTime)) {
-			fData.lastLoginTime = DBManager.Instance.GetFormattedTimeStamp();
+			friendData.lastLoginTime = DBManager.Instance.GetFormattedTimeStamp();
 		}
 		searchInfoUI.HideError ();
-		searchInfoUI.SetupUi (fData.monsterId, fData.monsterLevel, fData.name, fData.level, fData.lastLoginTime);
-		if(DBManager.Instance.IsFriend (fData.id)){
+		searchInfoUI.SetupUi (friendData.monsterId, friendData.monsterLevel, friendData.name, friendData.level, friendData.lastLoginTime);
+		if(DBManager.Instance.IsFriend (friendData.id)){
 			searchInfoUI.ShowSucceedFriend ();
 		} else {
 			searchInfoUI.ShowSucceedNotFriend ();
