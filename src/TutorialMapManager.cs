@@ -6,7 +6,7 @@ using System.Collections;
 /// </summary>
 public class TutorialMapManager : MapManager
 {
-	TutorialMainController tmc;
+	TutorialMainController tutorialMainController;
 
 	public TutorialDialogHelper dialogHelper;
 
@@ -17,7 +17,7 @@ public class TutorialMapManager : MapManager
 		__isTutorial = true;
 		UpdateNewVisibleAreas();
 		InitAvatar();
-		tmc = (TutorialMainController)MainController.Instance;
+		tutorialMainController = (TutorialMainController)MainController.Instance;
 	}
 
 	protected override IEnumerator DelayedShowNewAreas()
@@ -75,9 +75,9 @@ public class TutorialMapManager : MapManager
 	void ShowArrowOnNewLocation()
 	{
 		dialogHelper.gameObject.SetActive(false);
-		tmc.blackBg.SetActive(true);
-		tmc.SetArrow(areaButtons[1].transform.position, new Vector3(0f, 250f), 180f);
-		tmc.EnableArrow();
+		tutorialMainController.blackBg.SetActive(true);
+		tutorialMainController.SetArrow(areaButtons[1].transform.position, new Vector3(0f, 250f), 180f);
+		tutorialMainController.EnableArrow();
 	}
 
 	public override void AreaClicked(int areaId)
@@ -92,8 +92,8 @@ public class TutorialMapManager : MapManager
 
 	public void AreaButtonPressed()
 	{
-		tmc.blackBg.SetActive(false);
-		tmc.DisableArrow();
+		tutorialMainController.blackBg.SetActive(false);
+		tutorialMainController.DisableArrow();
 		areaButtons[1].GetComponent<UIPanel>().depth = -1;
 		avatar.GetComponent<UIPanel>().depth = -1;
 	}

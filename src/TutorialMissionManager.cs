@@ -6,7 +6,7 @@ public class TutorialMissionManager : MissionManager
 {
 	public TutorialDialogHelper dialogHelper;
 
-	TutorialMainController tmc;
+	TutorialMainController tutorialMainController;
 	bool hasClaimedReward;
 
 	[SerializeField]
@@ -14,7 +14,7 @@ public class TutorialMissionManager : MissionManager
 
 	protected override void Start()
 	{
-		tmc = (TutorialMainController)MainController.Instance;
+		tutorialMainController = (TutorialMainController)MainController.Instance;
 		base.Start();
 	}
 
@@ -42,7 +42,7 @@ public class TutorialMissionManager : MissionManager
 
 	public void ActivatedButtonPressed()
 	{
-		tmc.DisableArrow();
+		tutorialMainController.DisableArrow();
 	}
 
 	public override void ShowMissionInfo(int missionId){
@@ -60,8 +60,8 @@ public class TutorialMissionManager : MissionManager
 		ActivatedButtonPressed();
 		yield return new WaitForSeconds(.5f);
 		// Arrow 400 to the side of the claim button, rotated 90 degrees.
-		tmc.SetArrow(claimButton.transform.position, new Vector3(400f, 0), 90f);
-		tmc.EnableArrow();
+		tutorialMainController.SetArrow(claimButton.transform.position, new Vector3(400f, 0), 90f);
+		tutorialMainController.EnableArrow();
 	}
 
 	void QueuePreClaimDialog()
@@ -73,8 +73,8 @@ public class TutorialMissionManager : MissionManager
 	void ShowArrowAtFirstMissionButton()
 	{
 		dialogHelper.gameObject.SetActive(false);
-		tmc.SetArrow(buttonInstances[buttonInstances.Count - 1].transform.position, new Vector3(0f, -230f), 0f);
-		tmc.EnableArrow();
+		tutorialMainController.SetArrow(buttonInstances[buttonInstances.Count - 1].transform.position, new Vector3(0f, -230f), 0f);
+		tutorialMainController.EnableArrow();
 	}
 
 	public void OnRewardClaimed()
@@ -96,6 +96,6 @@ public class TutorialMissionManager : MissionManager
 	void HideRewardClaimDialog()
 	{
 		dialogHelper.gameObject.SetActive(false);
-		tmc.ShowSummonTutorial();
+		tutorialMainController.ShowSummonTutorial();
 	}
 }

@@ -11,7 +11,7 @@ public class TutorialPartyManager : MonoBehaviour {
 	public BoxCollider evolutionButtonCollider;
 	public BoxCollider teamUpButtonCollider;
 
-	TutorialMainController tmc;
+	TutorialMainController tutorialMainController;
 
 	void Awake()
 	{
@@ -21,7 +21,7 @@ public class TutorialPartyManager : MonoBehaviour {
 
 	void Start ()
 	{
-		tmc = (TutorialMainController)MainController.Instance;
+		tutorialMainController = (TutorialMainController)MainController.Instance;
 		CheckTutorial();
 	}
 
@@ -44,7 +44,7 @@ public class TutorialPartyManager : MonoBehaviour {
 		}
 		else
 		{
-			tmc.ShowTutorialMap();
+			tutorialMainController.ShowTutorialMap();
 		}
 	}
 
@@ -53,10 +53,10 @@ public class TutorialPartyManager : MonoBehaviour {
 		yield return new WaitForSeconds(1.5f);
 		teamUpButtonCollider.enabled = true;
 		teamUpButtonCollider.GetComponent<UIPanel>().depth = 9;
-		tmc.blackBg.SetActive(true);
+		tutorialMainController.blackBg.SetActive(true);
 		// Arrow 300 away from the button, rotated 180 degrees.
-		tmc.SetArrow(teamUpButtonCollider.transform.position, new Vector3(0f, 300f, 0f), 180f);
-		tmc.EnableArrow();
+		tutorialMainController.SetArrow(teamUpButtonCollider.transform.position, new Vector3(0f, 300f, 0f), 180f);
+		tutorialMainController.EnableArrow();
 	}
 
 	IEnumerator ShowFusionTutorial()
@@ -65,9 +65,9 @@ public class TutorialPartyManager : MonoBehaviour {
 		yield return new WaitForSeconds(1.05f);
 		fusionButtonCollider.enabled = true;
 		fusionButtonCollider.GetComponent<UIPanel>().depth = 9;
-		tmc.blackBg.SetActive(true);
-		tmc.SetArrow(fusionButtonCollider.transform.position, new Vector3(0f, 300f, 0f), 180f);
-		tmc.EnableArrow();
+		tutorialMainController.blackBg.SetActive(true);
+		tutorialMainController.SetArrow(fusionButtonCollider.transform.position, new Vector3(0f, 300f, 0f), 180f);
+		tutorialMainController.EnableArrow();
 	}
 
 	IEnumerator ShowEvolutionTutorial()
@@ -75,9 +75,9 @@ public class TutorialPartyManager : MonoBehaviour {
 		yield return new WaitForSeconds(1.5f);
 		evolutionButtonCollider.enabled = true;
 		evolutionButtonCollider.GetComponent<UIPanel>().depth = 9;
-		tmc.blackBg.SetActive(true);
-		tmc.SetArrow(evolutionButtonCollider.transform.position, new Vector3(0f, 300f, 0f), 180f);
-		tmc.EnableArrow();
+		tutorialMainController.blackBg.SetActive(true);
+		tutorialMainController.SetArrow(evolutionButtonCollider.transform.position, new Vector3(0f, 300f, 0f), 180f);
+		tutorialMainController.EnableArrow();
 	}
 
 	public void OnTeamUpClicked()
@@ -85,8 +85,8 @@ public class TutorialPartyManager : MonoBehaviour {
 		teamUpButtonCollider.enabled = false;
 		// Depth 1 returns the button below the overlay.
 		teamUpButtonCollider.GetComponent<UIPanel>().depth = 1;
-		tmc.blackBg.SetActive(false);
-		tmc.DisableArrow();
+		tutorialMainController.blackBg.SetActive(false);
+		tutorialMainController.DisableArrow();
 		LocalSaveManager.Instance.UpdateTutorialCompletion(2);
 		CheckTutorial();
 	}
@@ -95,15 +95,15 @@ public class TutorialPartyManager : MonoBehaviour {
 	{
 		fusionButtonCollider.enabled = false;
 		fusionButtonCollider.GetComponent<UIPanel>().depth = 1;
-		tmc.blackBg.SetActive(false);
-		tmc.arrowTransform.gameObject.SetActive(false);
+		tutorialMainController.blackBg.SetActive(false);
+		tutorialMainController.arrowTransform.gameObject.SetActive(false);
 	}
 
 	public void OnEvolutionClicked()
 	{
 		evolutionButtonCollider.enabled = false;
 		evolutionButtonCollider.GetComponent<UIPanel>().depth = 1;
-		tmc.blackBg.SetActive(false);
-		tmc.arrowTransform.gameObject.SetActive(false);
+		tutorialMainController.blackBg.SetActive(false);
+		tutorialMainController.arrowTransform.gameObject.SetActive(false);
 	}
 }
