@@ -19,6 +19,6 @@ public class SPTimerViewHandler : MonoBehaviour
 			labelTimer.gameObject.SetActive(true);
 		}
 		
-		labelTimer.text = StaminaRecTimer.Instance.GetFormatedTime();
+		labelTimer.text = StaminaRecTimer.Instance.GetFormattedTime();
 	}
 }

@@ -6,7 +6,7 @@ public class StaminaRecTimer : MonoBehaviour {
     /// </summary>
     static bool __init;
     static bool __isRunning;
-    float __t;
+    float __nextRecoveryTime;
 
     float _remainingTime;
 
@@ -19,9 +19,9 @@ public class StaminaRecTimer : MonoBehaviour {
     public static StaminaRecTimer Instance {
         get {
             if (!__instance) {
-                GameObject tempGo = new GameObject("Stamina Recovery Timer");
-                __instance = tempGo.AddComponent<StaminaRecTimer>();
-                DontDestroyOnLoad(tempGo);
+                GameObject timerObject = new GameObject("Stamina Recovery Timer");
+                __instance = timerObject.AddComponent<StaminaRecTimer>();
+                DontDestroyOnLoad(timerObject);
             }
             return __instance;
         }
@@ -35,9 +35,9 @@ public class StaminaRecTimer : MonoBehaviour {
 
         __isRunning = true;
         if (__init) {
-            __t = Time.time + _remainingTime;
+            __nextRecoveryTime = Time.time + _remainingTime;
         } else {
-            __t = Time.time + CYCLE_TIME; // reset on game start, no energy lost during TURN OFF
+            __nextRecoveryTime = Time.time + CYCLE_TIME; // reset on game start, no energy lost during TURN OFF
             HandleInactiveStaminaRecovery();
             __init = true;
         }
@@ -46,22 +46,22 @@ public class StaminaRecTimer : MonoBehaviour {
     public void Pause() {
         __isRunning = false;
         // Truncated to whole seconds; Run adds this back to Time.time on resume.
-        _remainingTime = (int)(__t - Time.time);
+        _remainingTime = (int)(__nextRecoveryTime - Time.time);
     }
 
-    public string GetFormatedTime() {
-        int hitTime = (int)(__t - Time.time);
+    public string GetFormattedTime() {
+        int secondsLeft = (int)(__nextRecoveryTime - Time.time);
 
-        if (hitTime <= 0) { return string.Empty; }
+        if (secondsLeft <= 0) { return string.Empty; }
 
-        return string.Format("{0:D2}:{1:D2}", hitTime / 60, hitTime % 60);
+        return string.Format("{0:D2}:{1:D2}", secondsLeft / 60, secondsLeft % 60);
     }
 
     void Update() {
         if (DBManager.Instance.IsStaminaFull()) {
             // While full, the countdown is held at a full cycle so recovery starts fresh once
             // stamina drops.
-            __t = Time.time + CYCLE_TIME;
+            __nextRecoveryTime = Time.time + CYCLE_TIME;
             return;
         }
 
@@ -69,13 +69,13 @@ public class StaminaRecTimer : MonoBehaviour {
             return;
         }
 
-        int hitTime = (int)(__t - Time.time);
-        if (hitTime <= 0) {
-            hitTime = 0;
+        int secondsLeft = (int)(__nextRecoveryTime - Time.time);
+        if (secondsLeft <= 0) {
+            secondsLeft = 0;
             // The next point is due one cycle after this deadline, whether the frame came before
-            // it (hitTime is truncated) or after it: if the deadline passed 2 s ago with a 300 s
+            // it (secondsLeft is truncated) or after it: if the deadline passed 2 s ago with a 300 s
             // cycle, the next point comes in 298 s.
-            __t += CYCLE_TIME;
+            __nextRecoveryTime += CYCLE_TIME;
             DBManager.Instance.AddStamina(1);
         }
     }
@@ -103,7 +103,7 @@ public class StaminaRecTimer : MonoBehaviour {
         float remainingTime = Constants.staminaCooldown - (timeElapsedInSeconds % Constants.staminaCooldown);
 
         DBManager.Instance.AddStamina(staminaToBeAdded);
-        __t = Time.time + remainingTime;
+        __nextRecoveryTime = Time.time + remainingTime;
     }
 
 }
