@@ -25,7 +25,7 @@ public class DoRotation : MonoBehaviour {
 	IEnumerator StartRotation () {
 		float t = 0;
 		Vector3 temp = new Vector3();
-		bool isDone = true;
+		bool isRotating = true;
 
 		if (isRotationSpeedRandom) {
 			rotationSpeed = Random.Range (minRotationSpeed, maxRotationSpeed);
@@ -37,7 +37,7 @@ public class DoRotation : MonoBehaviour {
 
 		yield return new WaitForSeconds (startRotatingDelay);
 
-		while (isDone) {
+		while (isRotating) {
 			// t grows by rotationSpeed per second, so one sweep takes 1/rotationSpeed seconds
 			// (speed 2 gives 0.5 s). Lerp clamps t at 1, so an overshoot lands exactly on the
 			// target.
@@ -58,7 +58,7 @@ public class DoRotation : MonoBehaviour {
 					t = 0;	
 					break;
 				default:
-					isDone = false;
+					isRotating = false;
 					break;
 				}
 			}

@@ -29,10 +29,10 @@ public class LoginTimeMission : MonoBehaviour {
        
         for (int i = 0; i < missionCompletedLoginTime.Count; i++)
         {
-            DateTime temp = formattedFirstLoadTime.AddDays(missionCompletedLoginTime[i].daysTakenToComplete);
+            DateTime completionTime = formattedFirstLoadTime.AddDays(missionCompletedLoginTime[i].daysTakenToComplete);
 
             // Uses local time, so a device clock change moves the result.
-            if(System.DateTime.Now.CompareTo(temp) > 0)
+            if(System.DateTime.Now.CompareTo(completionTime) > 0)
             {
                 DBManager.Instance.AddCompletedMission(missionCompletedLoginTime[i].missionComplete);
             }

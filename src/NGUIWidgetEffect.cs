@@ -11,7 +11,7 @@ public class NGUIWidgetEffect : MonoBehaviour
     private float initialAlpha;
     private int initialWidth;
     private int initialHeight;
-    float defaultValue = 0.5f;
+    float defaultDuration = 0.5f;
 
 	// Use this for initialization
     void Awake () 
@@ -75,7 +75,7 @@ public class NGUIWidgetEffect : MonoBehaviour
 
     public void FadeIn()
     {
-        FadeIn(defaultValue);
+        FadeIn(defaultDuration);
     }
 
     public void FadeOut(float duration)
@@ -85,7 +85,7 @@ public class NGUIWidgetEffect : MonoBehaviour
 
     public void FadeOut()
     {
-        FadeOut(defaultValue);
+        FadeOut(defaultDuration);
     }
 
     private IEnumerator StartFadeOutFadeIn(

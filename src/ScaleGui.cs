@@ -5,11 +5,11 @@ using UnityEngine;
 /// about 1.33.
 /// </summary>
 public class ScaleGui : MonoBehaviour {
-    private const float aspect = 0.5625f;
+    private const float baseAspect = 0.5625f;
 	private void Start () {
-		float defaultAspect = (float)Screen.width / (float)Screen.height; //current aspect
+		float screenAspect = (float)Screen.width / (float)Screen.height; //current aspect
 
-		float ratio = defaultAspect / aspect; //calculate against the base aspect
+		float ratio = screenAspect / baseAspect; //calculate against the base aspect
 		gameObject.transform.localScale = new Vector3(ratio, ratio, 1);
 	}
 }

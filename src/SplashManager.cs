@@ -21,7 +21,7 @@ public class SplashManager : MonoBehaviour {
 	}
 
 	private void FetchStaticData() {
-		StartCoroutine(NetworkManager.Instance.GetStaticData(FetchStaticDataSuccess, FetchStaticDataSuccessFailed));
+		StartCoroutine(NetworkManager.Instance.GetStaticData(FetchStaticDataSuccess, FetchStaticDataFailed));
 	}
 
     private void FetchStaticDataSuccess(string data)
@@ -48,7 +48,7 @@ public class SplashManager : MonoBehaviour {
         FetchStaticData();
     }
 
-    private void FetchStaticDataSuccessFailed(String error)
+    private void FetchStaticDataFailed(String error)
     {
         if(error.Contains("401"))
         {

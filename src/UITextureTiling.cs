@@ -7,9 +7,9 @@ public class UITextureTiling : MonoBehaviour {
 
     void Update()
     {
-        Rect tempRect = texture.uvRect;
+        Rect uvRect = texture.uvRect;
         // Scrolls the UV rect vertically at 4 units per second.
-        tempRect.y += Time.deltaTime * 4;
-        texture.uvRect = tempRect;
+        uvRect.y += Time.deltaTime * 4;
+        texture.uvRect = uvRect;
     }
 }
