@@ -12,7 +12,7 @@ public class FriendConfirmationInfo : MonoBehaviour {
 	
 	public int listId = - 1;
 	
-	int monsterId = -1;
+	int monsterId = Constants.defaultId;
 	int monsterLevel = -1;
 	
 	public void SetupUi (int listId, int monsterId, int monsterLevel, string name, int level){

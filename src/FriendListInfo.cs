@@ -7,7 +7,7 @@ public class FriendListInfo : MonoBehaviour {
 	public UILabel levelLabel;
 	public UILabel loginTimeLabel;
 	
-	int monsterId = -1;
+	int monsterId = Constants.defaultId;
 	int monsterLevel = -1;
 
 	public UiShowMonsterInfo uiShowMonsterInfo;

@@ -149,7 +149,7 @@ public class MapManager : MonoBehaviour {
 
 	private void OnClickOpenStore(GameObject go)
 	{
-		Application.OpenURL("market://details?id=net.galnetix.bravestriker");
+		Application.OpenURL(Constants.storeUrl);
 	}
 
 	/// <summary>

@@ -41,7 +41,7 @@ public class SplashManager : MonoBehaviour {
 
     private void OnClickOpenStore(GameObject go)
     {
-        Application.OpenURL("market://details?id=net.galnetix.bravestriker");
+        Application.OpenURL(Constants.storeUrl);
     }
 
     private void OnClickRetryCallback(GameObject go){
