@@ -38,20 +38,20 @@ public class FriendHelperSelect : MonoBehaviour
 	{
         Boomlagoon.JSON.JSONArray jsonArrayResult = DBManager.Instance.GetHelperData();
 
-		Boomlagoon.JSON.JSONObject json;
+		Boomlagoon.JSON.JSONObject helperData;
         for (int i = 0; i < jsonArrayResult.Length; ++i)
         {
             // The entry is copied into a new object before monster_id is rewritten, so a 0 id is
             // shown as monster 1 without changing the source array.
-            json = new Boomlagoon.JSON.JSONObject(jsonArrayResult[i].Obj);
+            helperData = new Boomlagoon.JSON.JSONObject(jsonArrayResult[i].Obj);
             helperButton = Instantiate(button) as FriendButton;
 
-            if ((int)json["monster_id"].Number == 0)
+            if ((int)helperData["monster_id"].Number == 0)
             {
-                json["monster_id"] = new Boomlagoon.JSON.JSONValue(1d);
+                helperData["monster_id"] = new Boomlagoon.JSON.JSONValue(1d);
             }
 
-            helperButton.SetFriend(json["player_name"].Str, (int)json["current_level"].Number, json["is_friend"].Boolean, (int)json["monster_id"].Number, (int)json["monster_level"].Number);   
+            helperButton.SetFriend(helperData["player_name"].Str, (int)helperData["current_level"].Number, helperData["is_friend"].Boolean, (int)helperData["monster_id"].Number, (int)helperData["monster_level"].Number);   
             helperButton.transform.parent = grid.transform;
             // The name is the zero-padded helper index that FriendButton parses on selection.
             helperButton.name = i.ToString("D2");
