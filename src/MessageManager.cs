@@ -198,7 +198,7 @@ public class MessageManager : MonoBehaviour {
 		LoadingTransitionHandler.Instance.ShowOkErrorWindow();
 	}
 	
-	int currMsgID;
+	int lastPressedIndex;
 
 	/// <summary>
 	/// id is a list position. Unread, unclaimed messages go to the server first and open only on
@@ -207,7 +207,7 @@ public class MessageManager : MonoBehaviour {
 	public void MessagePressed(int id)
 	{
 		// Kept so a cancelled single delete can reopen the same message.
-		currMsgID = id;
+		lastPressedIndex = id;
 		if (LocalSaveManager.Instance.IsMessageRead(messages[id].id)) {
 			ShowMessageInfo(id);
 		}
@@ -239,7 +239,7 @@ public class MessageManager : MonoBehaviour {
 		// Reopens the message pressed last, as CancelDelete does, or the list after a delete-all,
 		// as CancelDeleteAll does.
 		if (messageInfo.gameObject.activeSelf) {
-			ShowMessageInfo(currMsgID);
+			ShowMessageInfo(lastPressedIndex);
 		}
 		else {
 			UpdateMessages();
@@ -293,7 +293,7 @@ public class MessageManager : MonoBehaviour {
 	{
 		Debug.Log("Evil MESSAGE");
 		HideMessage(false);
-		ShowMessageInfo(currMsgID);
+		ShowMessageInfo(lastPressedIndex);
 	}
 	
 	public void CancelDeleteAll()
