@@ -12,14 +12,14 @@ public class FriendConfirmationInfo : MonoBehaviour {
 	
 	public int listId = - 1;
 	
-	int monsterId = -1;
+	int monsterId = Constants.defaultId;
 	int monsterLevel = -1;
 	
 	public void SetupUi (int listId, int monsterId, int monsterLevel, string name, int level){
 		this.listId = listId;
 		this.monsterId = monsterId;
 		this.monsterLevel = monsterLevel;
-		monsterIcon.mainTexture = (Texture)AssetBundleManager.Instance.GetMonsterIcon(monsterId);
+		monsterIcon.mainTexture = AssetBundleManager.Instance.GetMonsterIcon(monsterId);
 		nameLabel.text = name;
 		levelLabel.text = "Lv" + level.ToString();
 	}

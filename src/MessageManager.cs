@@ -23,7 +23,7 @@ public class MessageManager : MonoBehaviour {
 	public static MessageManager Instance;
 	public GameObject messageList;
 	
-	private MessageButton temp;
+	private MessageButton messageButton;
 	public MessageButton unreadButton;
 	public MessageButton readButton;
 	public UIGrid grid;
@@ -144,28 +144,28 @@ public class MessageManager : MonoBehaviour {
 
 	private void AddUnreadMessage(int buttonId, int id, string title, string timeStamp) {
 
-		temp = Instantiate(unreadButton) as MessageButton;
-		buttons.Add(temp.gameObject);
+		messageButton = Instantiate(unreadButton) as MessageButton;
+		buttons.Add(messageButton.gameObject);
 
-		temp.SetupButton(buttonId,title, timeStamp);
-		temp.transform.parent = grid.transform;
-		temp.transform.localScale = Vector3.one;
+		messageButton.SetupButton(buttonId,title, timeStamp);
+		messageButton.transform.parent = grid.transform;
+		messageButton.transform.localScale = Vector3.one;
 		
-		temp.gameObject.name = buttonId.ToString("D2");
-		temp.gameObject.SetActive(true);
+		messageButton.gameObject.name = buttonId.ToString("D2");
+		messageButton.gameObject.SetActive(true);
 		
 	}
 
 	private void AddReadMessage(int buttonId, int id, string title, string timeStamp) {
 		
-		temp = Instantiate(readButton) as MessageButton;
-		buttons.Add(temp.gameObject);
+		messageButton = Instantiate(readButton) as MessageButton;
+		buttons.Add(messageButton.gameObject);
 
-		temp.SetupButton(buttonId,title, timeStamp, LocalSaveManager.Instance.IsMessageLocked(id));
-		temp.transform.parent = grid.transform;
-		temp.transform.localScale = Vector3.one;
+		messageButton.SetupButton(buttonId,title, timeStamp, LocalSaveManager.Instance.IsMessageLocked(id));
+		messageButton.transform.parent = grid.transform;
+		messageButton.transform.localScale = Vector3.one;
 		
-		temp.gameObject.SetActive(true);
+		messageButton.gameObject.SetActive(true);
 		
 	}
 	
@@ -198,7 +198,7 @@ public class MessageManager : MonoBehaviour {
 		LoadingTransitionHandler.Instance.ShowOkErrorWindow();
 	}
 	
-	int currMsgID;
+	int lastPressedIndex;
 
 	/// <summary>
 	/// id is a list position. Unread, unclaimed messages go to the server first and open only on
@@ -207,7 +207,7 @@ public class MessageManager : MonoBehaviour {
 	public void MessagePressed(int id)
 	{
 		// Kept so a cancelled single delete can reopen the same message.
-		currMsgID = id;
+		lastPressedIndex = id;
 		if (LocalSaveManager.Instance.IsMessageRead(messages[id].id)) {
 			ShowMessageInfo(id);
 		}
@@ -239,7 +239,7 @@ public class MessageManager : MonoBehaviour {
 		// Reopens the message pressed last, as CancelDelete does, or the list after a delete-all,
 		// as CancelDeleteAll does.
 		if (messageInfo.gameObject.activeSelf) {
-			ShowMessageInfo(currMsgID);
+			ShowMessageInfo(lastPressedIndex);
 		}
 		else {
 			UpdateMessages();
@@ -293,7 +293,7 @@ public class MessageManager : MonoBehaviour {
 	{
 		Debug.Log("Evil MESSAGE");
 		HideMessage(false);
-		ShowMessageInfo(currMsgID);
+		ShowMessageInfo(lastPressedIndex);
 	}
 	
 	public void CancelDeleteAll()

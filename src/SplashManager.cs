@@ -21,7 +21,7 @@ public class SplashManager : MonoBehaviour {
 	}
 
 	private void FetchStaticData() {
-		StartCoroutine(NetworkManager.Instance.GetStaticData(FetchStaticDataSuccess, FetchStaticDataSuccessFailed));
+		StartCoroutine(NetworkManager.Instance.GetStaticData(FetchStaticDataSuccess, FetchStaticDataFailed));
 	}
 
     private void FetchStaticDataSuccess(string data)
@@ -41,14 +41,14 @@ public class SplashManager : MonoBehaviour {
 
     private void OnClickOpenStore(GameObject go)
     {
-        Application.OpenURL("market://details?id=net.galnetix.bravestriker");
+        Application.OpenURL(Constants.storeUrl);
     }
 
     private void OnClickRetryCallback(GameObject go){
         FetchStaticData();
     }
 
-    private void FetchStaticDataSuccessFailed(String error)
+    private void FetchStaticDataFailed(String error)
     {
         if(error.Contains("401"))
         {
