@@ -25,7 +25,7 @@ public class AutonomousAttack : MonoBehaviour
 		
 		// Reserves extra turn time. For example, a delay of 0.2, 5 hits, a shot delay of 0.5 and 3
 		// shots add 0.2*5 + 0.5 + 3 = 4.5.
-		TurnManager.Instance.AddToAdditonalTimer((delayBetweenAttacks * totalAttack) + (lastAttackId != -1 ? attack.attackInfo.delayBetweenShots + attack.attackInfo.totalShot : 0f)); 
+		TurnManager.Instance.AddToAdditionalTimer((delayBetweenAttacks * totalAttack) + (lastAttackId != -1 ? attack.attackInfo.delayBetweenShots + attack.attackInfo.totalShot : 0f)); 
 		StartCoroutine(HandleAttack(pos, size));
 	}
 	

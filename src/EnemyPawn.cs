@@ -362,7 +362,7 @@ public class EnemyPawn : BasePawn {
         if(health <= 0) {
             __isDead = true;
 
-            TurnManager.Instance.AddToAdditonalTimer(2.5f);
+            TurnManager.Instance.AddToAdditionalTimer(2.5f);
             StartCoroutine(DelayedDeath(1.0f));
             TurnManager.Instance.DeRegisterEnemyPawn(this);
             TurnManager.Instance.reduceEnemyAttackCountEvent -= ReduceEnemyAttackCountEvent;
@@ -428,12 +428,12 @@ public class EnemyPawn : BasePawn {
         float dropEvoChancePercentage = (float) sourceMonster["evo_item_drop_chance"].Number;
         if(chance <= dropEvoChancePercentage) {
             ItemPoolManager.Instance.UseMonsterDropObject(transform.position, RewardType.Evolution, (int) sourceMonster["evo_item_drop_id"].Number);
-            TurnManager.Instance.AddToAdditonalTimer(3.4f);
+            TurnManager.Instance.AddToAdditionalTimer(3.4f);
         } else {
             dropEvoChancePercentage += (float) sourceMonster["egg_drop_chance"].Number;
             if (chance <= dropEvoChancePercentage) {
                 ItemPoolManager.Instance.UseMonsterDropObject(transform.position, RewardType.Monster, (int)sourceMonster["egg_drop_id"].Number);
-                TurnManager.Instance.AddToAdditonalTimer(3.4f);
+                TurnManager.Instance.AddToAdditionalTimer(3.4f);
             }
         }
     }

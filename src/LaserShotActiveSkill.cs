@@ -60,6 +60,6 @@ public class LaserShotActiveSkill : BaseActiveSkill
 	protected void LaserFired ()
 	{
 		SoundManager.Instance.Play (SFX.ReactiveSkillLaser);
-		TurnManager.Instance.AddToAdditonalTimer ((float)DBManager.Instance.GetAttackData (attackId) ["bullet_lifetime"].Number);
+		TurnManager.Instance.AddToAdditionalTimer ((float)DBManager.Instance.GetAttackData (attackId) ["bullet_lifetime"].Number);
 	}
 }

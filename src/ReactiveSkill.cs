@@ -60,7 +60,7 @@ public class ReactiveSkill : MonoBehaviour
 		// Set reactive timer
 		this.reactiveAttack.Attack();
 		// Add delay to player's overall turn timer.
-		TurnManager.Instance.AddToAdditonalTimer(delayTimer);
+		TurnManager.Instance.AddToAdditionalTimer(delayTimer);
 	}
 
 	/// <summary>
@@ -72,6 +72,6 @@ public class ReactiveSkill : MonoBehaviour
 		// Set reactive timer
 		this.reactiveAttack.Attack();
 		// Add delay to player's overall turn timer.
-		TurnManager.Instance.AddToAdditonalTimer(delayTimer);
+		TurnManager.Instance.AddToAdditionalTimer(delayTimer);
 	}
 }

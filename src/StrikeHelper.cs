@@ -57,7 +57,7 @@ public class StrikeHelper : MonoBehaviour
 		
 		gameObject.SetActive (true);
 		// Adds the bullet lifetime to the turn's additional timer before the attack fires.
-		TurnManager.Instance.AddToAdditonalTimer (attack.attackInfo.bulletLifetime);
+		TurnManager.Instance.AddToAdditionalTimer (attack.attackInfo.bulletLifetime);
 		attack.Attack (c.gameObject.transform);
 	}
 	

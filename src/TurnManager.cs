@@ -210,7 +210,7 @@ public class TurnManager : MonoBehaviour {
 		hasPlayerDoShot = true;
 	}
 
-	public void AddToAdditonalTimer(float seconds) {
+	public void AddToAdditionalTimer(float seconds) {
 		additionalTimer = Mathf.Max(additionalTimer, 0f) + seconds;
 	}
 
