@@ -198,26 +198,26 @@ public class WallDamageAttack : BaseAttack
 {
     protected override IEnumerator HandleAttack()
     {
-        int oID = transform.GetInstanceID();
+        int ownerId = transform.GetInstanceID();
         WallDamageBullet bullet = ItemPoolManager.Instance.UseWallDamage(transform.position, element, 2.5f);
         LineRenderer laserEmitter = bullet.LaserEmitter;
         GameObject laserHitEffect = bullet.LaserHitEffect;
 
         // Clears this unit's earlier wall claims before it picks a new wall.
-        WallManager.Instance.NeutralizeSelective(oID);
+        WallManager.Instance.NeutralizeSelective(ownerId);
         WallStatus wall = WallManager.Instance.GetRandomUnOwnedWall();
-        wall.SetOffensive(oID, attackInfo.damagePerBullet, element);
+        wall.SetOffensive(ownerId, attackInfo.damagePerBullet, element);
 
         Debug.Log("Lighting up wall: " + wall.Orientation.ToString());
 
         Edge wallEdge = wall.GetWallEdge();
 
-        Vector3 initPoint = wallEdge.p1, vec, endPoint = wallEdge.p2;
-        float _t = Time.time + 0.5f, _oTime = Time.time;
+        Vector3 initPoint = wallEdge.p1, velocity, endPoint = wallEdge.p2;
+        float endTime = Time.time + 0.5f, startTime = Time.time;
 
         // The velocity is scaled so the beam covers the whole distance in exactly 0.5 s.
-        vec = (initPoint - this.transform.position).normalized * ((initPoint - this.transform.position).magnitude / 0.5f);
-        _oTime = Time.time;
+        velocity = (initPoint - this.transform.position).normalized * ((initPoint - this.transform.position).magnitude / 0.5f);
+        startTime = Time.time;
         laserEmitter.SetPosition(0, transform.position);
         laserEmitter.SetPosition(1, transform.position);
         laserHitEffect.transform.position = this.transform.position;
@@ -226,25 +226,25 @@ public class WallDamageAttack : BaseAttack
 
         SoundManager.Instance.Play(SFX.DamageWallLaser);
 
-        while (Time.time < _t)
+        while (Time.time < endTime)
         {
-            laserEmitter.SetPosition(1, transform.position + vec * (Time.time - _oTime));
-            laserHitEffect.transform.position = this.transform.position + vec * (Time.time - _oTime);
+            laserEmitter.SetPosition(1, transform.position + velocity * (Time.time - startTime));
+            laserHitEffect.transform.position = this.transform.position + velocity * (Time.time - startTime);
             yield return null;
         }
 
-        _t = Time.time + 2f;
+        endTime = Time.time + 2f;
 
         // The velocity is scaled to cross the wall edge in the 2 s that the wall burns.
-        vec = (endPoint - initPoint).normalized * ((endPoint - initPoint).magnitude / 2f);
-        _oTime = Time.time;
+        velocity = (endPoint - initPoint).normalized * ((endPoint - initPoint).magnitude / 2f);
+        startTime = Time.time;
 
         wall.SetAblaze(2.0f);
 
-        while (Time.time < _t)
+        while (Time.time < endTime)
         {
-            laserEmitter.SetPosition(1, initPoint + vec * (Time.time - _oTime));
-            laserHitEffect.transform.position = initPoint + vec * (Time.time - _oTime);
+            laserEmitter.SetPosition(1, initPoint + velocity * (Time.time - startTime));
+            laserHitEffect.transform.position = initPoint + velocity * (Time.time - startTime);
             yield return null;
         }
 

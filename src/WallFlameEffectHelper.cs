@@ -27,20 +27,20 @@ public class WallFlameEffectHelper : MonoBehaviour {
 	}
 
 	private IEnumerator DoGrowth(Vector3 initPoint, Vector3 endPoint, float duration) {
-		float _t = Time.time + duration;
-		// vec is the velocity that covers the full edge in duration seconds.
-		Vector3 vec = (endPoint - initPoint).normalized * ((endPoint - initPoint).magnitude / duration);
+		float endTime = Time.time + duration;
+		// The velocity covers the full edge in duration seconds.
+		Vector3 velocity = (endPoint - initPoint).normalized * ((endPoint - initPoint).magnitude / duration);
 
 		float dist = 0.0f;
 
-		float _oTime = Time.time;
+		float startTime = Time.time;
 		// The -1 on Z places the effect in front of the wall.
 		activeEffect.gameObject.transform.position = initPoint + new Vector3(0, 0, -1);
 		activeEffect.gameObject.SetActive(true);
-		while (Time.time < _t) {
+		while (Time.time < endTime) {
 			// The 0.5 factor means the centre moves only halfway in duration seconds, and scaling
 			// by dist * 2 spans the full edge once it gets there.
-			Vector3 moveVec = vec * (Time.time - _oTime) * 0.5f;
+			Vector3 moveVec = velocity * (Time.time - startTime) * 0.5f;
 
 			activeEffect.gameObject.transform.position = initPoint + moveVec + new Vector3(0, 0, -1);
 
@@ -70,28 +70,28 @@ public class WallFlameEffectHelper : MonoBehaviour {
 	}
 
 	private void AssignWallOfElement(Elements element) {
-		ParticleSystem effectService = null;
+		ParticleSystem elementEffect = null;
 		switch (element) {
 		case Elements.Normal:
 		// The Normal element uses the fire effect. Any element not listed leaves activeEffect
 		// null.
 		case Elements.Fire:
-			effectService = effectFire;
+			elementEffect = effectFire;
 			break;
 		case Elements.Water:
-			effectService = effectWater;
+			elementEffect = effectWater;
 			break;
 		case Elements.Plant:
-			effectService = effectPlant;
+			elementEffect = effectPlant;
 			break;
 		case Elements.Light:
-			effectService = effectLight;
+			elementEffect = effectLight;
 			break;
 		case Elements.Darkness:
-			effectService = effectDarkness;
+			elementEffect = effectDarkness;
 			break;
 		}
 
-		activeEffect = effectService;
+		activeEffect = elementEffect;
 	}
 }

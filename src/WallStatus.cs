@@ -22,9 +22,9 @@ public class WallStatus : MonoBehaviour {
 	private bool _isOffensive;
 	private int _damage;
 	private Elements _element;
-	private int? _oID;
+	private int? _ownerId;
 
-	private float _oTime;
+	private float _offensiveTime;
 
 	public void OnDrawGizmosSelected() {
 		Gizmos.color = Color.red;
@@ -42,9 +42,9 @@ public class WallStatus : MonoBehaviour {
 		_isOffensive = true;
 		_damage = damage;
 		_element = element;
-		_oID = ownerID;
+		_ownerId = ownerID;
 
-		_oTime = Time.time;
+		_offensiveTime = Time.time;
 	}
 
 	public void SetAblaze(float duration) {
@@ -57,17 +57,17 @@ public class WallStatus : MonoBehaviour {
 		_isOffensive = false;
 		_damage = 0;
 		_element = Elements.Normal;
-		_oID = null;
+		_ownerId = null;
 
 		flameEffectHelper.Deactivate();
 	}
 
 	public int? OwnerID {
-		get { return _oID; }
+		get { return _ownerId; }
 	}
 
 	public float TimeSinceOffensive {
-		get { return Time.time - _oTime; }
+		get { return Time.time - _offensiveTime; }
 	}
 
 	public bool IsOffensive {
