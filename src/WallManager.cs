@@ -30,7 +30,7 @@ public class WallManager : MonoBehaviour {
 	public WallStatus GetRandomUnOwnedWall() {
 		List<WallStatus> availableWalls = new List<WallStatus>();
 
-		for (int i = 0; i < walls.Count; i = (i + 1)) {
+		for (int i = 0; i < walls.Count; i++) {
 			if (!walls[i].OwnerID.HasValue) {
 				availableWalls.Add(walls[i]);
 			}
@@ -42,8 +42,8 @@ public class WallManager : MonoBehaviour {
 		}
 		else {
 			Debug.Log("Overriding oldest wall...");
-			// A wall never set offensive keeps _oTime at 0, so its TimeSinceOffensive is the
-			// largest and it sorts first.
+			// A wall never set offensive keeps _offensiveTime at 0, so its TimeSinceOffensive is
+			// the largest and it sorts first.
 			return walls.OrderByDescending(o => o.TimeSinceOffensive).ToList()[0];
 		}
 	}
@@ -61,13 +61,13 @@ public class WallManager : MonoBehaviour {
 	}
 
 	public void NeutralizeAll() {
-		for (int i = 0; i < walls.Count; i = (i + 1)) {
+		for (int i = 0; i < walls.Count; i++) {
 			walls[i].Neutralize();
 		}
 	}
 
 	public void NeutralizeSelective(int ownerId) {
-		for (int i = 0; i < walls.Count; i = (i + 1)) {
+		for (int i = 0; i < walls.Count; i++) {
 			// GetValueOrDefault gives 0 for an unowned wall, so the HasValue check keeps owner 0
 			// from matching unowned walls.
 			if (ownerId == walls[i].OwnerID.GetValueOrDefault() && walls[i].OwnerID.HasValue) {
@@ -78,7 +78,7 @@ public class WallManager : MonoBehaviour {
 
 	public void NeutralizeSelective(List<int> ownerIds) {
 		int ownerId = 0;
-		for (int i = 0; i < walls.Count; i = (i + 1)) {
+		for (int i = 0; i < walls.Count; i++) {
 			// Unowned walls are skipped before reading Value, which would throw on null.
 			if (!walls[i].OwnerID.HasValue) {
 				continue;
