@@ -8,7 +8,7 @@ public class PlayerColliderAttack : MonoBehaviour
     public bool canAttack;
 
     private bool isEnemyAttackCountdownToIncrease = false;
-    private int enemyAttackCountdownIncreament = 0;
+    private int enemyAttackCountdownIncrement = 0;
     private float wallHitMultiplier;
     /// <summary>
     /// Each wall bounce adds wallHitMultiplier to a (1 + n * modifier) damage factor;
@@ -26,7 +26,7 @@ public class PlayerColliderAttack : MonoBehaviour
 
     public string hitEffectName = "Hit_Bounce";
 
-    List<BasePawn> mSavedBasedPawn = new List<BasePawn>();
+    List<BasePawn> mSavedCollidedPawn = new List<BasePawn>();
     /// <summary>
     /// Replaces attackMultiplier on Weakness hits only while mIsWeaknessMultiplier is set.
     /// </summary>
@@ -49,7 +49,7 @@ public class PlayerColliderAttack : MonoBehaviour
 
     public void SetupEnemyAttackCountdownIncrease(int amountToIncrease)
     {
-        enemyAttackCountdownIncreament = amountToIncrease;
+        enemyAttackCountdownIncrement = amountToIncrease;
     }
 
     public void ChangeAttackCountdownStatus(bool status)
@@ -78,29 +78,29 @@ public class PlayerColliderAttack : MonoBehaviour
     /// </summary>
     public void ResetSavedCollidedPawn()
     {
-        for (int i = 0, j = mSavedBasedPawn.Count; i < j; i++)
+        for (int i = 0, j = mSavedCollidedPawn.Count; i < j; i++)
         {
-            if (mSavedBasedPawn[i] is EnemyPawn)
-                (mSavedBasedPawn[i] as EnemyPawn).IsAlreadyIncreasedCD = false;
-            else if (mSavedBasedPawn[i] is WallDamageShieldPawn)
-                (mSavedBasedPawn[i] as WallDamageShieldPawn).IsAlreadyIncreasedCD = false;
+            if (mSavedCollidedPawn[i] is EnemyPawn)
+                (mSavedCollidedPawn[i] as EnemyPawn).IsAlreadyIncreasedCD = false;
+            else if (mSavedCollidedPawn[i] is WallDamageShieldPawn)
+                (mSavedCollidedPawn[i] as WallDamageShieldPawn).IsAlreadyIncreasedCD = false;
         }
 
-        mSavedBasedPawn.Clear();
+        mSavedCollidedPawn.Clear();
     }
 
-    public void SetShieldBreaker(bool b) {
-        isShieldBreaker = b;
+    public void SetShieldBreaker(bool status) {
+        isShieldBreaker = status;
     }
 
-    public void SetWeaknessMultiplier(bool b, float val) {
-        mIsWeaknessMultiplier = b;
-        mHitWeaknessMultiplier = val;
+    public void SetWeaknessMultiplier(bool status, float multiplier) {
+        mIsWeaknessMultiplier = status;
+        mHitWeaknessMultiplier = multiplier;
     }
 
-    public void SetAntiWallDmg(bool b)
+    public void SetAntiWallDmg(bool status)
     {
-        isAntiDmgWall = b;
+        isAntiDmgWall = status;
     }
 
     /// <summary>
@@ -129,13 +129,13 @@ public class PlayerColliderAttack : MonoBehaviour
 
                 if (!isAntiDmgWall)
                 {
-                    WallStatus _wall = c.gameObject.GetComponent<WallStatus>();
-                    if (_wall != null)
+                    WallStatus wall = c.gameObject.GetComponent<WallStatus>();
+                    if (wall != null)
                     {
-                        if (_wall.IsOffensive)
+                        if (wall.IsOffensive)
                         {
-                            owner.ApplyDamage(_wall.Damage, _wall.Element);
-                            ItemPoolManager.Instance.UseWallFlameHitEffect(_wall.Element, ((Vector2)c.contacts[0].point).GetVector3());
+                            owner.ApplyDamage(wall.Damage, wall.Element);
+                            ItemPoolManager.Instance.UseWallFlameHitEffect(wall.Element, ((Vector2)c.contacts[0].point).GetVector3());
                             SoundManager.Instance.Play(SFX.BattleHitDamageWall);
                         }
                         else
@@ -171,13 +171,13 @@ public class PlayerColliderAttack : MonoBehaviour
                 {
                     // Starts from the normal multiplier; a weakness hit replaces it only when the
                     // weakness skill is on, otherwise it keeps attackMultiplier.
-                    float _tempMultiplier = attackMultiplier;
+                    float damageMultiplier = attackMultiplier;
                     if (c.gameObject.CompareTag("Weakness"))
                     {
                         if (mIsWeaknessMultiplier)
                         {
-                            _tempMultiplier = mHitWeaknessMultiplier;
-                            Debug.Log("Weakness Multiplier : " + _tempMultiplier);
+                            damageMultiplier = mHitWeaknessMultiplier;
+                            Debug.Log("Weakness Multiplier : " + damageMultiplier);
                         }
                     }
                     else
@@ -194,11 +194,11 @@ public class PlayerColliderAttack : MonoBehaviour
                         // Worked example: attackDamage 10, multipliers 1.5 and 1.0, two wall hits
                         // at 0.25 each gives 10 * 1.5 * 1.0 * (1 + 0.5) = 22.5, which the int cast
                         // truncates to 22.
-                        pawn.ApplyDamage((int)((attackDamage * _tempMultiplier * externalAttackMultiplier) * (1 + (currentWallHit * wallHitMultiplier))), owner.pawnElement, 1d, mDmgMultiplier.strongRaceList, mDmgMultiplier.strongElemList);
+                        pawn.ApplyDamage((int)((attackDamage * damageMultiplier * externalAttackMultiplier) * (1 + (currentWallHit * wallHitMultiplier))), owner.pawnElement, 1d, mDmgMultiplier.strongRaceList, mDmgMultiplier.strongElemList);
                     }
                     else
                     {
-                        pawn.ApplyDamage((int)((attackDamage * _tempMultiplier * externalAttackMultiplier) * (1 + (currentWallHit * wallHitMultiplier))), owner.pawnElement);
+                        pawn.ApplyDamage((int)((attackDamage * damageMultiplier * externalAttackMultiplier) * (1 + (currentWallHit * wallHitMultiplier))), owner.pawnElement);
                     }
                 }
                 
@@ -220,12 +220,12 @@ public class PlayerColliderAttack : MonoBehaviour
                         // once until ResetSavedCollidedPawn clears it.
                         if (pawn is WallDamageShieldPawn && !(pawn as WallDamageShieldPawn).IsAlreadyIncreasedCD)
                         {
-                            (pawn as WallDamageShieldPawn).AddEnemyAttackCountdown(enemyAttackCountdownIncreament);
+                            (pawn as WallDamageShieldPawn).AddEnemyAttackCountdown(enemyAttackCountdownIncrement);
                             (pawn as WallDamageShieldPawn).IsAlreadyIncreasedCD = true;
 
                             // Pawns are recorded so ResetSavedCollidedPawn can clear their flags
                             // later; without this they would never receive the increase again.
-                            mSavedBasedPawn.Add(pawn as WallDamageShieldPawn);
+                            mSavedCollidedPawn.Add(pawn as WallDamageShieldPawn);
 
                             ItemPoolManager.Instance.UseSpiritSealActiveSkill(c.transform.position);
                         }
@@ -238,9 +238,9 @@ public class PlayerColliderAttack : MonoBehaviour
                         }
                         if (!(pawn as EnemyPawn).IsAlreadyIncreasedCD)
                         {
-                            (pawn as EnemyPawn).AddEnemyAttackCountdown(enemyAttackCountdownIncreament);
+                            (pawn as EnemyPawn).AddEnemyAttackCountdown(enemyAttackCountdownIncrement);
                             (pawn as EnemyPawn).IsAlreadyIncreasedCD = true;
-                            mSavedBasedPawn.Add(pawn as EnemyPawn);
+                            mSavedCollidedPawn.Add(pawn as EnemyPawn);
 
                             ItemPoolManager.Instance.UseSpiritSealActiveSkill(c.transform.position);
                             Debug.Log("PLAYER COLLIDER ATTACK!!");
@@ -254,13 +254,13 @@ public class PlayerColliderAttack : MonoBehaviour
 
                 if (!isAntiDmgWall)
                 {
-                    WallStatus _wall = c.gameObject.GetComponent<WallStatus>();
-                    if (_wall != null)
+                    WallStatus wall = c.gameObject.GetComponent<WallStatus>();
+                    if (wall != null)
                     {
-                        if (_wall.IsOffensive)
+                        if (wall.IsOffensive)
                         {
-                            owner.ApplyDamage(_wall.Damage, _wall.Element);
-                            ItemPoolManager.Instance.UseWallFlameHitEffect(_wall.Element, ((Vector2)c.contacts[0].point).GetVector3());
+                            owner.ApplyDamage(wall.Damage, wall.Element);
+                            ItemPoolManager.Instance.UseWallFlameHitEffect(wall.Element, ((Vector2)c.contacts[0].point).GetVector3());
                             SoundManager.Instance.Play(SFX.BattleHitDamageWall);
                         }
                         else

@@ -17,8 +17,8 @@ public class PlayerTriggerAttack : MonoBehaviour
 
 	public bool canAttack;
     private bool isEnemyAttackCountdownToIncrease;
-    private int enemyAttackCountdownIncreament;
-    private List<BasePawn> mSavedBasedPawn = new List<BasePawn>();
+    private int enemyAttackCountdownIncrement;
+    private List<BasePawn> mSavedCollidedPawn = new List<BasePawn>();
 
     private float wallHitMultiplier;
     private int currentWallHit;
@@ -57,7 +57,7 @@ public class PlayerTriggerAttack : MonoBehaviour
 
     public void SetupEnemyAttackCountdownIncrease(int amountToIncrease)
     {
-        this.enemyAttackCountdownIncreament = amountToIncrease;
+        this.enemyAttackCountdownIncrement = amountToIncrease;
     }
 
     public void ChangeAttackCountdownStatus(bool status)
@@ -86,35 +86,35 @@ public class PlayerTriggerAttack : MonoBehaviour
     /// </summary>
     public void ResetSavedCollidedPawn()
     {
-        int count = mSavedBasedPawn.Count;
+        int count = mSavedCollidedPawn.Count;
         for (int i = 0; i < count; ++i)
         {
-            if(mSavedBasedPawn[i] is EnemyPawn)
+            if(mSavedCollidedPawn[i] is EnemyPawn)
             {
-                (mSavedBasedPawn[i] as EnemyPawn).IsAlreadyIncreasedCD = false;
+                (mSavedCollidedPawn[i] as EnemyPawn).IsAlreadyIncreasedCD = false;
             }
-            else if(mSavedBasedPawn[i] is WallDamageShieldPawn)
+            else if(mSavedCollidedPawn[i] is WallDamageShieldPawn)
             {
-                (mSavedBasedPawn[i] as WallDamageShieldPawn).IsAlreadyIncreasedCD = false;
+                (mSavedCollidedPawn[i] as WallDamageShieldPawn).IsAlreadyIncreasedCD = false;
             }
         }
-        this.mSavedBasedPawn.Clear();
+        this.mSavedCollidedPawn.Clear();
     }
 
-    public void SetShieldBreaker(bool b)
+    public void SetShieldBreaker(bool status)
     {
-        this.isShieldBreaker = b;
+        this.isShieldBreaker = status;
     }
 
-    public void SetWeaknessMultiplier(bool b, float val)
+    public void SetWeaknessMultiplier(bool status, float multiplier)
     {
-        this.mIsWeaknessMultiplier = b;
-        this.mHitWeaknessMultiplier = val;
+        this.mIsWeaknessMultiplier = status;
+        this.mHitWeaknessMultiplier = multiplier;
     }
 
-    public void SetAllyBounce(bool b, bool isReactive)
+    public void SetAllyBounce(bool status, bool isReactive)
     {
-        this.isBounceAllyOnHit = b;
+        this.isBounceAllyOnHit = status;
         this.isBounceAllyTriggerOwnReactive = isReactive;
     }
 
@@ -199,11 +199,11 @@ public class PlayerTriggerAttack : MonoBehaviour
                 {
                     if (!(pawn as EnemyPawn).IsAlreadyIncreasedCD)
                     {
-                        (pawn as EnemyPawn).AddEnemyAttackCountdown(enemyAttackCountdownIncreament);
+                        (pawn as EnemyPawn).AddEnemyAttackCountdown(enemyAttackCountdownIncrement);
 
                         (pawn as EnemyPawn).IsAlreadyIncreasedCD = true;
 
-                        this.mSavedBasedPawn.Add(pawn as EnemyPawn);
+                        this.mSavedCollidedPawn.Add(pawn as EnemyPawn);
 
                         ItemPoolManager.Instance.UseSpiritSealActiveSkill(c.transform.position);
                     }
@@ -214,11 +214,11 @@ public class PlayerTriggerAttack : MonoBehaviour
 
                     if (!enemyPawn.IsAlreadyIncreasedCD)
                     {
-                        enemyPawn.AddEnemyAttackCountdown(enemyAttackCountdownIncreament);
+                        enemyPawn.AddEnemyAttackCountdown(enemyAttackCountdownIncrement);
 
                         enemyPawn.IsAlreadyIncreasedCD = true;
 
-                        this.mSavedBasedPawn.Add(enemyPawn);
+                        this.mSavedCollidedPawn.Add(enemyPawn);
 
                         ItemPoolManager.Instance.UseSpiritSealActiveSkill(enemyPawn.transform.position);
                     }
@@ -229,11 +229,11 @@ public class PlayerTriggerAttack : MonoBehaviour
                     {
                         if (!(pawn as WallDamageShieldPawn).IsAlreadyIncreasedCD)
                         {
-                            (pawn as WallDamageShieldPawn).AddEnemyAttackCountdown(enemyAttackCountdownIncreament);
+                            (pawn as WallDamageShieldPawn).AddEnemyAttackCountdown(enemyAttackCountdownIncrement);
 
                             (pawn as WallDamageShieldPawn).IsAlreadyIncreasedCD = true;
 
-                            this.mSavedBasedPawn.Add(pawn as WallDamageShieldPawn);
+                            this.mSavedCollidedPawn.Add(pawn as WallDamageShieldPawn);
 
                             ItemPoolManager.Instance.UseSpiritSealActiveSkill(c.transform.position);
                         }
@@ -357,16 +357,16 @@ public class PlayerTriggerAttack : MonoBehaviour
 	/// </summary>
 	private void ShieldBreak(Collider c, BasePawn pawn)
     {
-        int val = 0;
+        int damageToShield = 0;
         if (c.gameObject.GetComponent<NeutralShieldPawn>() != null)
         {
-            val = c.gameObject.GetComponent<NeutralShieldPawn>().maxHealth;
+            damageToShield = c.gameObject.GetComponent<NeutralShieldPawn>().maxHealth;
         }
         else
         {
-            val = c.gameObject.GetComponent<WallDamageShieldPawn>().maxHealth;
+            damageToShield = c.gameObject.GetComponent<WallDamageShieldPawn>().maxHealth;
         }
-        pawn.ApplyDamage(val);
+        pawn.ApplyDamage(damageToShield);
         Debug.Log("SHIELD BREAK");
     }
 }
