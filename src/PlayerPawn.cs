@@ -281,8 +281,8 @@ public class PlayerPawn : BasePawn {
 		Texture2D monsterBallSprite = AssetBundleManager.Instance.GetBattleMonsterBall((int)allyUniqueData["monster_id"].Number);
 		spriteRenderer.sprite = Sprite.Create(monsterBallSprite, new Rect(0, 0, monsterBallSprite.width, monsterBallSprite.height), new Vector2(.5f, .5f), AssetConstants.PixelToUnits(MonsterImageType.Ball));
 
-		pawnElement = DBManager.Instance.ParseElementFromString((string)monsterData["element"].Str);
-		race = DBManager.Instance.ParseRaceFromString((string)monsterData["race_en"].Str);
+		pawnElement = DBManager.Instance.ParseElementFromString(monsterData["element"].Str);
+		race = DBManager.Instance.ParseRaceFromString(monsterData["race_en"].Str);
 
 		health = MonsterGrowthCalculator.getImprovedBaseHP((int)monsterData["base_hp"].Number, (int)monsterData["max_hp"].Number, (int)allyUniqueData["current_level"].Number, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + (int)allyUniqueData["extra_hp"].Number;
 
@@ -320,32 +320,32 @@ public class PlayerPawn : BasePawn {
 		JSONObject monsterData = DBManager.Instance.GetMonsterData(FriendHelperData.Instance.monsterId);
 		
 		isPenetrate = monsterData["launch_type"].Str.ToLower().Contains("penetrate");
-		initialVelocity = MonsterGrowthCalculator.getImprovedBaseSPD((float)monsterData["base_speed"].Number, (float)monsterData["max_speed"].Number, (int)FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + (float)FriendHelperData.Instance.extraSpeed;
+		initialVelocity = MonsterGrowthCalculator.getImprovedBaseSPD((float)monsterData["base_speed"].Number, (float)monsterData["max_speed"].Number, FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + (float)FriendHelperData.Instance.extraSpeed;
 
 		// Uses the same curve as SetupPawn, so a helper with the same raw speed launches just as
 		// fast as an ally.
-		initialVelocity = (1f - Mathf.Pow(1.5f, (float)(-.02f * (initialVelocity)))) * 100f;
+		initialVelocity = (1f - Mathf.Pow(1.5f, -.02f * (initialVelocity))) * 100f;
 
 		Texture2D monsterBallSprite = AssetBundleManager.Instance.GetBattleMonsterBall(FriendHelperData.Instance.monsterId);
 		spriteRenderer.sprite = Sprite.Create(monsterBallSprite, new Rect(0, 0, monsterBallSprite.width, monsterBallSprite.height), new Vector2(.5f, .5f), AssetConstants.PixelToUnits(MonsterImageType.Ball));
 		
-		pawnElement = DBManager.Instance.ParseElementFromString((string)monsterData["element"].Str);
-		race = DBManager.Instance.ParseRaceFromString((string)monsterData["race_en"].Str);
+		pawnElement = DBManager.Instance.ParseElementFromString(monsterData["element"].Str);
+		race = DBManager.Instance.ParseRaceFromString(monsterData["race_en"].Str);
 		
-		health = MonsterGrowthCalculator.getImprovedBaseHP((int)monsterData["base_hp"].Number, (int)monsterData["max_hp"].Number, (int)FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + FriendHelperData.Instance.extraHp;
+		health = MonsterGrowthCalculator.getImprovedBaseHP((int)monsterData["base_hp"].Number, (int)monsterData["max_hp"].Number, FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + FriendHelperData.Instance.extraHp;
 		
 		(collider as SphereCollider).radius = Constants.allyColliderRadius;
 		(attackTrigger.collider as SphereCollider).radius = 0.75f * Constants.allyColliderRadius;
 		attackTrigger.GetComponent<Collider>().enabled = false;
 		
-		attackDamage = MonsterGrowthCalculator.getImprovedBaseATK((int)monsterData["base_attack"].Number, (int)monsterData["max_attack"].Number, (int)FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + (int)FriendHelperData.Instance.extraAttack;
+		attackDamage = MonsterGrowthCalculator.getImprovedBaseATK((int)monsterData["base_attack"].Number, (int)monsterData["max_attack"].Number, FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + FriendHelperData.Instance.extraAttack;
 		attackTrigger.SetAttackValue(attackDamage);
 		attackCollider.SetAttackValue(attackDamage);
 		
 		monsterId = FriendHelperData.Instance.monsterId;
 		
 		reactiveSkillId = (int)monsterData["reactive_skill_id"].Number;
-		reactiveSkillDamage = MonsterGrowthCalculator.GetReactiveAttackDamage((int)FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number),
+		reactiveSkillDamage = MonsterGrowthCalculator.GetReactiveAttackDamage(FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number),
 		                                                                       (int)monsterData["reactive_skill_min_attack"].Number, (int)monsterData["reactive_skill_max_attack"].Number);
 		
 		reactiveSkill.SetReactiveSkill(reactiveSkillId, (int)monsterData["reactive_skill_level"].Number, reactiveSkillDamage, pawnElement);
@@ -876,8 +876,7 @@ public class PlayerPawn : BasePawn {
 	}
 
 	public void SpeedUpPawn(float factor) {
-		float newFactor = factor;
-		rigidbody.AddForce(rigidbody.velocity.normalized * rigidbody.velocity.magnitude * newFactor, ForceMode.VelocityChange);
+		rigidbody.AddForce(rigidbody.velocity.normalized * rigidbody.velocity.magnitude * factor, ForceMode.VelocityChange);
 	}
 	
 	//objective mode related
