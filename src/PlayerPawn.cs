@@ -575,14 +575,14 @@ public class PlayerPawn : BasePawn {
 	public override void ApplyDamage(int damage, Elements attackElement, double elementMultiplier) {
 		PlayHitAnimation();
 
-		double elementAttackMultilier = GetElementAttackMultiplier(attackElement);
+		double elementAttackMultiplier = GetElementAttackMultiplier(attackElement);
 		// Only a bonus multiplier above 1 is applied on top of this pawn's elemental multiplier,
 		// so a resisted hit is not reduced a second time.
 		if (elementMultiplier > 1) {
-			elementAttackMultilier *= elementMultiplier;
+			elementAttackMultiplier *= elementMultiplier;
 		}
 
-		ApplyDamage((int)(damage * elementAttackMultilier));
+		ApplyDamage((int)(damage * elementAttackMultiplier));
 	}
 
 	public void UpdateActiveCountdownUi(int countdown) {
