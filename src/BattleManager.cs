@@ -20,7 +20,7 @@ public class BattleManager : MonoBehaviour {
 	public const string rewardSceneName = "Reward";
 	public const string tutorialRewardSceneName = "TutorialReward";
 
-	protected bool __isTutorial = false;
+	protected bool isTutorial = false;
 
 	[SerializeField] protected UILabel battleNumberLabel;
 	[SerializeField] protected EnemyGrid enemyGrid;
@@ -352,7 +352,7 @@ public class BattleManager : MonoBehaviour {
 		DBManager.Instance.UpdatePlayerData(data);
 		BattleSnapShotManager.Instance.Reset();
 
-		if (__isTutorial) {
+		if (isTutorial) {
 			LocalSaveManager.Instance.UpdateTutorialCompletion(1);
 			SceneManager.Instance.LoadScene(tutorialRewardSceneName);
 		} else {
@@ -399,7 +399,7 @@ public class BattleManager : MonoBehaviour {
 	/// after the app was quit. The tutorial battle is not saved.
 	/// </summary>
 	void SaveSnapShot() {
-		if (__isTutorial) {
+		if (isTutorial) {
 			return;
 		}
 

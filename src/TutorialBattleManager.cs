@@ -17,7 +17,7 @@ public class TutorialBattleManager : BattleManager
 	/// </summary>
 	protected override void Awake()
 	{
-		__isTutorial = true;
+		isTutorial = true;
 
 		base.Awake();
 	}
