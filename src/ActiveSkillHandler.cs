@@ -13,7 +13,7 @@ public class ActiveSkillHandler : MonoBehaviour {
     public BaseActiveSkill activeSkill;
 
     public List<GameObject> activePE = new List<GameObject>();
-    GameObject currPe;
+    GameObject skillActivateEffect;
 
     private int skillId;
 
@@ -70,7 +70,7 @@ public class ActiveSkillHandler : MonoBehaviour {
     }
 
     /// <summary>
-    /// Deactivating or using the skill hides currPe, if Activate(true) created one.
+    /// Deactivating or using the skill hides skillActivateEffect, if Activate(true) created one.
     /// </summary>
     public void Activate(bool isActiveSkillActivated) {
         if(isActiveSkillActivated) {
@@ -78,16 +78,16 @@ public class ActiveSkillHandler : MonoBehaviour {
             SetPE(owner.pawnElement);
         } else {
             activeSkill.DeactivateSkill();
-            if (currPe != null) {
-                currPe.gameObject.SetActive(false);
+            if (skillActivateEffect != null) {
+                skillActivateEffect.gameObject.SetActive(false);
             }
         }
     }
 
     public void UsedSkill() {
         activeSkill.UsedSkill();
-        if (currPe != null) {
-            currPe.gameObject.SetActive(false);
+        if (skillActivateEffect != null) {
+            skillActivateEffect.gameObject.SetActive(false);
         }
     }
 
@@ -101,9 +101,9 @@ public class ActiveSkillHandler : MonoBehaviour {
     /// </summary>
     void SetPE(Elements elem) {
 
-        if (currPe != null)
+        if (skillActivateEffect != null)
              {
-            currPe.gameObject.SetActive(true);
+            skillActivateEffect.gameObject.SetActive(true);
             return;
         }
 
@@ -124,8 +124,8 @@ public class ActiveSkillHandler : MonoBehaviour {
         int loopSize = activePE.Count;
         for (int i = 0; i < loopSize; i++) {
             if (activePE[i].name == peToActivate) {
-                currPe = (GameObject) Instantiate (activePE[i], this.transform.position, Quaternion.identity);
-                currPe.transform.parent = this.gameObject.transform;
+                skillActivateEffect = (GameObject) Instantiate (activePE[i], this.transform.position, Quaternion.identity);
+                skillActivateEffect.transform.parent = this.gameObject.transform;
                 break;
             }
         }

@@ -49,7 +49,7 @@ public class AutonomousAttack : MonoBehaviour
 	
 	IEnumerator HandleAttack(Vector3 pos, Vector3 size){
 		// One WaitForSeconds instance is reused for every hit.
-		WaitForSeconds wfs = new WaitForSeconds(delayBetweenAttacks);
+		WaitForSeconds waitBetweenAttacks = new WaitForSeconds(delayBetweenAttacks);
 		for(int i = 0; i < totalAttack; i++){
 			
 			enemyPawn.ApplyDamage(attackDamage, element, 1.0f);
@@ -70,7 +70,7 @@ public class AutonomousAttack : MonoBehaviour
 			
 			ItemPoolManager.Instance.UseChainBlowEffect(randPos);
 			
-			yield return wfs;
+			yield return waitBetweenAttacks;
 			
 			// Checked after the wait, so a killing hit still shows its effect; the final attack is
 			// then skipped.

@@ -55,9 +55,9 @@ public class BaseAttack : MonoBehaviour, IAttack
         externalAttackMultiplier = attackMultiplier;
     }
 
-    public void AssignLayer(int _layer)
+    public void AssignLayer(int layer)
     {
-        assignedLayer = _layer;
+        assignedLayer = layer;
     }
 
     /// <summary>
@@ -157,7 +157,7 @@ public class BaseAttack : MonoBehaviour, IAttack
         // keeps its default of (0, 5, 0).
         if (attackInfo.bulletType == BulletTypes.LockOn)
         {
-            Transform playerTransform = null;
+            Transform nearestTransform = null;
             Transform targetTransform = null;
             float distance = float.MaxValue;
             float currentDistance = 0f;
@@ -172,7 +172,7 @@ public class BaseAttack : MonoBehaviour, IAttack
                     if (currentDistance < distance)
                     {
                         distance = currentDistance;
-                        playerTransform = targetTransform;
+                        nearestTransform = targetTransform;
                     }
                 }
             }
@@ -189,7 +189,7 @@ public class BaseAttack : MonoBehaviour, IAttack
                         if (currentDistance < distance)
                         {
                             distance = currentDistance;
-                            playerTransform = targetTransform;
+                            nearestTransform = targetTransform;
                         }
                     }
 
@@ -200,15 +200,15 @@ public class BaseAttack : MonoBehaviour, IAttack
                         if (currentDistance < distance)
                         {
                             distance = currentDistance;
-                            playerTransform = targetTransform;
+                            nearestTransform = targetTransform;
                         }
                     }
                 }
             }
 
-            if (playerTransform != null)
+            if (nearestTransform != null)
             {
-                fireAngle = playerTransform.position;
+                fireAngle = nearestTransform.position;
             }
         }
         else if (attackInfo.bulletType == BulletTypes.Strike)

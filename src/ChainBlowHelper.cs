@@ -10,17 +10,17 @@ public class ChainBlowHelper : MonoBehaviour
 	
 	private bool isTriggered = false;
 
-	private AutonomousAttack at;
+	private AutonomousAttack attackSource;
 
 	// Use this for initialization
 	void OnEnable ()
 	{
 		isTriggered = false;
-		at = ItemPoolManager.Instance.UseAttackSource ();
-		at.gameObject.layer = owner.gameObject.layer;
+		attackSource = ItemPoolManager.Instance.UseAttackSource ();
+		attackSource.gameObject.layer = owner.gameObject.layer;
 
 		// Damage rounds up: attack 10 times multiplier 1.25 gives 13.
-		at.SetupAttack (Mathf.CeilToInt (owner.GetAttackDamage()*damageMultiplier), totalAttack, delayBetweenAttacks, owner.pawnElement, finishAttackId, this.transform.parent.gameObject.layer, this.transform.parent.gameObject.tag);
+		attackSource.SetupAttack (Mathf.CeilToInt (owner.GetAttackDamage()*damageMultiplier), totalAttack, delayBetweenAttacks, owner.pawnElement, finishAttackId, this.transform.parent.gameObject.layer, this.transform.parent.gameObject.tag);
 	}
 
 	public void SetupChainBlow (PlayerPawn owner, float colliderRadius, int totalAttack, float delayBetweenAttacks, float damageMultiplier, int finishAttackId)
@@ -45,8 +45,8 @@ public class ChainBlowHelper : MonoBehaviour
 		isTriggered = true;
 		owner.StopPawn ();
 
-		at.gameObject.SetActive (true);
-		at.SetupEnemy (c.GetComponent<BasePawn> (), this.transform.position);
+		attackSource.gameObject.SetActive (true);
+		attackSource.SetupEnemy (c.GetComponent<BasePawn> (), this.transform.position);
 		
 		// The struck object must carry a BoxCollider, whose size sizes the attack.
 		DoAttack (c.transform.position, c.gameObject.GetComponent<BoxCollider>().size);
@@ -54,6 +54,6 @@ public class ChainBlowHelper : MonoBehaviour
 	
 	void DoAttack (Vector3 pos, Vector3 size)
 	{
-		at.StartAttack (pos, size);
+		attackSource.StartAttack (pos, size);
 	}
 }

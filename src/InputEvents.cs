@@ -206,9 +206,9 @@ public class InputEvents : MonoBehaviour
         }
     }
 
-    public void SetCurrentPlayerMonster(GameObject pm)
+    public void SetCurrentPlayerMonster(GameObject playerMonster)
     {
-        currentPlayerMonster = pm;
+        currentPlayerMonster = playerMonster;
     }
 
     public void SetCanMove(bool stat)
