@@ -31,7 +31,7 @@ public class AttackHandler : MonoBehaviour
 	public void SetupAttacks(JSONArray data, Elements pawnElement){
 		for(int i = 0; i < data.Length; i++){
 			if((int)data[i].Obj["attack_id"].Number == -1){
-				attacks.Add((BaseAttack)gameObject.AddComponent<WallDamageAttack>());
+				attacks.Add(gameObject.AddComponent<WallDamageAttack>());
 			}else{
 				attacks.Add(gameObject.AddComponent<BaseAttack>());
 				attacks[i].SetupAttackInfo((int)data[i].Obj["attack_id"].Number);	

@@ -271,7 +271,7 @@ public class BaseAttack : MonoBehaviour, IAttack
             {
                 if (attackInfo.bulletType == BulletTypes.Projectile)
                 {
-                    fireAngle = new Vector3(0f, 0f, attackAngle + ((float)j * attackInfo.angleBetweenBullets));
+                    fireAngle = new Vector3(0f, 0f, attackAngle + (j * attackInfo.angleBetweenBullets));
 
                     ItemPoolManager.Instance.UseProjectile(attackInfo.bulletName,
                                                                     this.transform.position,
@@ -284,7 +284,7 @@ public class BaseAttack : MonoBehaviour, IAttack
                 }
                 else if (attackInfo.bulletType == BulletTypes.Laser)
                 {
-                    fireAngle = new Vector3(0f, 0f, attackAngle + ((float)j * attackInfo.angleBetweenBullets));
+                    fireAngle = new Vector3(0f, 0f, attackAngle + (j * attackInfo.angleBetweenBullets));
 
                     ItemPoolManager.Instance.UseLaser(attackInfo.bulletName,
                                                       this.transform.position,
@@ -362,11 +362,11 @@ public class BaseAttack : MonoBehaviour, IAttack
         {
             if (index % 2 == 0)
             {
-                return ((float)index - 1f) * Constants.baseBendFactor;
+                return (index - 1f) * Constants.baseBendFactor;
             }
             else
             {
-                return (float)index * Constants.baseBendFactor;
+                return index * Constants.baseBendFactor;
             }
         }
     }

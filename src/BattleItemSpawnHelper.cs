@@ -30,7 +30,7 @@ public class BattleItemSpawnHelper : MonoBehaviour
         }
         Instance = this;
         // Each item gets an equal share of the odds. An empty list gives infinity here.
-        itemChances = 1f / (float)(itemNameToSpawn.Count);
+        itemChances = 1f / itemNameToSpawn.Count;
 
         SetPosition();
     }
