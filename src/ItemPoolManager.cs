@@ -23,15 +23,15 @@ public class ItemPoolManager : MonoBehaviour {
         // Each PoolItem name must be unique, since Dictionary.Add throws on a duplicate key.
         for(int i = 0; i < pooledObject.Count; i++)
         {
-            List<GameObject> temp = new List<GameObject>();
+            List<GameObject> pool = new List<GameObject>();
 
             // This first instance becomes the template at index 0, so a pool always holds
             // initialAmountToPool - 1 usable copies plus the template (e.g. 5 gives 4 usable).
-            temp.Add((GameObject) Instantiate(pooledObject[i].Item, Vector3.zero, Quaternion.identity));
-            temp[temp.Count - 1].transform.parent = gameObject.transform;
-            temp[temp.Count - 1].SetActive(false);
+            pool.Add((GameObject) Instantiate(pooledObject[i].Item, Vector3.zero, Quaternion.identity));
+            pool[pool.Count - 1].transform.parent = gameObject.transform;
+            pool[pool.Count - 1].SetActive(false);
 
-            gameObjectPool.Add(pooledObject[i].name, temp);
+            gameObjectPool.Add(pooledObject[i].name, pool);
 
             for (int j = 0; j < pooledObject[i].initialAmountToPool - 1; j++)
             {
@@ -382,10 +382,10 @@ public class ItemPoolManager : MonoBehaviour {
         GetIndexToUse(key, ref index);
 
         gameObjectPool[key][index].transform.position = position;
-        Vector3 temp = gameObjectPool[key][index].transform.eulerAngles;
+        Vector3 eulerAngles = gameObjectPool[key][index].transform.eulerAngles;
         // Forces x to 270 each use while keeping the y and z the reused object already had.
-        temp.x = 270f;
-        gameObjectPool[key][index].transform.eulerAngles = temp;
+        eulerAngles.x = 270f;
+        gameObjectPool[key][index].transform.eulerAngles = eulerAngles;
 
         gameObjectPool[key][index].SetActive(true);
     }
