@@ -25,7 +25,7 @@ public class AutonomousAttack : MonoBehaviour
 		
 		// Reserves extra turn time. For example, a delay of 0.2, 5 hits, a shot delay of 0.5 and 3
 		// shots add 0.2*5 + 0.5 + 3 = 4.5.
-		TurnManager.Instance.AddToAdditionalTimer((delayBetweenAttacks * totalAttack) + (lastAttackId != -1 ? attack.attackInfo.delayBetweenShots + attack.attackInfo.totalShot : 0f)); 
+		TurnManager.Instance.AddToAdditionalTimer((delayBetweenAttacks * totalAttack) + (lastAttackId != Constants.defaultId ? attack.attackInfo.delayBetweenShots + attack.attackInfo.totalShot : 0f)); 
 		StartCoroutine(HandleAttack(pos, size));
 	}
 	
@@ -40,7 +40,7 @@ public class AutonomousAttack : MonoBehaviour
 		
 		// A lastAttackId of -1 means the attack component is not set up here and no final attack
 		// plays.
-		if(lastAttackId != -1){
+		if(lastAttackId != Constants.defaultId){
 			attack.SetupAttackInfo(lastAttackId);
 			attack.SetAttackInfoDamage(attackDamage);
 			attack.SetElement(element);
@@ -80,7 +80,7 @@ public class AutonomousAttack : MonoBehaviour
 			}
 		}
 		
-		if(lastAttackId != -1){
+		if(lastAttackId != Constants.defaultId){
 			enemyPawn.PlayAttackAnimation();
 			attack.Attack();
 			

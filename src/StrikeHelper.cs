@@ -5,7 +5,7 @@ public class StrikeHelper : MonoBehaviour
 {
 	private PlayerPawn owner;
 	private int totalAttack = 1;
-	private int finishAttackId = -1;
+	private int finishAttackId = Constants.defaultId;
 	private float delayBetweenAttacks;
 	private float damageMultiplier;
 	
