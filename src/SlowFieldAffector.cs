@@ -14,14 +14,14 @@ public class SlowFieldAffector : MonoBehaviour {
 
 	public void SetProperties(float size) {
 		// The radius scales inversely with size. For example, size 2 gives 4.5 * 0.5 = 2.25.
-		float floatSize = 1.0f / size;
+		float inverseSize = 1.0f / size;
 
 		if (size <= 1f)
-			collider.radius = 2.0f * floatSize;
+			collider.radius = 2.0f * inverseSize;
 		else if (size <= 1.5f)
-			collider.radius = 3.5f * floatSize;
+			collider.radius = 3.5f * inverseSize;
 		else
-			collider.radius = 4.5f * floatSize;
+			collider.radius = 4.5f * inverseSize;
 
 		particleEffect = ItemPoolManager.Instance.UseGravityFieldEffect(transform.position, size);
 	}
