@@ -14,8 +14,7 @@ public class BattleManager : MonoBehaviour {
 	public static BattleManager Instance;
 
 	/// <summary>
-	/// The reward scenes. Their names are not in the rest of the code; these are the names the
-	/// scene table uses.
+	/// The reward scenes, loaded once the server has the won battle's results.
 	/// </summary>
 	public const string rewardSceneName = "Reward";
 	public const string tutorialRewardSceneName = "TutorialReward";
