@@ -7,7 +7,7 @@ public class EnemyAttackCountdownIncreaseActiveSkill : BaseActiveSkill
 	{
 		base.SetProperties (owner, skillId);
 		// add_enemy_cd is handed to the owner at setup; activation only enables it.
-		owner.SetupEnemyAttackCountdownReduction ((int)DBManager.Instance.GetActiveSkill (skillId) ["add_enemy_cd"].Number);
+		owner.SetupEnemyAttackCountdownIncrease ((int)DBManager.Instance.GetActiveSkill (skillId) ["add_enemy_cd"].Number);
 	}
 
 	public override void ActivateSkill ()

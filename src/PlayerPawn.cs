@@ -66,7 +66,7 @@ public class PlayerPawn : BasePawn {
 		set { isAntiGravity = value; }
 	}
 
-	private bool isEnemyAttackCountdownReductionSkillActive = false;
+	private bool isEnemyAttackCountdownIncreaseSkillActive = false;
 
 	private bool isWallHitModifierActive = false;
 
@@ -460,7 +460,7 @@ public class PlayerPawn : BasePawn {
 		isAffectorActive = false;
 		propertiesAffector.gameObject.SetActive(false);
 		
-		isEnemyAttackCountdownReductionSkillActive = false;
+		isEnemyAttackCountdownIncreaseSkillActive = false;
 		DisableEnemyAttackCountdownSkill();
 
 		isWallHitModifierActive = false;
@@ -627,16 +627,16 @@ public class PlayerPawn : BasePawn {
 		UISkillDescriptionHelper.Instance.Hide();
 	}
 
-	#region Enemy Attack Countdown Reduction Skill
-	public void SetupEnemyAttackCountdownReduction(int amountToReduce) {
-		attackTrigger.SetupEnemyAttackCountdownIncrease(amountToReduce);
-		attackCollider.SetupEnemyAttackCountdownIncrease(amountToReduce);
+	#region Enemy Attack Countdown Increase Skill
+	public void SetupEnemyAttackCountdownIncrease(int amountToIncrease) {
+		attackTrigger.SetupEnemyAttackCountdownIncrease(amountToIncrease);
+		attackCollider.SetupEnemyAttackCountdownIncrease(amountToIncrease);
 	}
 
 	public void EnableEnemyAttackCountdownSkill() {
 		attackCollider.ChangeAttackCountdownStatus(true);
 		attackTrigger.ChangeAttackCountdownStatus(true);
-		isEnemyAttackCountdownReductionSkillActive = true;
+		isEnemyAttackCountdownIncreaseSkillActive = true;
 
 	}
 
@@ -647,7 +647,7 @@ public class PlayerPawn : BasePawn {
 		// Clears the remembered collided pawns so the next shot can reduce countdowns again.
 		attackCollider.ResetSavedCollidedPawn();
 		attackTrigger.ResetSavedCollidedPawn();
-		isEnemyAttackCountdownReductionSkillActive = false;
+		isEnemyAttackCountdownIncreaseSkillActive = false;
 	}
 	#endregion
 
