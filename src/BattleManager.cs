@@ -19,7 +19,7 @@ public class BattleManager : MonoBehaviour {
 	public const string rewardSceneName = "Reward";
 	public const string tutorialRewardSceneName = "TutorialReward";
 
-	protected bool isTutorial = false;
+	protected bool __isTutorial = false;
 
 	[SerializeField] protected UILabel battleNumberLabel;
 	[SerializeField] protected EnemyGrid enemyGrid;
@@ -351,7 +351,7 @@ public class BattleManager : MonoBehaviour {
 		DBManager.Instance.UpdatePlayerData(data);
 		BattleSnapShotManager.Instance.Reset();
 
-		if (isTutorial) {
+		if (__isTutorial) {
 			LocalSaveManager.Instance.UpdateTutorialCompletion(1);
 			SceneManager.Instance.LoadScene(tutorialRewardSceneName);
 		} else {
@@ -398,7 +398,7 @@ public class BattleManager : MonoBehaviour {
 	/// after the app was quit. The tutorial battle is not saved.
 	/// </summary>
 	void SaveSnapShot() {
-		if (isTutorial) {
+		if (__isTutorial) {
 			return;
 		}
 

@@ -42,7 +42,7 @@ public class EnemyPawn : BasePawn {
     /// Set by the fatal hit so later hits are ignored. OnEnable clears it, so the pawn can take
     /// damage again after being re-enabled.
     /// </summary>
-    bool isDead = false;
+    bool __isDead = false;
 
     bool isAlreadyIncreasedCD = false;
 
@@ -79,7 +79,7 @@ public class EnemyPawn : BasePawn {
     /// also removed on death.
     /// </summary>
     public virtual void OnEnable() {
-        isDead = false;
+        __isDead = false;
 
         TurnManager.Instance.RegisterEnemyPawn(this);
         TurnManager.Instance.reduceEnemyAttackCountEvent += ReduceEnemyAttackCountEvent;
@@ -336,7 +336,7 @@ public class EnemyPawn : BasePawn {
     }
 
     public override void ApplyDamage(int damage, Elements attackElement, double elementMultiplier) {
-        if(isDead) { // an extra precaution
+        if(__isDead) { // an extra precaution
             return;
         }
         base.ApplyDamage(damage, attackElement, elementMultiplier);
@@ -360,7 +360,7 @@ public class EnemyPawn : BasePawn {
         // Unsubscribed here rather than in OnDisable because the pawn stays active through the
         // DelayedDeath coroutine. Adds 2.5s to the turn timer.
         if(health <= 0) {
-            isDead = true;
+            __isDead = true;
 
             TurnManager.Instance.AddToAdditionalTimer(2.5f);
             StartCoroutine(DelayedDeath(1.0f));

@@ -17,7 +17,7 @@ public class TutorialBattleManager : BattleManager
 	/// </summary>
 	protected override void Awake()
 	{
-		isTutorial = true;
+		__isTutorial = true;
 
 		base.Awake();
 	}
