@@ -25,7 +25,7 @@ public class AutonomousAttack : MonoBehaviour
 		
 		// Reserves extra turn time. For example, a delay of 0.2, 5 hits, a shot delay of 0.5 and 3
 		// shots add 0.2*5 + 0.5 + 3 = 4.5.
-		TurnManager.Instance.AddToAdditonalTimer((delayBetweenAttacks * totalAttack) + (lastAttackId != -1 ? attack.attackInfo.delayBetweenShots + attack.attackInfo.totalShot : 0f)); 
+		TurnManager.Instance.AddToAdditionalTimer((delayBetweenAttacks * totalAttack) + (lastAttackId != Constants.defaultId ? attack.attackInfo.delayBetweenShots + attack.attackInfo.totalShot : 0f)); 
 		StartCoroutine(HandleAttack(pos, size));
 	}
 	
@@ -40,7 +40,7 @@ public class AutonomousAttack : MonoBehaviour
 		
 		// A lastAttackId of -1 means the attack component is not set up here and no final attack
 		// plays.
-		if(lastAttackId != -1){
+		if(lastAttackId != Constants.defaultId){
 			attack.SetupAttackInfo(lastAttackId);
 			attack.SetAttackInfoDamage(attackDamage);
 			attack.SetElement(element);
@@ -49,7 +49,7 @@ public class AutonomousAttack : MonoBehaviour
 	
 	IEnumerator HandleAttack(Vector3 pos, Vector3 size){
 		// One WaitForSeconds instance is reused for every hit.
-		WaitForSeconds wfs = new WaitForSeconds(delayBetweenAttacks);
+		WaitForSeconds waitBetweenAttacks = new WaitForSeconds(delayBetweenAttacks);
 		for(int i = 0; i < totalAttack; i++){
 			
 			enemyPawn.ApplyDamage(attackDamage, element, 1.0f);
@@ -70,7 +70,7 @@ public class AutonomousAttack : MonoBehaviour
 			
 			ItemPoolManager.Instance.UseChainBlowEffect(randPos);
 			
-			yield return wfs;
+			yield return waitBetweenAttacks;
 			
 			// Checked after the wait, so a killing hit still shows its effect; the final attack is
 			// then skipped.
@@ -80,7 +80,7 @@ public class AutonomousAttack : MonoBehaviour
 			}
 		}
 		
-		if(lastAttackId != -1){
+		if(lastAttackId != Constants.defaultId){
 			enemyPawn.PlayAttackAnimation();
 			attack.Attack();
 			

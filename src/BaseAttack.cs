@@ -55,9 +55,9 @@ public class BaseAttack : MonoBehaviour, IAttack
         externalAttackMultiplier = attackMultiplier;
     }
 
-    public void AssignLayer(int _layer)
+    public void AssignLayer(int layer)
     {
-        assignedLayer = _layer;
+        assignedLayer = layer;
     }
 
     /// <summary>
@@ -157,7 +157,7 @@ public class BaseAttack : MonoBehaviour, IAttack
         // keeps its default of (0, 5, 0).
         if (attackInfo.bulletType == BulletTypes.LockOn)
         {
-            Transform playerTransform = null;
+            Transform nearestTransform = null;
             Transform targetTransform = null;
             float distance = float.MaxValue;
             float currentDistance = 0f;
@@ -172,7 +172,7 @@ public class BaseAttack : MonoBehaviour, IAttack
                     if (currentDistance < distance)
                     {
                         distance = currentDistance;
-                        playerTransform = targetTransform;
+                        nearestTransform = targetTransform;
                     }
                 }
             }
@@ -189,7 +189,7 @@ public class BaseAttack : MonoBehaviour, IAttack
                         if (currentDistance < distance)
                         {
                             distance = currentDistance;
-                            playerTransform = targetTransform;
+                            nearestTransform = targetTransform;
                         }
                     }
 
@@ -200,15 +200,15 @@ public class BaseAttack : MonoBehaviour, IAttack
                         if (currentDistance < distance)
                         {
                             distance = currentDistance;
-                            playerTransform = targetTransform;
+                            nearestTransform = targetTransform;
                         }
                     }
                 }
             }
 
-            if (playerTransform != null)
+            if (nearestTransform != null)
             {
-                fireAngle = playerTransform.position;
+                fireAngle = nearestTransform.position;
             }
         }
         else if (attackInfo.bulletType == BulletTypes.Strike)
@@ -271,7 +271,7 @@ public class BaseAttack : MonoBehaviour, IAttack
             {
                 if (attackInfo.bulletType == BulletTypes.Projectile)
                 {
-                    fireAngle = new Vector3(0f, 0f, attackAngle + ((float)j * attackInfo.angleBetweenBullets));
+                    fireAngle = new Vector3(0f, 0f, attackAngle + (j * attackInfo.angleBetweenBullets));
 
                     ItemPoolManager.Instance.UseProjectile(attackInfo.bulletName,
                                                                     this.transform.position,
@@ -284,7 +284,7 @@ public class BaseAttack : MonoBehaviour, IAttack
                 }
                 else if (attackInfo.bulletType == BulletTypes.Laser)
                 {
-                    fireAngle = new Vector3(0f, 0f, attackAngle + ((float)j * attackInfo.angleBetweenBullets));
+                    fireAngle = new Vector3(0f, 0f, attackAngle + (j * attackInfo.angleBetweenBullets));
 
                     ItemPoolManager.Instance.UseLaser(attackInfo.bulletName,
                                                       this.transform.position,
@@ -362,11 +362,11 @@ public class BaseAttack : MonoBehaviour, IAttack
         {
             if (index % 2 == 0)
             {
-                return ((float)index - 1f) * Constants.baseBendFactor;
+                return (index - 1f) * Constants.baseBendFactor;
             }
             else
             {
-                return (float)index * Constants.baseBendFactor;
+                return index * Constants.baseBendFactor;
             }
         }
     }

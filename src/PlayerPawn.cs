@@ -66,7 +66,7 @@ public class PlayerPawn : BasePawn {
 		set { isAntiGravity = value; }
 	}
 
-	private bool isEnemyAttackCountdownReductionSkillActive = false;
+	private bool isEnemyAttackCountdownIncreaseSkillActive = false;
 
 	private bool isWallHitModifierActive = false;
 
@@ -281,8 +281,8 @@ public class PlayerPawn : BasePawn {
 		Texture2D monsterBallSprite = AssetBundleManager.Instance.GetBattleMonsterBall((int)allyUniqueData["monster_id"].Number);
 		spriteRenderer.sprite = Sprite.Create(monsterBallSprite, new Rect(0, 0, monsterBallSprite.width, monsterBallSprite.height), new Vector2(.5f, .5f), AssetConstants.PixelToUnits(MonsterImageType.Ball));
 
-		pawnElement = DBManager.Instance.ParseElementFromString((string)monsterData["element"].Str);
-		race = DBManager.Instance.ParseRaceFromString((string)monsterData["race_en"].Str);
+		pawnElement = DBManager.Instance.ParseElementFromString(monsterData["element"].Str);
+		race = DBManager.Instance.ParseRaceFromString(monsterData["race_en"].Str);
 
 		health = MonsterGrowthCalculator.getImprovedBaseHP((int)monsterData["base_hp"].Number, (int)monsterData["max_hp"].Number, (int)allyUniqueData["current_level"].Number, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + (int)allyUniqueData["extra_hp"].Number;
 
@@ -320,32 +320,32 @@ public class PlayerPawn : BasePawn {
 		JSONObject monsterData = DBManager.Instance.GetMonsterData(FriendHelperData.Instance.monsterId);
 		
 		isPenetrate = monsterData["launch_type"].Str.ToLower().Contains("penetrate");
-		initialVelocity = MonsterGrowthCalculator.getImprovedBaseSPD((float)monsterData["base_speed"].Number, (float)monsterData["max_speed"].Number, (int)FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + (float)FriendHelperData.Instance.extraSpeed;
+		initialVelocity = MonsterGrowthCalculator.getImprovedBaseSPD((float)monsterData["base_speed"].Number, (float)monsterData["max_speed"].Number, FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + (float)FriendHelperData.Instance.extraSpeed;
 
 		// Uses the same curve as SetupPawn, so a helper with the same raw speed launches just as
 		// fast as an ally.
-		initialVelocity = (1f - Mathf.Pow(1.5f, (float)(-.02f * (initialVelocity)))) * 100f;
+		initialVelocity = (1f - Mathf.Pow(1.5f, -.02f * (initialVelocity))) * 100f;
 
 		Texture2D monsterBallSprite = AssetBundleManager.Instance.GetBattleMonsterBall(FriendHelperData.Instance.monsterId);
 		spriteRenderer.sprite = Sprite.Create(monsterBallSprite, new Rect(0, 0, monsterBallSprite.width, monsterBallSprite.height), new Vector2(.5f, .5f), AssetConstants.PixelToUnits(MonsterImageType.Ball));
 		
-		pawnElement = DBManager.Instance.ParseElementFromString((string)monsterData["element"].Str);
-		race = DBManager.Instance.ParseRaceFromString((string)monsterData["race_en"].Str);
+		pawnElement = DBManager.Instance.ParseElementFromString(monsterData["element"].Str);
+		race = DBManager.Instance.ParseRaceFromString(monsterData["race_en"].Str);
 		
-		health = MonsterGrowthCalculator.getImprovedBaseHP((int)monsterData["base_hp"].Number, (int)monsterData["max_hp"].Number, (int)FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + FriendHelperData.Instance.extraHp;
+		health = MonsterGrowthCalculator.getImprovedBaseHP((int)monsterData["base_hp"].Number, (int)monsterData["max_hp"].Number, FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + FriendHelperData.Instance.extraHp;
 		
 		(collider as SphereCollider).radius = Constants.allyColliderRadius;
 		(attackTrigger.collider as SphereCollider).radius = 0.75f * Constants.allyColliderRadius;
 		attackTrigger.GetComponent<Collider>().enabled = false;
 		
-		attackDamage = MonsterGrowthCalculator.getImprovedBaseATK((int)monsterData["base_attack"].Number, (int)monsterData["max_attack"].Number, (int)FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + (int)FriendHelperData.Instance.extraAttack;
+		attackDamage = MonsterGrowthCalculator.getImprovedBaseATK((int)monsterData["base_attack"].Number, (int)monsterData["max_attack"].Number, FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number)) + FriendHelperData.Instance.extraAttack;
 		attackTrigger.SetAttackValue(attackDamage);
 		attackCollider.SetAttackValue(attackDamage);
 		
 		monsterId = FriendHelperData.Instance.monsterId;
 		
 		reactiveSkillId = (int)monsterData["reactive_skill_id"].Number;
-		reactiveSkillDamage = MonsterGrowthCalculator.GetReactiveAttackDamage((int)FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number),
+		reactiveSkillDamage = MonsterGrowthCalculator.GetReactiveAttackDamage(FriendHelperData.Instance.monsterLevel, DBManager.Instance.GetMaxPlayerMonsterLevelFromRank((int)monsterData["rarity"].Number),
 		                                                                       (int)monsterData["reactive_skill_min_attack"].Number, (int)monsterData["reactive_skill_max_attack"].Number);
 		
 		reactiveSkill.SetReactiveSkill(reactiveSkillId, (int)monsterData["reactive_skill_level"].Number, reactiveSkillDamage, pawnElement);
@@ -460,7 +460,7 @@ public class PlayerPawn : BasePawn {
 		isAffectorActive = false;
 		propertiesAffector.gameObject.SetActive(false);
 		
-		isEnemyAttackCountdownReductionSkillActive = false;
+		isEnemyAttackCountdownIncreaseSkillActive = false;
 		DisableEnemyAttackCountdownSkill();
 
 		isWallHitModifierActive = false;
@@ -575,14 +575,14 @@ public class PlayerPawn : BasePawn {
 	public override void ApplyDamage(int damage, Elements attackElement, double elementMultiplier) {
 		PlayHitAnimation();
 
-		double elementAttackMultilier = GetElementAttackMultiplier(attackElement);
+		double elementAttackMultiplier = GetElementAttackMultiplier(attackElement);
 		// Only a bonus multiplier above 1 is applied on top of this pawn's elemental multiplier,
 		// so a resisted hit is not reduced a second time.
 		if (elementMultiplier > 1) {
-			elementAttackMultilier *= elementMultiplier;
+			elementAttackMultiplier *= elementMultiplier;
 		}
 
-		ApplyDamage((int)(damage * elementAttackMultilier));
+		ApplyDamage((int)(damage * elementAttackMultiplier));
 	}
 
 	public void UpdateActiveCountdownUi(int countdown) {
@@ -627,16 +627,16 @@ public class PlayerPawn : BasePawn {
 		UISkillDescriptionHelper.Instance.Hide();
 	}
 
-	#region Enemy Attack Countdown Reduction Skill
-	public void SetupEnemyAttackCountdownReduction(int amountToReduce) {
-		attackTrigger.SetupEnemyAttackCountdownIncrease(amountToReduce);
-		attackCollider.SetupEnemyAttackCountdownIncrease(amountToReduce);
+	#region Enemy Attack Countdown Increase Skill
+	public void SetupEnemyAttackCountdownIncrease(int amountToIncrease) {
+		attackTrigger.SetupEnemyAttackCountdownIncrease(amountToIncrease);
+		attackCollider.SetupEnemyAttackCountdownIncrease(amountToIncrease);
 	}
 
 	public void EnableEnemyAttackCountdownSkill() {
 		attackCollider.ChangeAttackCountdownStatus(true);
 		attackTrigger.ChangeAttackCountdownStatus(true);
-		isEnemyAttackCountdownReductionSkillActive = true;
+		isEnemyAttackCountdownIncreaseSkillActive = true;
 
 	}
 
@@ -647,7 +647,7 @@ public class PlayerPawn : BasePawn {
 		// Clears the remembered collided pawns so the next shot can reduce countdowns again.
 		attackCollider.ResetSavedCollidedPawn();
 		attackTrigger.ResetSavedCollidedPawn();
-		isEnemyAttackCountdownReductionSkillActive = false;
+		isEnemyAttackCountdownIncreaseSkillActive = false;
 	}
 	#endregion
 
@@ -876,8 +876,7 @@ public class PlayerPawn : BasePawn {
 	}
 
 	public void SpeedUpPawn(float factor) {
-		float newFactor = factor;
-		rigidbody.AddForce(rigidbody.velocity.normalized * rigidbody.velocity.magnitude * newFactor, ForceMode.VelocityChange);
+		rigidbody.AddForce(rigidbody.velocity.normalized * rigidbody.velocity.magnitude * factor, ForceMode.VelocityChange);
 	}
 	
 	//objective mode related

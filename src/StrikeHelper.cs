@@ -5,7 +5,7 @@ public class StrikeHelper : MonoBehaviour
 {
 	private PlayerPawn owner;
 	private int totalAttack = 1;
-	private int finishAttackId = -1;
+	private int finishAttackId = Constants.defaultId;
 	private float delayBetweenAttacks;
 	private float damageMultiplier;
 	
@@ -57,7 +57,7 @@ public class StrikeHelper : MonoBehaviour
 		
 		gameObject.SetActive (true);
 		// Adds the bullet lifetime to the turn's additional timer before the attack fires.
-		TurnManager.Instance.AddToAdditonalTimer (attack.attackInfo.bulletLifetime);
+		TurnManager.Instance.AddToAdditionalTimer (attack.attackInfo.bulletLifetime);
 		attack.Attack (c.gameObject.transform);
 	}
 	
