@@ -65,7 +65,7 @@ public class RewardTests
 
 	// The chests follow the rolls slot by slot: a coins chest keeps its place in the ids too, so the chests after it
 	// show their own items (before, the ids fell out of step and the screen failed to set up or showed another
-	// item). An item pool entry counts its rolled amount (SLIP 7). Leaving right after tutorial step 5 goes to
+	// item). An item pool entry counts its rolled amount. Leaving right after tutorial step 5 goes to
 	// TutorialMain and records step 6.
 	[Fact]
 	public void ChestsShowTheirOwnRollsAndItemsCountTheRolledAmount()

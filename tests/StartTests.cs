@@ -1,4 +1,4 @@
-// The first screens (issue 8, JOBS.md J1-J7), run from the start's scene table against the stand-in server.
+// The first screens (JOBS.md J1-J7), run from the start's scene table against the stand-in server.
 using System;
 using System.IO;
 using Boomlagoon.JSON;
